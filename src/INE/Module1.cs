@@ -10,8 +10,6 @@ using System.Xml.Schema;
 using System.Windows.Ink;
 using System.Windows.Threading;
 
-namespace INE
-{
 	internal partial class Module1
 	{
 		/// <summary>
@@ -881,5 +879,3 @@ namespace INE
 			FileOut.Close();
 		}
 	}
-
-}
