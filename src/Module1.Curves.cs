@@ -6,6 +6,11 @@ using System.IO;
 // Curves: reading, drawing, saving, lines bound to parameters (filled by the curves issue).
 internal unsafe partial class Module1
 {
+	// Hooks of the data and display parts for curves: load a .cur/.csv/.txt into a slot (type 103),
+	// save slot 0's curves to .cur/.csv, and the cursor text on a curve.
+	internal static bool ChargerDataCurve(int slot, string fn) { throw new NotImplementedException(); }
+	internal static bool SaveDataCurve(string fn) { throw new NotImplementedException(); }
+	internal static string CursorInfoCurve(int slot, int W, int H) { throw new NotImplementedException(); }
 	internal static bool dfo(PtS* a, string fn, bool b) { throw new NotImplementedException(); }
 	internal static bool dfp(PtS* a, string fn) { throw new NotImplementedException(); }
 	internal static bool dej(PtS* a, Bitmap pb) { throw new NotImplementedException(); }

@@ -12,7 +12,6 @@ internal unsafe partial class Module1
 	internal static bool InitButtonModulesFolder(List<HEADERMODULEOBJ> tabHeaderModules, ref List<TRGUI> tabTRGUIHeaderModules, string FolderName, ActionRoundButtonClick ActionModule, ActionRoundButtonClick ActionBack) { throw new NotImplementedException(); }
 	internal static bool InitFromINIXML(XmlDocument doc, ref List<PARAMMODULEOBJ> tPobj) { throw new NotImplementedException(); }
 	internal static void InitModuleTRGUINUD(TRGUINumericalSelection gui, PARAMMODULEOBJ POBJ, PictureBox PB, int posX, int posY, bool centerX, bool centerY) { throw new NotImplementedException(); }
-	internal static bool UpdateParamSpecial(List<HEADERMODULEOBJ> tabHeaderModules, ref List<PARAMMODULEOBJ> tabParamModule) { throw new NotImplementedException(); }
 	internal static void UpdateVisibleModuleTRGUI(List<TRGUI> tabTRGUIModule, List<PARAMMODULEOBJ> tabParamModule) { throw new NotImplementedException(); }
 	internal static void UpdateVisibleHeaderModulesTRGUI(List<TRGUI> tabTRGUIHeaderModules, List<HEADERMODULEOBJ> tabHeaderModules) { throw new NotImplementedException(); }
 	internal static int UpdateVisiblePosModuleTRGUI(List<TRGUI> tabTRGUIModule) { throw new NotImplementedException(); }
