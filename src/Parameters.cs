@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using System.Windows.Forms;
 
 /// <summary>
 /// The program's folders: its own, the plugins folder (from the settings, by default PlugIns
@@ -14,7 +13,7 @@ static class Parameters
 	/// <summary>The program's folder, without a trailing separator.</summary>
 	internal static string GetDir()
 	{
-		return Path.GetDirectoryName(Path.GetFullPath(Application.ExecutablePath));
+		return Path.GetDirectoryName(typeof(Parameters).Assembly.Location);
 	}
 
 	/// <summary>The plugins folder, with a trailing separator.</summary>
