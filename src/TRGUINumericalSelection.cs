@@ -451,6 +451,17 @@ class TRGUINumericalSelection : TRGUI
         return Lab.DoKeyUp(e);
     }
 
+    public override int Draw(System.Drawing.Graphics g)
+    {
+        if (visible == false) return 0;
+        BtM.Draw(g);
+        BtP.Draw(g);
+        Lab.SetAlpha(alpha);
+        Lab.Draw(g);
+        Txt.Draw(g);
+        return 1;
+    }
+
     public void SetValue(double val)
     {
         Value = val;
