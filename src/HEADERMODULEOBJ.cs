@@ -49,12 +49,9 @@ class HEADERMODULEOBJ
 	public double scale = 1.0;
 	public int WPB;
 	public int HPB;
-	public int OnPictureDrawMode;
-	public int OnPictureDrawNbMark;
-	public int OnPictureDrawTMark;
 	public bool procExecute;
 	public bool BatchMode;
-	public bool CreateNoWindow = true;
+	public bool CreateNoWindow;
 	public bool Update3Dchange;
 	public bool UpdateLUTchange;
 	public bool UpdateScalechange;

@@ -12,12 +12,11 @@ class PARAMMODULEOBJ
 	public string Name = "";
 	public string Desc = "";
 	public string Value = "";
-	public string ValueDefault = "";
 	public double NUDmin;
-	public double NUDmax = 100.0;
-	public double NUDinc = 1.0;
+	public double NUDmax;
+	public double NUDinc;
 	public int NUDnbdec;
-	public bool NUDXpos = true;
+	public bool NUDXpos;
 	public bool NUDmouseupdown;
 	public bool NUDmouserightleft;
 	public bool NUDXline;
@@ -28,6 +27,39 @@ class PARAMMODULEOBJ
 	public string SELECTfilter = "";
 	public bool ExpertOnly;
 
-	public bool SaveToPARXML(ref XmlDocument doc, bool forcedecimaldot) { throw new NotImplementedException(); }
-	public bool UpdateFromPARXML(XmlDocument doc) { throw new NotImplementedException(); }
+	/// <summary>
+	/// Appends an element named after the Id with the value in a "Value" attribute, after the
+	/// parameters already written. With forcedecimaldot a Nud value gets a dot as decimal
+	/// separator whatever the culture. Returns false when the Id is not a valid XML name.
+	/// </summary>
+	public bool SaveToPARXML(ref XmlDocument doc, bool forcedecimaldot)
+	{
+		try
+		{
+			string val = Value;
+			if (forcedecimaldot && Type == "Nud") val = val.Replace(',', '.');
+
+			XmlElement _e = doc.CreateElement(Id);
+			_e.SetAttribute("Value", val);
+			doc.DocumentElement.AppendChild(_e);
+		}
+		catch (Exception)
+		{
+			return false;
+		}
+		return true;
+	}
+
+	/// <summary>
+	/// Takes the value from the first element named after the Id; without one the value is kept
+	/// and false is returned.
+	/// </summary>
+	public bool UpdateFromPARXML(XmlDocument doc)
+	{
+		XmlNodeList tl = Module1.GetTag(doc, Id);
+		if (tl == null || tl.Count == 0) return false;
+
+		Value = Module1.GetAttribute(tl[0], "Value");
+		return true;
+	}
 }
