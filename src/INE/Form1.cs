@@ -2321,7 +2321,7 @@ namespace INE {
 									flag = true;
 								}
 							}
-							string text7 = text.Substring(text.LastIndexOf("\\") + 1);
+							string text7 = Path.GetFileName(text);
 							string text8 = Parameters.GetPlugInsDir() + text7 + "\\";
 							// The trailing backslash is trimmed before the closing quote, because
 							// a backslash just before a quote would escape it on the command line.
