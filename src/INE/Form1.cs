@@ -4746,7 +4746,7 @@ namespace INE {
 					// The help image is registered with ImageAnimator. Its frames are advanced by
 					// AnimateHelpImage and drawn by the next paint, and a failed load returns
 					// false.
-					this.HelpImage = new Bitmap(text2);
+					this.HelpImage = new Bitmap(new FileStream(text2, FileMode.Open, FileAccess.Read));
 					ImageAnimator.Animate(this.HelpImage, this.OnFrameChanged);
 				}
 				catch (Exception)

@@ -1,0 +1,43 @@
+using System.Collections.Generic;
+using System.IO;
+using Xunit;
+
+public class HelpTests
+{
+	[Fact]
+	public void HelpStepsAreReadWithNameAndDescOfTheirWidget()
+	{
+		string fn = Path.Combine(Path.GetTempPath(), "inehelp1.xml");
+		File.WriteAllText(fn, "<Help>" +
+			"<Step><Title>Open</Title><Line1>Name</Line1><Line2>Desc</Line2><Line3>l3</Line3><GUIId>ouvrir</GUIId><FlashGUIId>true</FlashGUIId><Image>a.png</Image></Step>" +
+			"<Step><Title>Seuil</Title><Line1>Name</Line1><GUIId>seuil</GUIId><LoadDefault>ex.bmp</LoadDefault></Step>" +
+			"</Help>");
+		TRGUI w = new TRGUI();
+		w.SetId("ouvrir"); w.SetName("Open"); w.SetDesc("Open a file.");
+		PARAMMODULEOBJ p = new PARAMMODULEOBJ();
+		p.Id = "seuil"; p.Name = "Threshold"; p.Desc = "Grey level.";
+		List<HELPOBJ> tabHelp = new List<HELPOBJ>();
+
+		Assert.True(Module1.InitHelp(fn, tabHelp, new List<PARAMMODULEOBJ> { p }, new List<HEADERMODULEOBJ>(), new List<TRGUI> { w }));
+		Assert.Equal(2, tabHelp.Count);
+		Assert.Equal("Open", tabHelp[0].Title);
+		Assert.Equal("Open a file.", tabHelp[0].GUIDesc);
+		Assert.Equal("l3", tabHelp[0].Line3);
+		Assert.True(tabHelp[0].FlashGUIId);
+		Assert.Equal("a.png", tabHelp[0].Image);
+		Assert.Equal("Threshold", tabHelp[1].GUIName);
+		Assert.False(tabHelp[1].FlashGUIId);
+		Assert.Equal("ex.bmp", tabHelp[1].LoadDefault);
+	}
+
+	[Fact]
+	public void MissingOrEmptyHelpFileGivesNoStep()
+	{
+		List<HELPOBJ> tabHelp = new List<HELPOBJ> { new HELPOBJ() };
+		Assert.False(Module1.InitHelp(Path.Combine(Path.GetTempPath(), "inenohelp.xml"), tabHelp, new List<PARAMMODULEOBJ>(), new List<HEADERMODULEOBJ>(), new List<TRGUI>()));
+		Assert.Empty(tabHelp);
+		string fn = Path.Combine(Path.GetTempPath(), "inehelp0.xml");
+		File.WriteAllText(fn, "<Help></Help>");
+		Assert.False(Module1.InitHelp(fn, tabHelp, new List<PARAMMODULEOBJ>(), new List<HEADERMODULEOBJ>(), new List<TRGUI>()));
+	}
+}
