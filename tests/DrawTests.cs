@@ -34,6 +34,12 @@ public class DrawTests
 		return dir;
 	}
 
+	static Bitmap Load(string fn)
+	{
+		using (FileStream fs = new FileStream(fn, FileMode.Open))
+			return new Bitmap(new Bitmap(fs));
+	}
+
 	[Fact]
 	public void FreehandStrokeLandsInOverlayAndSavedMask()
 	{
@@ -47,11 +53,12 @@ public class DrawTests
 		Assert.Equal(0, DPB.BMPOver.GetPixel(17, 5).A);
 
 		Assert.True(Module1.SaveOnDiskDrawOnPB(ref DPB, dir));
-		using (FileStream fs = new FileStream(dir + "MASK.png", FileMode.Open))
-		using (Bitmap mask = new Bitmap(fs))
+		using (Bitmap mask = Load(dir + "MASK.png"))
+			Assert.Equal(Color.OrangeRed.ToArgb(), mask.GetPixel(5, 5).ToArgb());
+		using (Bitmap mask = Load(dir + "MASK.bmp"))
 		{
-			Assert.Equal(255, mask.GetPixel(5, 5).A);
-			Assert.Equal(0, mask.GetPixel(5, 6).A);
+			Assert.Equal(Color.White.ToArgb(), mask.GetPixel(15, 5).ToArgb());
+			Assert.Equal(Color.Black.ToArgb(), mask.GetPixel(5, 6).ToArgb());
 		}
 		string[] txt = File.ReadAllLines(dir + "MASK.txt");
 		Assert.Equal(new[] { "0", "5 5", "10 5", "15 5" }, txt);
@@ -66,8 +73,15 @@ public class DrawTests
 		string dir = TempDir();
 		Assert.True(Module1.SaveOnDiskDrawOnPB(ref DPB, dir));
 		Assert.Equal(new[] { "3", "2 3", "20 12" }, File.ReadAllLines(dir + "MASK.txt"));
-		// A box is not a stroke: the overlay stays empty.
+		// The box is not drawn on the overlay, but its inside is the saved area.
 		Assert.Equal(0, DPB.BMPOver.GetPixel(10, 5).A);
+		using (Bitmap mask = Load(dir + "MASK.bmp"))
+		{
+			Assert.Equal(Color.White.ToArgb(), mask.GetPixel(2, 3).ToArgb());
+			Assert.Equal(Color.White.ToArgb(), mask.GetPixel(20, 12).ToArgb());
+			Assert.Equal(Color.Black.ToArgb(), mask.GetPixel(21, 12).ToArgb());
+			Assert.Equal(Color.Black.ToArgb(), mask.GetPixel(2, 2).ToArgb());
+		}
 	}
 
 	[Fact]
