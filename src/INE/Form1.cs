@@ -2321,7 +2321,7 @@ namespace INE {
 									flag = true;
 								}
 							}
-							string text7 = text.Substring(text.LastIndexOf("\\") + 1);
+							string text7 = Path.GetFileName(text);
 							string text8 = Parameters.GetPlugInsDir() + text7 + "\\";
 							// The trailing backslash is trimmed before the closing quote, because
 							// a backslash just before a quote would escape it on the command line.
@@ -4746,7 +4746,7 @@ namespace INE {
 					// The help image is registered with ImageAnimator. Its frames are advanced by
 					// AnimateHelpImage and drawn by the next paint, and a failed load returns
 					// false.
-					this.HelpImage = new Bitmap(text2);
+					this.HelpImage = new Bitmap(new FileStream(text2, FileMode.Open, FileAccess.Read));
 					ImageAnimator.Animate(this.HelpImage, this.OnFrameChanged);
 				}
 				catch (Exception)
