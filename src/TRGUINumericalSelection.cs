@@ -205,7 +205,6 @@ class TRGUINumericalSelection : TRGUI
         Txt.SetStr("");
         Lab = new TRGUIText();
         Lab.SetEditNum(true);
-        SetVisible(true);
         BtP = new TRGUIRoundButton();
         BtP.SetStr(" ", 30);
         BtP.SetSpecialDraw("Plus");
@@ -214,6 +213,7 @@ class TRGUINumericalSelection : TRGUI
         BtM.SetStr(" ", 30);
         BtM.SetSpecialDraw("Moins");
         BtM.DoACTIONROUNDBUTTONCLICK = false;
+        SetVisible(true);
         lengthmax = 100;
         Lab.Setlengthmax(100);
         Txt.Setlengthmax(100);

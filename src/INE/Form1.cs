@@ -2209,6 +2209,9 @@ namespace INE {
 		/// </summary>
 		private void PBshow_SizeChanged(object sender, EventArgs e)
 		{
+			// Mono's auto-scaling resizes PBshow inside InitializeComponent, before the constructor
+			// has made the widgets; the constructor lays them out itself.
+			if (this.tabTRGUI == null) return;
 			Module1.WPB = this.GetW();
 			Module1.HPB = this.GetH();
 			this.GUITextCursorInfo.SetVisible(false);
