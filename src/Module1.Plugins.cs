@@ -366,12 +366,12 @@ internal unsafe partial class Module1
 
 	internal static int UpdateVisiblePosModuleTRGUI(List<TRGUI> tabTRGUIModule)
 	{
-		return UpdateVisiblePosTRGUI(tabTRGUIModule, GUIModulePosY0, HPB - 150, 38);
+		return UpdateVisiblePosTRGUI(tabTRGUIModule, GUIModulePosY0, HPB - 180, 38);
 	}
 
 	internal static int UpdateVisiblePosHeaderModulesTRGUI(List<TRGUI> tabTRGUIHeaderModules, List<HEADERMODULEOBJ> tabHeaderModules)
 	{
-		return UpdateVisiblePosTRGUI(tabTRGUIHeaderModules, GUIHeaderModulesPosY0, HPB - 100, 48);
+		return UpdateVisiblePosTRGUI(tabTRGUIHeaderModules, GUIHeaderModulesPosY0, HPB - 180, 48);
 	}
 
 	internal static void MaJPosGUIModule(ref List<TRGUI> tabTRGUIModule)

@@ -31,6 +31,8 @@ class TRGUI
 	string Id = "";
 	string Name = "";
 	string Desc = "";
+	// The value of a hidden plugin parameter (InitModuleHide), read back by UpdateFromGUI.
+	string StringValue = "";
 
 	public virtual void SetX(int _X) { X = _X; }
 	public virtual void SetY(int _Y) { Y = _Y; }
@@ -44,8 +46,8 @@ class TRGUI
 	public virtual bool GetIsMouseOn() { return false; }
 	public virtual bool SetVisible(bool val) { visible = val; return visible; }
 	public bool GetVisible() { return visible; }
-	public virtual void SetStringValue(string _StringValue) { }
-	public virtual string GetStringValue() { return ""; }
+	public virtual void SetStringValue(string _StringValue) { StringValue = _StringValue; }
+	public virtual string GetStringValue() { return StringValue; }
 	public virtual void SetAlpha(int _alpha) { }
 	public virtual int GetAlpha() { return 255; }
 	public virtual bool SetDoACTIONVALCHANGED(bool val) { DoACTIONVALCHANGED = val; return val; }

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Windows.Forms;
 using System.IO;
 using System.Xml;
 using Xunit;
@@ -89,12 +90,69 @@ public class PluginsTests
 		XmlDocument par = new XmlDocument();
 		par.Load(fn);
 		Assert.Equal("7.5", Module1.GetStrFromTagAttribute(par, "seuil", "Value"));
+	}
 
-		// Reading back: the PAR values replace the INI ones, a Hide parameter keeps its own.
-		File.WriteAllText(fn, File.ReadAllText(fn).Replace("\"abc\"", "\"xyz\"").Replace("\";\"", "\",\""));
+	[Fact]
+	public void WidgetsShowTheINIValuesAndTheirChangesComeBackFromPAR()
+	{
+		XmlDocument ini = new XmlDocument();
+		ini.LoadXml("<Root>" + ParamsINI + "</Root>");
+		List<PARAMMODULEOBJ> tab = new List<PARAMMODULEOBJ>();
+		Module1.InitFromINIXML(ini, ref tab);
+		List<TRGUI> tgui = new List<TRGUI>();
+		PictureBox PB = new PictureBox();
+		Module1.InitModuleTRGUI(ref tgui, tab, PB, v => { }, 0, 0, false, false);
+		Assert.Equal(new[] { "12.5", "abc", "true", "b", "/tmp/x.bmp", ";" }, tgui.ConvertAll(g => g.GetStringValue()).ToArray());
+
+		((TRGUINumericalSelection)tgui[0]).SetValue(20);
+		tgui[1].SetStringValue("def");
+		((TRGUIBool)tgui[2]).SetValue(false);
+		((TRGUIMultiStr)tgui[3]).SetPos(0);
+		tgui[4].SetStringValue("/tmp/y.bmp");
+		Assert.True(Module1.UpdateFromGUI(tab, tgui));
+		string fn = Path.Combine(NewDir("parwidgets"), "PAR.xml");
+		Module1.SaveToPARXML(tab, new HEADERMODULEOBJ(), fn);
+		XmlDocument par = new XmlDocument();
+		par.Load(fn);
+		Assert.Equal(";", Module1.GetStrFromTagAttribute(par, "sep", "Value"));
+
+		// Reopened: INI defaults, then the PAR values, the Hide one kept from the INI.
+		File.WriteAllText(fn, File.ReadAllText(fn).Replace("\";\"", "\",\""));
 		List<PARAMMODULEOBJ> tab2 = new List<PARAMMODULEOBJ>();
 		Module1.InitFromINIXML(ini, ref tab2);
 		Assert.True(Module1.UpdateFromPARXML(ref tab2, fn));
-		Assert.Equal(new[] { "7.5", "xyz", "true", "b", "/tmp/x.bmp", ";" }, tab2.ConvertAll(p => p.Value).ToArray());
+		Module1.InitModuleTRGUI(ref tgui, tab2, PB, v => { }, 0, 0, false, false);
+		Assert.Equal(new[] { "20", "def", "false", "c", "/tmp/y.bmp", ";" }, tgui.ConvertAll(g => g.GetStringValue()).ToArray());
+	}
+
+	[Fact]
+	public void ExpertAndHideParametersAndTheScrollLimitsDecideWhatShows()
+	{
+		XmlDocument ini = new XmlDocument();
+		ini.LoadXml("<Root>" + ParamsINI.Replace("Type=\"Hide\"", "Type=\"Str\"") + "<Param Type=\"Hide\" Id=\"h\" /></Root>");
+		List<PARAMMODULEOBJ> tab = new List<PARAMMODULEOBJ>();
+		Module1.InitFromINIXML(ini, ref tab);
+		List<TRGUI> tgui = new List<TRGUI>();
+		Module1.InitModuleTRGUI(ref tgui, tab, new PictureBox(), v => { }, 0, 0, false, false);
+
+		Module1.ModeExpert = false;
+		Module1.UpdateVisibleModuleTRGUI(tgui, tab);
+		Assert.Equal(new[] { true, true, true, true, true, false, false }, tgui.ConvertAll(g => g.visible).ToArray());
+		Module1.ModeExpert = true;
+		Module1.UpdateVisibleModuleTRGUI(tgui, tab);
+		Assert.True(tgui[5].visible);
+
+		// 6 shown widgets 38 apart from the top: room for 4, the rest below.
+		Module1.GUIModulePosY0 = 100;
+		Module1.GUIModulePosY = 100;
+		Module1.HPB = 100 + 180 + 4 * 38;
+		Module1.MaJPosGUIModule(ref tgui);
+		Assert.Equal(2, Module1.UpdateVisiblePosModuleTRGUI(tgui));
+		Assert.Equal(new[] { true, true, true, true, false, false, false }, tgui.ConvertAll(g => g.visible).ToArray());
+		Module1.GUIModulePosY = 100 - 2 * 38;
+		Module1.UpdateVisibleModuleTRGUI(tgui, tab);
+		Module1.MaJPosGUIModule(ref tgui);
+		Assert.Equal(1, Module1.UpdateVisiblePosModuleTRGUI(tgui));
+		Assert.Equal(new[] { false, false, true, true, true, true, false }, tgui.ConvertAll(g => g.visible).ToArray());
 	}
 }
