@@ -1,8 +1,8 @@
 // Stand-in plugin for the program's plugin mechanism (its own plugins are not available here): a
 // threshold on the image IN. It reads its parameters and the program's header in "namePAR.xml"
 // beside itself (name = its own file name, so a copy under another name reads its own PAR),
-// reads IN (a BMP), writes the result to PREV when procExecute is false and to OUT when true,
-// with an export .csv, and prints its progress on stdout.
+// reads IN (a BMP), writes the result to PREV when procExecute is false and to OUT when true
+// (or in a batch run), with an export .csv, and prints its progress on stdout.
 using System;
 using System.Drawing;
 using System.Drawing.Imaging;
@@ -22,7 +22,8 @@ static class Program
 			XmlDocument doc = new XmlDocument();
 			doc.Load(Path.Combine(Path.GetDirectoryName(exe), name + "PAR.xml"));
 
-			bool execute = Get(doc, "procExecute") == "true";
+			// A batch run (BatchMode) wants the final result too.
+			bool execute = Get(doc, "procExecute") == "true" || Get(doc, "BatchMode") == "true";
 			string fnOUT = execute ? Get(doc, "OUT") : Get(doc, "OUTPREV");
 			double seuil = ToDouble(Get(doc, "seuil"), 128);
 			int niveau = (int)ToDouble(Get(doc, "niveau"), 255);
