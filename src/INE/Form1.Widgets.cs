@@ -100,6 +100,7 @@ namespace INE
 			this.GUINudvalAutoDyn.ACTIONVALCHANGED = this.TRGUINudvalAutoDynAction;
 			this.GUIMstrLUT = new TRGUIMultiStr();
 			this.GUIMstrLUT.Setlengthmax(180);
+			this.GUIMstrLUT.Init(new string[] { "" });
 			this.PlaceGUI(this.GUIMstrLUT, "GUIMstrLUT", Module1.GetGUIMstrLUTDesc(), -140, 125);
 			this.GUIMstrLUT.SetSpecialDraw("LUT");
 			this.GUIMstrLUT.SetMouseRightButton(true);
@@ -199,7 +200,7 @@ namespace INE
 
 			// Start button, messages, busy text, plugin output, batch texts, cursor info and the
 			// description line at the bottom.
-			this.GUIButStart = this.NewRoundButton("GUIButStart", Module1.GetGUIButStartText(), 100, Module1.GetGUIButStartDesc(), -50, 130, ft16, this.TRGUIButStartAction);
+			this.GUIButStart = this.NewRoundButton("GUIButStart", Module1.GetGUIButStartText(), 100, Module1.GetGUIButStartDesc(), -50, 80, ft16, this.TRGUIButStartAction);
 			this.GUIButStart.centerscreenX = true;
 			this.GUIButStart.centerscreenY = true;
 			this.GUITextBatchModeFileNumber = this.NewCentredText("GUITextBatchModeFileNumber", -60, ft16);
