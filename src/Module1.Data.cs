@@ -263,10 +263,13 @@ internal unsafe partial class Module1
 		return ok;
 	}
 
-	// capture de la vue
+	// capture de la vue : l'image affichée par la fenêtre (Form1.BMPshow)
 	static bool CaptureVue(string fn)
 	{
-		throw new NotImplementedException();
+		foreach (System.Windows.Forms.Form f in System.Windows.Forms.Application.OpenForms)
+			if (f is INE.Form1)
+				return ((INE.Form1)f).CaptureVue(fn);
+		return false;
 	}
 
 	// mode 6 : mélange des deux données en pleine résolution (images 2D de même taille)

@@ -146,6 +146,17 @@ public unsafe class DataTests
 	}
 
 	[Fact]
+	public void ClipboardImageLoadsIntoSlot1OnlyWhenNew()
+	{
+		Bitmap bmp = new Bitmap(2, 2);
+		bmp.SetPixel(1, 1, Color.White);
+		Assert.True(Module1.ChargerData1IfNew(new System.Windows.Media.Imaging.BitmapFrame(bmp, System.Windows.Media.PixelFormats.Default)));
+		Assert.Equal(200, Module1.TypeData1);
+		Assert.Equal(255, Module1.IM1->V[3]);
+		Assert.False(Module1.ChargerData1IfNew(new System.Windows.Media.Imaging.BitmapFrame(new Bitmap(bmp), System.Windows.Media.PixelFormats.Default)));
+	}
+
+	[Fact]
 	public void UnreadableFileReturnsFalseAndKeepsTheSlot()
 	{
 		Assert.True(Module1.ChargerData0(Image("k.png", ImageFormat.Png, false)));

@@ -1,7 +1,7 @@
 // Stand-in for the parts of WPF's PresentationCore that the program calls; Mono has no
-// PresentationCore. TIFF pages are listed from the file's own IFDs and decoded through
-// System.Drawing's multi-page support (libgdiplus reads 8-bit, 16-bit grey and RGB pages); the
-// clipboard goes through the Windows Forms clipboard.
+// PresentationCore. TIFF pages are listed from the file's own IFDs and decoded one at a time
+// through System.Drawing (libgdiplus reads 8-bit, 16-bit grey and RGB pages); the clipboard goes
+// through the Windows Forms clipboard.
 using System;
 using System.Collections.Generic;
 using System.Drawing.Imaging;
@@ -63,13 +63,15 @@ namespace System.Windows.Media.Imaging
 	}
 
 	/// <summary>Reads every page of a TIFF: sizes and pixel format from the file's own IFDs (one
-	/// 16-bit grey sample gives PixelFormats.Gray16), pixels through System.Drawing's multi-page
-	/// support when a page is used. Any other file gives FileFormatException with the stream left
-	/// where it was, so the caller can hand it to System.Drawing.</summary>
+	/// 16-bit grey sample gives PixelFormats.Gray16), pixels through System.Drawing when a page is
+	/// used. Any other file gives FileFormatException with the stream left where it was, so the
+	/// caller can hand it to System.Drawing.</summary>
 	public class TiffBitmapDecoder
 	{
 		readonly List<BitmapFrame> frames = new List<BitmapFrame>();
-		System.Drawing.Image img;
+		readonly List<long> ifds = new List<long>();
+		byte[] f;
+		bool mm;
 
 		public TiffBitmapDecoder(Stream stream, BitmapCreateOptions createOptions, BitmapCacheOption cacheOption)
 		{
@@ -78,27 +80,27 @@ namespace System.Windows.Media.Imaging
 			int n = stream.Read(head, 0, 4);
 			stream.Position = start;
 			bool ii = n == 4 && head[0] == 0x49 && head[1] == 0x49 && head[2] == 42 && head[3] == 0;
-			bool mm = n == 4 && head[0] == 0x4D && head[1] == 0x4D && head[2] == 0 && head[3] == 42;
+			mm = n == 4 && head[0] == 0x4D && head[1] == 0x4D && head[2] == 0 && head[3] == 42;
 			if (!ii && !mm)
 				throw new FileFormatException("not a TIFF file");
 			MemoryStream ms = new MemoryStream();
 			stream.CopyTo(ms);
 			stream.Position = start;
-			byte[] f = ms.ToArray();
+			f = ms.ToArray();
 			// the chain of IFDs: one per page
-			long ifd = Entier(f, 4, 4, mm);
-			while (ifd != 0 && ifd + 2 <= f.Length && frames.Count < 65536)
+			long ifd = Entier(4, 4);
+			while (ifd != 0 && ifd + 2 <= f.Length && !ifds.Contains(ifd))
 			{
-				int count = (int)Entier(f, ifd, 2, mm);
+				int count = (int)Entier(ifd, 2);
 				int w = 0, h = 0, bits = 1, samples = 1, photometric = 0;
 				for (int i = 0; i < count; i++)
 				{
 					long e = ifd + 2 + 12 * i;
-					int tag = (int)Entier(f, e, 2, mm);
-					int type = (int)Entier(f, e + 2, 2, mm);
-					long nval = Entier(f, e + 4, 4, mm);
+					int tag = (int)Entier(e, 2);
+					int type = (int)Entier(e + 2, 2);
+					long nval = Entier(e + 4, 4);
 					// a SHORT value sits in the entry itself; several SHORTs (BitsPerSample of RGB) elsewhere
-					long val = type == 3 ? Entier(f, nval > 2 ? Entier(f, e + 8, 4, mm) : e + 8, 2, mm) : Entier(f, e + 8, 4, mm);
+					long val = type == 3 ? Entier(nval > 2 ? Entier(e + 8, 4) : e + 8, 2) : Entier(e + 8, 4);
 					if (tag == 256) w = (int)val;
 					if (tag == 257) h = (int)val;
 					if (tag == 258) bits = (int)val;
@@ -107,12 +109,13 @@ namespace System.Windows.Media.Imaging
 				}
 				bool gray16 = bits == 16 && samples == 1 && photometric <= 1;
 				int page = frames.Count;
-				frames.Add(new BitmapFrame(() => Page(ms, page), w, h, gray16 ? System.Windows.Media.PixelFormats.Gray16 : System.Windows.Media.PixelFormats.Default));
-				ifd = Entier(f, ifd + 2 + 12 * count, 4, mm);
+				ifds.Add(ifd);
+				frames.Add(new BitmapFrame(() => Page(page), w, h, gray16 ? System.Windows.Media.PixelFormats.Gray16 : System.Windows.Media.PixelFormats.Default));
+				ifd = Entier(ifd + 2 + 12 * count, 4);
 			}
 		}
 
-		static long Entier(byte[] f, long pos, int size, bool mm)
+		long Entier(long pos, int size)
 		{
 			long v = 0;
 			for (int i = 0; i < size; i++)
@@ -120,15 +123,25 @@ namespace System.Windows.Media.Imaging
 			return v;
 		}
 
-		System.Drawing.Bitmap Page(MemoryStream ms, int page)
+		void Poser(long pos, long v)
 		{
-			if (img == null)
-			{
-				ms.Position = 0;
-				img = System.Drawing.Image.FromStream(ms);
-			}
-			img.SelectActiveFrame(FrameDimension.Page, page);
-			return new System.Drawing.Bitmap(img);
+			for (int i = 0; i < 4; i++)
+				f[pos + (mm ? 3 - i : i)] = (byte)(v >> (8 * i));
+		}
+
+		// System.Drawing decodes every page of a file it opens: the file is shown to it as a
+		// one-page TIFF (first IFD pointer on this page, its next pointer 0), then restored.
+		System.Drawing.Bitmap Page(int page)
+		{
+			long ifd = ifds[page];
+			long next = ifd + 2 + 12 * Entier(ifd, 2);
+			long first = Entier(4, 4), after = Entier(next, 4);
+			Poser(4, ifd);
+			Poser(next, 0);
+			System.Drawing.Bitmap bmp = new System.Drawing.Bitmap(System.Drawing.Image.FromStream(new MemoryStream(f)));
+			Poser(4, first);
+			Poser(next, after);
+			return bmp;
 		}
 
 		public IList<BitmapFrame> Frames { get { return frames; } }
