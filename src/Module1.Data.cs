@@ -148,8 +148,7 @@ internal unsafe partial class Module1
 			ci* I = NouveauF2(0, 0, 0);
 			d[0] = NouveauF2(0, 0, 0); d[1] = NouveauF2(0, 0, 0); d[2] = NouveauF2(0, 0, 0);
 			ok = LoadRGBF2UC(fn, (ci*)d[0], (ci*)d[1], (ci*)d[2], I);
-			if (ok)
-				LibererF2(I);
+			LibererF2(I);
 		}
 		else
 		{
