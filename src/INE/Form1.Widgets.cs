@@ -517,8 +517,8 @@ namespace INE
 		/// <summary>
 		/// Every 20 ms: the message fades and pulses, the polls of the plugin runs and batch, the
 		/// help flash and image, then pan, zoom and slide. A moved or zoomed picture is drawn coarse
-		/// (fAcc FACCMOVE) and refined one step per tick; Show(2) draws at the current fAcc. The
-		/// window is repainted only when something changed.
+		/// (fAcc FACCMOVE) and refined one step per tick; Show(2) draws at the current fAcc, and 0
+		/// means done. The window is repainted only when something changed.
 		/// </summary>
 		private void timShow_Tick(object sender, EventArgs e)
 		{
@@ -564,6 +564,11 @@ namespace INE
 				Module1.fAcc = FACCMOVE;
 				this.Show(2);
 				return;
+			}
+			// A message fades in and out over a refinement from 15 down to 1 (AnimationMessage).
+			if (this.ShowMessage && Module1.fAcc < 1)
+			{
+				Module1.fAcc = 16;
 			}
 			if (Module1.fAcc > 1)
 			{
