@@ -1,6 +1,9 @@
+using System;
+using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
 using System.Reflection;
+using System.Runtime.Serialization;
 using System.Windows.Forms;
 using INE;
 using Xunit;
@@ -9,28 +12,132 @@ using Xunit;
 [Collection("Form1")]
 public class WidgetsTests
 {
+	// A window without its constructor (which shows the splash through the display part): only
+	// the fields a test sets exist.
+	static Form1 Fenetre()
+	{
+		Form1 f = (Form1)FormatterServices.GetUninitializedObject(typeof(Form1));
+		GC.SuppressFinalize(f);
+		return f;
+	}
+
+	static void Set(Form1 f, string name, object value)
+	{
+		typeof(Form1).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).SetValue(f, value);
+	}
+
 	static object Call(Form1 f, string name, params object[] args)
 	{
 		return typeof(Form1).GetMethod(name, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance).Invoke(f, args);
 	}
 
+	[Fact]
+	public void BroadcastFindsTheHoveredWidgetAndClicksIt()
+	{
+		Form1 f = Fenetre();
+		int clicks = 0;
+		TRGUIRoundButton but = new TRGUIRoundButton();
+		but.SetStr("Ok", 40);
+		but.SetDesc("le bouton");
+		but.ACTIONROUNDBUTTONCLICK = delegate (int o) { clicks++; };
+		but.SetX(-60);
+		but.SetY(10);
+		TRGUIText desc = new TRGUIText();
+		Set(f, "tabTRGUI", new List<TRGUI> { but, desc });
+		Set(f, "tabTRGUIModule", new List<TRGUI>());
+		Set(f, "tabTRGUIHeaderModules", new List<TRGUI>());
+		Set(f, "GUITextDesc", desc);
+		// A negative X counts from the right edge: the 40 px button spans 240 to 280 on a 300 px view.
+		but.Draw(Graphics.FromImage(new Bitmap(300, 100)));
+		Module1.MouseX = 260;
+		Module1.MouseY = 30;
+		Call(f, "TRGUI_MouseMove");
+		Assert.True((bool)Call(f, "TRGUI_IsMouseIsOn"));
+		Call(f, "GUI_Desc");
+		Assert.Equal("le bouton", desc.GetStr());
+		Call(f, "TRGUI_MouseDown", false);
+		Call(f, "TRGUI_MouseUp");
+		Assert.Equal(1, clicks);
+
+		// Pressed beside it and released on it: no click; hidden: not hovered.
+		Module1.MouseX = 200;
+		Call(f, "TRGUI_MouseMove");
+		Assert.False((bool)Call(f, "TRGUI_IsMouseIsOn"));
+		Call(f, "TRGUI_MouseDown", false);
+		Module1.MouseX = 260;
+		Call(f, "TRGUI_MouseMove");
+		Call(f, "TRGUI_MouseUp");
+		but.SetVisible(false);
+		Assert.False((bool)Call(f, "TRGUI_IsMouseIsOn"));
+		Call(f, "TRGUI_MouseDown", false);
+		Call(f, "TRGUI_MouseUp");
+		Assert.Equal(1, clicks);
+	}
+
+	[Fact]
+	public void HideAllThenShowAllRestoresEachVisibility()
+	{
+		TRGUIText a = new TRGUIText();
+		TRGUIText b = new TRGUIText();
+		b.SetVisible(false);
+		List<TRGUI> tab = new List<TRGUI> { a, b };
+		unsafe
+		{
+			cb mem = new cb();
+			bool visible = true;
+			Module1.HideShowAllTRGUI(tab, &mem, &visible);
+			Assert.False(visible);
+			Assert.False(a.GetVisible());
+			Module1.HideShowAllTRGUI(tab, &mem, &visible);
+			Assert.True(visible);
+			Assert.True(a.GetVisible());
+			Assert.False(b.GetVisible());
+		}
+	}
+
+	[Fact]
+	public void SettingsWrittenAreReadBack()
+	{
+		string fn = Path.Combine(Parameters.GetDir(), "plugim.ini");
+		Form1 f = Fenetre();
+		OpenFileDialog ofd = new OpenFileDialog();
+		ofd.InitialDirectory = "/tmp/donnees";
+		Set(f, "ofd", ofd);
+		TRGUIBool axes = new TRGUIBool();
+		axes.SetValue(true);
+		Set(f, "GUIBool2D3DAxis", axes);
+		Set(f, "GUIBoolUnitinPixel", new TRGUIBool());
+		Module1.Langue = 2;
+		Parameters.PlugInsDir = "/tmp/autres";
+		Module1.PourcAdaptLocal = 0.25;
+		try
+		{
+			Call(f, "SaveINIPlugIm");
+			Module1.Langue = 0;
+			Parameters.PlugInsDir = "";
+			Module1.PourcAdaptLocal = 0.0;
+			Form1 f2 = Fenetre();
+			Set(f2, "ofd", new OpenFileDialog());
+			Call(f2, "LireINIPlugIm");
+			Assert.Equal(2, Module1.Langue);
+			Assert.Equal("/tmp/autres", Parameters.PlugInsDir);
+			Assert.Equal(0.25, Module1.PourcAdaptLocal);
+			Assert.Equal("/tmp/donnees", Get<OpenFileDialog>(f2, "ofd").InitialDirectory);
+			Assert.True(Get<bool>(f2, "INIAxes"));
+			Assert.False(Get<bool>(f2, "INIUnitPixel"));
+		}
+		finally
+		{
+			File.Delete(fn);
+			Module1.Langue = 0;
+			Parameters.PlugInsDir = "";
+			Module1.PourcAdaptLocal = 0.0;
+		}
+	}
+
 	static T Get<T>(Form1 f, string name)
 	{
 		return (T)typeof(Form1).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(f);
-	}
-
-	// Paints the widgets as PBshow_Paint does, so their places on screen are known.
-	static Size Paint(Form1 f)
-	{
-		PictureBox pb = Get<PictureBox>(f, "PBshow");
-		Bitmap bmp = new Bitmap(pb.Width, pb.Height);
-		Call(f, "TRGUI_Paint", Graphics.FromImage(bmp), pb.Width, pb.Height);
-		return pb.Size;
-	}
-
-	static void Mouse(Form1 f, string handler, MouseButtons b, int x, int y)
-	{
-		Call(f, handler, null, new MouseEventArgs(b, 1, x, y, 0));
 	}
 
 	[Fact]
