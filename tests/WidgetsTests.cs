@@ -98,7 +98,7 @@ public class WidgetsTests
 	[Fact]
 	public void SettingsWrittenAreReadBack()
 	{
-		string fn = Path.Combine(Parameters.GetDir(), "plugim.ini");
+		string fn = Path.Combine(Parameters.GetDir(), "INE.ini");
 		Form1 f = Fenetre();
 		OpenFileDialog ofd = new OpenFileDialog();
 		ofd.InitialDirectory = "/tmp/donnees";

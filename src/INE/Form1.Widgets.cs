@@ -589,11 +589,11 @@ namespace INE
 
 		private string FileINIPlugIm()
 		{
-			return Path.Combine(Parameters.GetDir(), "plugim.ini");
+			return Path.Combine(Parameters.GetDir(), "INE.ini");
 		}
 
 		/// <summary>
-		/// Writes the user's settings, one "name=value" line each, to plugim.ini in the program's
+		/// Writes the user's settings, one "name=value" line each, to INE.ini in the program's
 		/// folder: language, plugins folder, last data folder and the display toggles.
 		/// </summary>
 		private void SaveINIPlugIm()
