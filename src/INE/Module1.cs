@@ -21,7 +21,7 @@ using System.Windows.Threading;
 		{
 			bool isCorrect;
 			double aDouble = 0.0;
-			isCorrect = double.TryParse(str, out aDouble);
+			isCorrect = double.TryParse(str, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.CurrentCulture, out aDouble);
 
 			if (isCorrect == false)
 			{
