@@ -34,21 +34,19 @@ internal unsafe partial class Module1
 			PtS.Liberer(a);
 			return false;
 		}
-		// The plot's size as an image is the view's, so that a zoom of one shows it over the whole
-		// view and a fit shows it as an image would be.
+		// The slot's previous data is freed; the plot's size as an image is the view's, so that a
+		// zoom of one shows it over the whole view and a fit shows it as an image would be.
 		if (slot == 0)
 		{
 			if (GBP0 != null) PtS.Liberer(GBP0);
+			PoserData(0, 103, WPB, HPB, 1, false, null, null, null, null);
 			GBP0 = a;
-			TypeData0 = 103;
-			WIM0 = WPB; HIM0 = HPB;
 		}
 		else
 		{
 			if (GBP1 != null) PtS.Liberer(GBP1);
+			PoserData(1, 103, WPB, HPB, 1, false, null, null, null, null);
 			GBP1 = a;
-			TypeData1 = 103;
-			WIM1 = WPB; HIM1 = HPB;
 		}
 		return true;
 	}

@@ -7,7 +7,9 @@ using System.Runtime.InteropServices;
 using System.Threading;
 using Xunit;
 
-[Collection("Module1")]
+// Every part keeps its state in Module1's statics, so test classes must not run at the same time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 public unsafe class CurvesTests
 {
 	static string Fichier(string nom, string contenu)
