@@ -36,6 +36,7 @@ internal unsafe partial class Module1
 		}
 		// The slot's previous data is freed; the plot's size as an image is the view's, so that a
 		// zoom of one shows it over the whole view and a fit shows it as an image would be.
+		a->G.W = WPB; a->G.H = HPB;
 		if (slot == 0)
 		{
 			if (GBP0 != null) PtS.Liberer(GBP0);
@@ -244,8 +245,8 @@ internal unsafe partial class Module1
 	}
 
 	/// <summary>
-	/// Draws the plot into the bitmap: the data fill the frame (the bitmap less its margins) at
-	/// scale 1, and the frame is placed by scale, scaleh, decalX and decalY as an image is, so zoom
+	/// Draws the plot into the bitmap: the data fill the frame (the plot's size as an image, less
+	/// its margins) at scale 1, and the frame is placed by scale, scaleh, decalX and decalY as an image is, so zoom
 	/// and pan act on it. The axes, graduated for the part in view, stay at the edges of the
 	/// visible frame, with the title above and the legends beside them.
 	/// </summary>
@@ -268,7 +269,8 @@ internal unsafe partial class Module1
 		if (ymax == ymin) { ymin -= 1; ymax += 1; }
 		double dy = (ymax - ymin) * 0.05;
 		ymin -= dy; ymax += dy;
-		double fw = W - MargeG - MargeD, fh = H - MargeH - MargeB;
+		// The plot as an image has its slot's size (the bitmap's when none).
+		double fw = (G.W > 0 ? G.W : W) - MargeG - MargeD, fh = (G.H > 0 ? G.H : H) - MargeH - MargeB;
 		if (fw < 10 || fh < 10) return true;
 		G.ax = fw / (xmax - xmin) * scale;
 		G.bx = (MargeG - xmin * fw / (xmax - xmin)) * scale + decalX;

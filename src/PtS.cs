@@ -79,6 +79,8 @@ internal class Graphe
 	public List<Xline> Xlines = new List<Xline>();
 	public string Titre = "", XLegend = "", YLegend = "";
 	public bool xcenter, ycenter;
+	// Size of the plot as an image (its slot's WIM, HIM), 0 for the bitmap's size.
+	public int W, H;
 	// Mapping of the last dej (pixel = a * value + b) and its frame in the bitmap.
 	public double ax = 1, bx, ay = 1, by;
 	public RectangleF cadre;

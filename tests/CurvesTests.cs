@@ -22,6 +22,7 @@ public unsafe class CurvesTests
 	// A plot of one red curve from (0,0) to (10,10) in slot 0, drawn into 300x200 at scale 1.
 	static Bitmap Trace()
 	{
+		Module1.WPB = 300; Module1.HPB = 200;
 		Assert.True(Module1.ChargerDataCurve(0, Fichier("inecurve.csv", "0;0\n10;10\n")));
 		Module1.GBP0->G.Courbes[0].col = Color.Red;
 		Module1.GBP0->G.Courbes[0].type = 3;
