@@ -157,13 +157,13 @@ internal unsafe partial class Module1
 	}
 
 	/// <summary>
-	/// The round button shows the first two characters of Id + Name and the rest beside it, the
-	/// description in small below.
+	/// The round button shows the first two characters of Name and the rest beside it; Desc is
+	/// the text shown when the mouse is over it.
 	/// </summary>
-	static TRGUIRoundButtonFonction InitButtonModule(string Id, string Name, string Plus, string Desc, Color C, ActionRoundButtonClick Action)
+	static TRGUIRoundButtonFonction InitButtonModule(string Id, string Name, string Desc, Color C, ActionRoundButtonClick Action)
 	{
 		TRGUIRoundButtonFonction gui = new TRGUIRoundButtonFonction();
-		gui.Init(Name, Plus, Desc, C);
+		gui.Init(Name, "", Desc, C);
 		gui.SetId(Id);
 		gui.SetACTIONROUNDBUTTONCLICK(Action);
 		return gui;
@@ -186,12 +186,12 @@ internal unsafe partial class Module1
 
 			if (head.Folder == "")
 			{
-				tabTRGUIHeaderModules.Add(InitButtonModule(head.Id, head.Id + head.Name, head.Desc, head.Desc, Color.FromArgb(150, 100, 100, 100), ActionModule));
+				tabTRGUIHeaderModules.Add(InitButtonModule(head.Id, head.Id + head.Name, head.Desc, Color.FromArgb(150, 100, 100, 100), ActionModule));
 			}
 			else if (!tFolder.Contains(head.Folder))
 			{
 				tFolder.Add(head.Folder);
-				TRGUI gui = InitButtonModule(head.Id, "\\\\" + head.Folder, "", (Langue == 2) ? "Open this folder of plugins." : "Ouvrir ce dossier de modules.", Color.FromArgb(150, 60, 90, 140), ActionFolder);
+				TRGUI gui = InitButtonModule(head.Id, "\\\\" + head.Folder, (Langue == 2) ? "Open this folder of plugins." : "Ouvrir ce dossier de modules.", Color.FromArgb(150, 60, 90, 140), ActionFolder);
 				gui.SetName(head.Folder);
 				gui.GUIType = "Folder";
 				tabTRGUIHeaderModules.Add(gui);
@@ -207,14 +207,14 @@ internal unsafe partial class Module1
 	{
 		tabTRGUIHeaderModules.Clear();
 
-		tabTRGUIHeaderModules.Add(InitButtonModule("", (Langue == 2) ? "..Back" : "..Retour", "", (Langue == 2) ? "Back to the plugins list." : "Retour a la liste des modules.", Color.FromArgb(150, 100, 100, 100), ActionBack));
+		tabTRGUIHeaderModules.Add(InitButtonModule("", (Langue == 2) ? "..Back" : "..Retour", (Langue == 2) ? "Back to the plugins list." : "Retour a la liste des modules.", Color.FromArgb(150, 100, 100, 100), ActionBack));
 
 		for (int i = 0; i < tabHeaderModules.Count; i++)
 		{
 			HEADERMODULEOBJ head = tabHeaderModules[i];
 			if (head.Folder == FolderName)
 			{
-				tabTRGUIHeaderModules.Add(InitButtonModule(head.Id, head.Id + head.Name, head.Desc, head.Desc, Color.FromArgb(150, 100, 100, 100), ActionModule));
+				tabTRGUIHeaderModules.Add(InitButtonModule(head.Id, head.Id + head.Name, head.Desc, Color.FromArgb(150, 100, 100, 100), ActionModule));
 			}
 		}
 		return true;

@@ -1,6 +1,8 @@
 using System.Collections.Generic;
 using System.Windows.Forms;
 using System.IO;
+using System.IO.Compression;
+using Shell32;
 using System.Xml;
 using Xunit;
 
@@ -154,5 +156,37 @@ public class PluginsTests
 		Module1.MaJPosGUIModule(ref tgui);
 		Assert.Equal(1, Module1.UpdateVisiblePosModuleTRGUI(tgui));
 		Assert.Equal(new[] { false, false, true, true, true, true, false }, tgui.ConvertAll(g => g.visible).ToArray());
+	}
+
+	[Fact]
+	public void AZIPInstalledAsTheProgramDoesShowsInTheListAndItsFolder()
+	{
+		string dir = NewDir("install");
+		string src = NewDir("zipsrc");
+		WritePlugin(Path.Combine(src, "Net"), "Net", "<Name Value=\"Net\" /><Id Value=\"N1\" /><Folder Value=\"Outils\" /><TypeIN Value=\"bmp\" />");
+		string zip = Path.Combine(NewDir("zip"), "Net.zip");
+		ZipFile.CreateFromDirectory(src, zip);
+		// As TRGUIRbtFInstallPluginAction and PBshow_DragDrop install a ZIP.
+		ShellClass shell = new ShellClass();
+		shell.NameSpace(dir).CopyHere(shell.NameSpace(zip).Items(), 16);
+
+		List<HEADERMODULEOBJ> tab = new List<HEADERMODULEOBJ>();
+		Module1.InitHeaderModules(dir, ref tab);
+		List<TRGUI> tgui = new List<TRGUI>();
+		Module1.InitButtonModules(tab, ref tgui, v => { }, v => { });
+		Assert.Single(tgui);
+		Assert.Equal("Folder", tgui[0].GUIType);
+		Assert.Equal("N1", tgui[0].GetId());
+		Module1.InitButtonModulesFolder(tab, ref tgui, "Outils", v => { }, v => { });
+		Assert.Equal(new[] { "", "N1" }, tgui.ConvertAll(g => g.GetId()).ToArray());
+
+		// A plugin of bmp images shows once an image is loaded; the back button always.
+		Module1.TypeData0 = 0;
+		Module1.UpdateVisibleHeaderModulesTRGUI(tgui, tab);
+		Assert.Equal(new[] { true, false }, tgui.ConvertAll(g => g.visible).ToArray());
+		Module1.TypeData0 = 200;
+		Module1.UpdateVisibleHeaderModulesTRGUI(tgui, tab);
+		Assert.True(tgui[1].visible);
+		Module1.TypeData0 = 0;
 	}
 }

@@ -132,6 +132,7 @@ namespace INE {
 			this.PBSplachScreen.TabStop = false;
 			this.PBSplachScreen.Visible = false;
 			this.AllowDrop = true;
+			this.PBshow.AllowDrop = true;
 			SizeF autoScaleDimensions = new SizeF(6F, 13F);
 			this.AutoScaleDimensions = autoScaleDimensions;
 			this.AutoScaleMode = AutoScaleMode.Font;
