@@ -9,12 +9,16 @@ namespace INE
 	{
 		/// <summary>
 		/// Each output line of the plugin comes on the process's reader thread; the label is set on
-		/// the window's thread, behind the "[name output]  " prefix. An empty line (or the end of the
-		/// output) leaves the bare prefix, which UpdateTextOutModule hides.
+		/// the window's thread, behind the "[name output]  " prefix. An empty line leaves the bare
+		/// prefix, which UpdateTextOutModule hides; the end of the output (no line) keeps the last.
 		/// </summary>
 		private void OnOutputDataReceived(object sender, DataReceivedEventArgs e)
 		{
 			string data = e.Data;
+			if (data == null)
+			{
+				return;
+			}
 			this.BeginInvoke((MethodInvoker)delegate
 			{
 				if (Module1.POSHeaderModules >= 0 && Module1.POSHeaderModules < this.tabHeaderModules.Count)

@@ -3379,7 +3379,7 @@ namespace INE {
 				string outFile = this.tabHeaderModules[Module1.POSHeaderModules].OUT;
 				if (File.Exists(outFile))
 				{
-					this.GUIBoolPreview.SetStr((Module1.Langue == 2) ? "Preview" : "Preview");
+					this.GUIButExecute.SetStr((Module1.Langue == 2) ? "Execute" : "Executer");
 				}
 				if (!Module1.procExecute)
 				{
