@@ -148,8 +148,7 @@ internal unsafe partial class Module1
 			ci* I = NouveauF2(0, 0, 0);
 			d[0] = NouveauF2(0, 0, 0); d[1] = NouveauF2(0, 0, 0); d[2] = NouveauF2(0, 0, 0);
 			ok = LoadRGBF2UC(fn, (ci*)d[0], (ci*)d[1], (ci*)d[2], I);
-			if (ok)
-				LibererF2(I);
+			LibererF2(I);
 		}
 		else
 		{
@@ -263,10 +262,13 @@ internal unsafe partial class Module1
 		return ok;
 	}
 
-	// capture de la vue
+	// capture de la vue : l'image affichée par la fenêtre (Form1.BMPshow)
 	static bool CaptureVue(string fn)
 	{
-		throw new NotImplementedException();
+		foreach (System.Windows.Forms.Form f in System.Windows.Forms.Application.OpenForms)
+			if (f is INE.Form1)
+				return ((INE.Form1)f).CaptureVue(fn);
+		return false;
 	}
 
 	// mode 6 : mélange des deux données en pleine résolution (images 2D de même taille)
