@@ -51,7 +51,6 @@ internal unsafe partial class Module1
 		}
 		head.FileName = Path.GetFileNameWithoutExtension(file);
 		head.FileNameFull = Path.GetFileName(file);
-		head.BatchMode = true;
 		return true;
 	}
 }

@@ -3811,6 +3811,7 @@ namespace INE {
 			this.GUITextBatchModeModuleName.SetVisible(true);
 			this.DeleteINOUTPREVFiles();
 			this.UpdateParamInternal();
+			this.UpdateParamSpecialBatch();
 			bool flag = false;
 			// Module1.nd is a shared unsigned counter, reused by every loop of this block.
 			Module1.nd = 0U;
