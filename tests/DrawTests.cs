@@ -29,7 +29,7 @@ public class DrawTests
 
 	static string TempDir()
 	{
-		string dir = Path.Combine(Path.GetTempPath(), "inedraw" + System.Guid.NewGuid().ToString("N")) + Path.DirectorySeparatorChar;
+		string dir = Path.Combine(Path.GetTempPath(), "inedraw") + Path.DirectorySeparatorChar;
 		Directory.CreateDirectory(dir);
 		return dir;
 	}
