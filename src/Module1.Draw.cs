@@ -11,14 +11,21 @@ internal unsafe partial class Module1
 	/// the drawn area as MASK.bmp (white on black: the marks, and the inside of a circle or a box),
 	/// and MASK.txt with the draw mode on the first line, then one "x y" image point per line
 	/// (mode 0: the last stroke; 4, 5, 6: P1; the others: P0 then P1, for a circle its centre and a
-	/// point on it). False when nothing was drawn or the files cannot be written.
+	/// point on it). False when nothing was drawn (the files are then removed) or when they cannot
+	/// be written.
 	/// </summary>
 	internal static bool SaveOnDiskDrawOnPB(ref DrawOnPictureBox DPB, string dir)
 	{
-		if (DPB == null || !DPB.EnableDraw || !DPB.Final)
-			return false;
 		try
 		{
+			// Without a drawing, the plugin finds no mask of an earlier one.
+			if (DPB == null || !DPB.EnableDraw || !DPB.Final)
+			{
+				File.Delete(dir + "MASK.png");
+				File.Delete(dir + "MASK.bmp");
+				File.Delete(dir + "MASK.txt");
+				return false;
+			}
 			if (DPB.BMPOver != null)
 			{
 				using (FileStream fs = new FileStream(dir + "MASK.png", FileMode.Create))

@@ -33,11 +33,13 @@ static class Program
 
 			Console.WriteLine(name + ": reading " + Path.GetFileName(Get(doc, "IN")));
 			byte[] lum = Luminance(Get(doc, "IN"), out int W, out int H);
-			// Dark pixels of the mask (a BMP of the same size, otherwise ignored) stay off.
+			// Dark pixels of the mask (a BMP of the same size, otherwise ignored) stay off. In the
+			// drawing mode (parameter dessin) the mask is what was drawn on the picture (MaskBMP).
+			string fnMasque = Get(doc, "dessin") == "true" ? Get(doc, "MaskBMP") : Get(doc, "masque");
 			byte[] masque = null;
-			if (File.Exists(Get(doc, "masque")))
+			if (File.Exists(fnMasque))
 			{
-				masque = Luminance(Get(doc, "masque"), out int WM, out int HM);
+				masque = Luminance(fnMasque, out int WM, out int HM);
 				if (WM != W || HM != H) masque = null;
 			}
 
