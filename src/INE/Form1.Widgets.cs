@@ -100,6 +100,7 @@ namespace INE
 			this.GUINudvalAutoDyn.ACTIONVALCHANGED = this.TRGUINudvalAutoDynAction;
 			this.GUIMstrLUT = new TRGUIMultiStr();
 			this.GUIMstrLUT.Setlengthmax(180);
+			this.GUIMstrLUT.Init(new string[] { "" });
 			this.PlaceGUI(this.GUIMstrLUT, "GUIMstrLUT", Module1.GetGUIMstrLUTDesc(), -140, 125);
 			this.GUIMstrLUT.SetSpecialDraw("LUT");
 			this.GUIMstrLUT.SetMouseRightButton(true);
@@ -199,7 +200,7 @@ namespace INE
 
 			// Start button, messages, busy text, plugin output, batch texts, cursor info and the
 			// description line at the bottom.
-			this.GUIButStart = this.NewRoundButton("GUIButStart", Module1.GetGUIButStartText(), 100, Module1.GetGUIButStartDesc(), -50, 130, ft16, this.TRGUIButStartAction);
+			this.GUIButStart = this.NewRoundButton("GUIButStart", Module1.GetGUIButStartText(), 100, Module1.GetGUIButStartDesc(), -50, 80, ft16, this.TRGUIButStartAction);
 			this.GUIButStart.centerscreenX = true;
 			this.GUIButStart.centerscreenY = true;
 			this.GUITextBatchModeFileNumber = this.NewCentredText("GUITextBatchModeFileNumber", -60, ft16);
@@ -516,8 +517,8 @@ namespace INE
 		/// <summary>
 		/// Every 20 ms: the message fades and pulses, the polls of the plugin runs and batch, the
 		/// help flash and image, then pan, zoom and slide. A moved or zoomed picture is drawn coarse
-		/// (fAcc FACCMOVE) and refined one step per tick; Show(2) draws at the current fAcc. The
-		/// window is repainted only when something changed.
+		/// (fAcc FACCMOVE) and refined one step per tick; Show(2) draws at the current fAcc, and 0
+		/// means done. The window is repainted only when something changed.
 		/// </summary>
 		private void timShow_Tick(object sender, EventArgs e)
 		{
@@ -564,6 +565,11 @@ namespace INE
 				this.Show(2);
 				return;
 			}
+			// A message fades in and out over a refinement from 15 down to 1 (AnimationMessage).
+			if (this.ShowMessage && Module1.fAcc < 1)
+			{
+				Module1.fAcc = 16;
+			}
 			if (Module1.fAcc > 1)
 			{
 				Module1.fAcc--;
@@ -583,11 +589,11 @@ namespace INE
 
 		private string FileINIPlugIm()
 		{
-			return Path.Combine(Parameters.GetDir(), "plugim.ini");
+			return Path.Combine(Parameters.GetDir(), "INE.ini");
 		}
 
 		/// <summary>
-		/// Writes the user's settings, one "name=value" line each, to plugim.ini in the program's
+		/// Writes the user's settings, one "name=value" line each, to INE.ini in the program's
 		/// folder: language, plugins folder, last data folder and the display toggles.
 		/// </summary>
 		private void SaveINIPlugIm()
