@@ -3380,7 +3380,7 @@ namespace INE {
 				string outFile = this.tabHeaderModules[Module1.POSHeaderModules].OUT;
 				if (File.Exists(outFile))
 				{
-					this.GUIBoolPreview.SetStr((Module1.Langue == 2) ? "Preview" : "Preview");
+					this.GUIButExecute.SetStr((Module1.Langue == 2) ? "Execute" : "Executer");
 				}
 				if (!Module1.procExecute)
 				{
@@ -3812,6 +3812,7 @@ namespace INE {
 			this.GUITextBatchModeModuleName.SetVisible(true);
 			this.DeleteINOUTPREVFiles();
 			this.UpdateParamInternal();
+			this.UpdateParamSpecialBatch();
 			bool flag = false;
 			// Module1.nd is a shared unsigned counter, reused by every loop of this block.
 			Module1.nd = 0U;
