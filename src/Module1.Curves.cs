@@ -296,7 +296,7 @@ internal unsafe partial class Module1
 		// Graduations of the part in view, with a light grid.
 		double xa = (l - G.bx) / G.ax, xb = (r - G.bx) / G.ax;
 		double pas = PasGraduation(xb - xa, (r - l) / 80.0);
-		for (double v = Math.Ceiling(xa / pas) * pas; v <= xb + pas * 1e-9; v += pas)
+		for (double v = Math.Ceiling(xa / pas - 1e-3) * pas; v <= xb + pas * 1e-3; v += pas)
 		{
 			float px = (float)(G.ax * v + G.bx);
 			g.DrawLine(pgrid, px, t, px, bo);
@@ -305,7 +305,7 @@ internal unsafe partial class Module1
 		}
 		double ya = (bo - G.by) / G.ay, yb = (t - G.by) / G.ay;
 		pas = PasGraduation(yb - ya, (bo - t) / 40.0);
-		for (double v = Math.Ceiling(ya / pas) * pas; v <= yb + pas * 1e-9; v += pas)
+		for (double v = Math.Ceiling(ya / pas - 1e-3) * pas; v <= yb + pas * 1e-3; v += pas)
 		{
 			float py = (float)(G.ay * v + G.by);
 			g.DrawLine(pgrid, l, py, r, py);
