@@ -70,6 +70,14 @@ namespace INE
 			this.SafeRefresh();
 		}
 
+		/// <summary>
+		/// Axes and cursor values switch between the data's units and pixels.
+		/// </summary>
+		private void TRGUIUnitinPixelAction(int option)
+		{
+			this.Show(1);
+		}
+
 		private Bitmap NewBMPshow(int W, int H, int fa)
 		{
 			Bitmap bmp = new Bitmap((W + fa - 1) / fa, (H + fa - 1) / fa, PixelFormat.Format32bppArgb);

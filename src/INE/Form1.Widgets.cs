@@ -95,6 +95,7 @@ namespace INE
 			this.GUIBoolHQUpScale.SetActionMouseUp(this.TRGUIHQUpScaleAction);
 			this.GUIBoolUnitinPixel = this.NewBool("GUIBoolUnitinPixel", Module1.GetGUIBoolUnitinPixelText(), Module1.GetGUIBoolUnitinPixelDesc(), -300, 85);
 			this.GUIBoolUnitinPixel.Init(this.INIUnitPixel);
+			this.GUIBoolUnitinPixel.SetActionMouseUp(this.TRGUIUnitinPixelAction);
 			this.GUINudvalAutoDyn = this.NewNud("GUINudvalAutoDyn", Module1.GetGUINudvalAutoDynText(), Module1.GetGUINudvalAutoDynDesc(), -95, 90, 60);
 			this.GUINudvalAutoDyn.Init(Module1.PourcAdaptLocal, 0.0, 0.5, 2, 0.01);
 			this.GUINudvalAutoDyn.ACTIONVALCHANGED = this.TRGUINudvalAutoDynAction;
