@@ -4250,8 +4250,8 @@ namespace INE {
 		/// <summary>
 		/// The save step runs once the plugin process has exited. It deletes IN and copies OUT,
 		/// PREV and export to their target folders, converting .fda to .tif when savetif is set. It
-		/// then advances to the next plugin and re-arms the load phase. In single-file mode it only
-		/// records OUT in history and returns true, leaving the flags unchanged.
+		/// then advances to the next plugin and re-arms the load phase. In single-file mode each
+		/// OUT is also recorded in history, and the next plugin starts from that copy.
 		/// </summary>
 		[return: MarshalAs(UnmanagedType.U1)]
 		public bool BatchModeSaveAction()
@@ -4271,15 +4271,6 @@ namespace INE {
 			if (File.Exists(this.tabHeaderModules[Module1.POSHeaderModules].IN))
 			{
 				File.Delete(this.tabHeaderModules[Module1.POSHeaderModules].IN);
-			}
-			if (this.BaMfilemode)
-			{
-				string outFile = this.tabHeaderModules[Module1.POSHeaderModules].OUT;
-				Module1.CreateNewItemHistorique(ref this.Historique, ref this.HistoriqueDesc, this.posHistorique, this.tabHeaderModules[Module1.POSHeaderModules], outFile);
-				int num = this.Historique.Count - 1;
-				this.posHistorique = num;
-				GC.KeepAlive(this);
-				return true;
 			}
 			string outFile2 = this.tabHeaderModules[Module1.POSHeaderModules].OUT;
 			string extension = Path.GetExtension(outFile2);

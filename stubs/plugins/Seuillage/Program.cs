@@ -77,6 +77,8 @@ static class Program
 				res.Save(fs, ImageFormat.Bmp);
 			if (File.Exists(fnOUT)) File.Delete(fnOUT);
 			File.Move(fnOUT + ".tmp", fnOUT);
+			// A batch run keeps the preview of each step too.
+			if (Get(doc, "BatchMode") == "true") File.Copy(fnOUT, Get(doc, "OUTPREV"), true);
 			Console.WriteLine(name + ": " + nb + " pixels over the threshold, written to " + Path.GetFileName(fnOUT));
 			return 0;
 		}
