@@ -49,6 +49,8 @@ namespace INE
 				this.Fitonresize = false;
 				this.Navigation3D();
 				this.Navigation3DMouseInteraction();
+				this.InitDrawSketch();
+				this.DrawOnStop();
 				this.Show(option);
 			}
 			else

@@ -176,7 +176,9 @@ namespace INE
 			this.GUIMstrDrawOnPBSketch = new TRGUIMultiStr();
 			this.GUIMstrDrawOnPBSketch.Init(new string[] { "M", "M'", "E" });
 			this.PlaceGUI(this.GUIMstrDrawOnPBSketch, "GUIMstrDrawOnPBSketch", Module1.GetGUIMstrDrawOnPBSketchDesc(), 110, 315);
+			this.GUIMstrDrawOnPBSketch.ACTIONVALCHANGED = this.TRGUINudDrawOnPBSketchSizeAction;
 			this.GUIBooDrawOnPBSketchHide = this.NewBool("GUIBooDrawOnPBSketchHide", Module1.GetGUIBoolDrawOnPBSketchText(), Module1.GetGUIBoolDrawOnPBSketchDesc(), 20, 355);
+			this.GUIBooDrawOnPBSketchHide.ACTIONVALCHANGED = this.TRGUINudDrawOnPBSketchSizeAction;
 
 			// Help lines over the image, in the panel PaintHelp draws at (50, 135).
 			this.GUITextHelpTitle = this.NewText("GUITextHelpTitle", "", 60, 145, ft16);
