@@ -1,9 +1,30 @@
 using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
+using INE;
 using Xunit;
 
 public class HelpTests
 {
+	static object Get(Form1 f, string name)
+	{
+		return typeof(Form1).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(f);
+	}
+
+	[Fact]
+	public void HelpOfTheProgramWithoutDataNamesAndFlashesTheOpenButton()
+	{
+		using (Form1 f = new Form1(new string[0]))
+		{
+			Module1.POSHeaderModules = -1;
+			Module1.TypeData0 = 0;
+			((TRGUIBool)Get(f, "GUIBoolHelp")).SetValue(true);
+			Assert.Equal(3, ((List<HELPOBJ>)Get(f, "tabHelp")).Count);
+			Assert.Equal(((TRGUI)Get(f, "GUIButOuvrir")).GetName(), ((TRGUIText)Get(f, "GUITextHelpLine1")).GetStr());
+			Assert.Equal("GUIButOuvrir", Get(f, "FlashGUIId"));
+		}
+	}
+
 	[Fact]
 	public void HelpStepsAreReadWithNameAndDescOfTheirWidget()
 	{
