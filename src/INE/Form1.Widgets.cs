@@ -358,6 +358,7 @@ namespace INE
 			this.TRGUI_MouseMove();
 			this.TRGUIModule_MouseMove();
 			this.TRGUIHeaderModules_MouseMove();
+			this.XlineMouseMove();
 			if (Module1.updatepos12 && Module1.MaJpos12(this.GetW(), e.X))
 			{
 				this.Show(1);
@@ -405,6 +406,9 @@ namespace INE
 						this.GUINumSelMouseRightLeftoldValue = this.GUINumSelMouseRightLeft.GetValue();
 					}
 				}
+				else if (this.XlineMouseDown())
+				{
+				}
 				else if ((Module1.modeshow == 4 || Module1.modeshow == 5) && Math.Abs(e.X - this.GetW() * Module1.pos12) < 10.0)
 				{
 					Module1.updatepos12 = true;
@@ -443,6 +447,7 @@ namespace INE
 				this.GlisseImage = true;
 			}
 			Module1.updatepos12 = false;
+			this.XlineMouseUp();
 			this.DoGUINumSelMouseUpDown = false;
 			this.DoGUINumSelMouseRightLeft = false;
 			if (Module1.OnPictureDrawMode != 0 && Module1.DrawOnPBMouseUp(this.DrawOnPB, e.X, e.Y) && Module1.SaveOnDiskDrawOnPB(ref this.DrawOnPB, this.FileNameForDrawOnPB()))
