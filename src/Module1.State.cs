@@ -7,7 +7,7 @@ internal unsafe partial class Module1
 	internal static int Langue;
 	// Data types of the two slots (0 none, 1xx curves, 103 graphic, 2xx images, 3xx volumes).
 	internal static int TypeData0;
-	internal static int TypeData1;
+	internal static int TypeData1 = -1;
 	internal static int WIM0;
 	internal static int HIM0;
 	internal static int WIM1;

@@ -65,17 +65,17 @@ namespace INE
 			// File buttons, history and quick-open list along the top left.
 			this.GUIButOuvrir = this.NewRoundButton("GUIButOuvrir", Module1.GetGUIButOuvrirText(), 50, Module1.GetGUIButOuvrirDesc(), 20, 15, ft12, this.TRGUIButOuvrirAction);
 			this.GUIButSauver = this.NewRoundButton("GUIButSauver", Module1.GetGUIButSauverText(), 50, Module1.GetGUIButSauverDesc(), 80, 15, ft12, this.TRGUIButSauverAction);
-			this.GUIButOuvrir2 = this.NewRoundButton("GUIButOuvrir2", "2", 30, Module1.GetGUIButOuvrirDesc(), 140, 25, ft12, this.TRGUIButOuvrir2Action);
-			this.GUIButExport = this.NewRoundButton("GUIButExport", Module1.GetGUIButExportText(), 50, Module1.GetGUIButExportDesc(), 140, 15, ft12, this.TRGUIButExportAction);
-			this.GUIButUndo = this.NewRoundButton("GUIButUndo", " ", 30, "", 200, 25, ft12, this.TRGUIButUndoAction);
+			this.GUIButOuvrir2 = this.NewRoundButton("GUIButOuvrir2", "2", 30, Module1.GetGUIButOuvrirDesc(), 135, 25, ft12, this.TRGUIButOuvrir2Action);
+			this.GUIButExport = this.NewRoundButton("GUIButExport", Module1.GetGUIButExportText(), 50, Module1.GetGUIButExportDesc(), 170, 15, ft12, this.TRGUIButExportAction);
+			this.GUIButUndo = this.NewRoundButton("GUIButUndo", " ", 30, "", 225, 25, ft12, this.TRGUIButUndoAction);
 			this.GUIButUndo.SetSpecialDraw("Gauche");
-			this.GUIButRedo = this.NewRoundButton("GUIButRedo", " ", 30, "", 235, 25, ft12, this.TRGUIButRedoAction);
+			this.GUIButRedo = this.NewRoundButton("GUIButRedo", " ", 30, "", 260, 25, ft12, this.TRGUIButRedoAction);
 			this.GUIButRedo.SetSpecialDraw("Droite");
-			this.GUIBoolHelp = this.NewBool("GUIBoolHelp", Module1.GetGUIBoolHelpText(), Module1.GetGUIBoolHelpDesc(), 270, 30);
+			this.GUIBoolHelp = this.NewBool("GUIBoolHelp", Module1.GetGUIBoolHelpText(), Module1.GetGUIBoolHelpDesc(), 295, 30);
 			this.GUIBoolHelp.ACTIONVALCHANGED = this.TRGUIHelpAction;
 			this.GUIMstrOuvrir = new TRGUIMultiStr();
 			this.GUIMstrOuvrir.Setlengthmax(200);
-			this.PlaceGUI(this.GUIMstrOuvrir, "GUIMstrOuvrir", Module1.GetGUIMstrOuvrirDesc(), 500, 28);
+			this.PlaceGUI(this.GUIMstrOuvrir, "GUIMstrOuvrir", Module1.GetGUIMstrOuvrirDesc(), 540, 28);
 			this.GUIMstrOuvrir.ACTIONVALCHANGED = this.TRGUIMstrOuvrirAction;
 			this.GUITextVersion = this.NewText("GUITextVersion", Module1.GetGUITextVersionText(), 20, 80, ft12);
 			this.GUITextVersion.SetAlpha(150);

@@ -1116,6 +1116,7 @@ namespace INE {
 			this.NoImageScale = true;
 			this.Fitonresize = true;
 			this.GUIButOuvrir.SetVisible(false);
+			this.GUIButOuvrir2.SetVisible(false);
 			this.GUIButSauver.SetVisible(false);
 			this.GUIMstrLUT.SetVisible(false);
 			this.GUIBool2D3DAxis.SetVisible(false);
@@ -1748,6 +1749,7 @@ namespace INE {
 				if (this.ofdvalid)
 				{
 					this.GUIButOuvrir.SetVisible(true);
+					this.GUIButOuvrir2.SetVisible(true);
 					this.GUIButSauver.SetVisible(true);
 					this.GUITextFonction.SetVisible(true);
 					this.GUIRbtFInstallPlugin.SetVisible(true);
@@ -1777,6 +1779,7 @@ namespace INE {
 				this.ShowModeSelection();
 				this.UndoRedoVisibility();
 				this.GUIButOuvrir.SetVisible(true);
+				this.GUIButOuvrir2.SetVisible(true);
 				this.GUIButSauver.SetVisible(true);
 				this.GUITextFonction.SetVisible(true);
 				this.GUIRbtFInstallPlugin.SetVisible(true);
@@ -4779,6 +4782,7 @@ namespace INE {
 				Module1.MemFileNameFullData0 = (sbyte*)(void*)intPtr;
 				this.ShowModeSelection();
 				this.GUIButOuvrir.SetVisible(true);
+				this.GUIButOuvrir2.SetVisible(true);
 				this.GUIButSauver.SetVisible(true);
 				this.GUITextFonction.SetVisible(true);
 				this.GUIButStart.SetVisible(false);
