@@ -77,7 +77,10 @@ public class BatchTests
 		IntPtr h = f.Handle;
 		Parameters.PlugInsDir = plugins;
 		Call(f, "TRGUIButStartAction", 0);
-		Call(f, "OuvrirAction", image);
+		// Opened from another folder than the batch input, which is taken from the parameters.
+		string ouvert = Path.Combine(NewDir("ouvert"), "o.bmp");
+		File.Copy(image, ouvert);
+		Call(f, "OuvrirAction", ouvert);
 		Select(f, plugin);
 		Call(f, "TRGUIShowFonctionAction", -1);
 		Select(f, "Batch");
