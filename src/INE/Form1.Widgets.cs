@@ -95,6 +95,7 @@ namespace INE
 			this.GUIBoolHQUpScale.SetActionMouseUp(this.TRGUIHQUpScaleAction);
 			this.GUIBoolUnitinPixel = this.NewBool("GUIBoolUnitinPixel", Module1.GetGUIBoolUnitinPixelText(), Module1.GetGUIBoolUnitinPixelDesc(), -300, 85);
 			this.GUIBoolUnitinPixel.Init(this.INIUnitPixel);
+			this.GUIBoolUnitinPixel.SetActionMouseUp(this.TRGUIUnitinPixelAction);
 			this.GUINudvalAutoDyn = this.NewNud("GUINudvalAutoDyn", Module1.GetGUINudvalAutoDynText(), Module1.GetGUINudvalAutoDynDesc(), -95, 90, 60);
 			this.GUINudvalAutoDyn.Init(Module1.PourcAdaptLocal, 0.0, 0.5, 2, 0.01);
 			this.GUINudvalAutoDyn.ACTIONVALCHANGED = this.TRGUINudvalAutoDynAction;
@@ -176,7 +177,9 @@ namespace INE
 			this.GUIMstrDrawOnPBSketch = new TRGUIMultiStr();
 			this.GUIMstrDrawOnPBSketch.Init(new string[] { "M", "M'", "E" });
 			this.PlaceGUI(this.GUIMstrDrawOnPBSketch, "GUIMstrDrawOnPBSketch", Module1.GetGUIMstrDrawOnPBSketchDesc(), 110, 315);
+			this.GUIMstrDrawOnPBSketch.ACTIONVALCHANGED = this.TRGUINudDrawOnPBSketchSizeAction;
 			this.GUIBooDrawOnPBSketchHide = this.NewBool("GUIBooDrawOnPBSketchHide", Module1.GetGUIBoolDrawOnPBSketchText(), Module1.GetGUIBoolDrawOnPBSketchDesc(), 20, 355);
+			this.GUIBooDrawOnPBSketchHide.ACTIONVALCHANGED = this.TRGUINudDrawOnPBSketchSizeAction;
 
 			// Help lines over the image, in the panel PaintHelp draws at (50, 135).
 			this.GUITextHelpTitle = this.NewText("GUITextHelpTitle", "", 60, 145, ft16);
