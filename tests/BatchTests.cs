@@ -106,6 +106,14 @@ public class BatchTests
 		}
 	}
 
+	// The window saves its settings when disposed: the plugins folder goes back to the program's
+	// first.
+	static void End(Form1 f)
+	{
+		Parameters.PlugInsDir = "";
+		if (f != null) f.Dispose();
+	}
+
 	static string[] Files(string dir)
 	{
 		List<string> l = new List<string>();
@@ -119,13 +127,14 @@ public class BatchTests
 	{
 		string images = Images();
 		string plugins = PlugIns();
+		Form1 f = null;
 		try
 		{
 			string[] noms = { "a_00000Seuillage", "a_00001Seuillage", "b_00000Seuillage", "b_00001Seuillage", "c_00000Seuillage", "c_00001Seuillage" };
 			foreach (string groupby in new[] { "None", "Files", "Operations" })
 			{
 				string save = NewDir("save");
-				Form1 f = Prepare(plugins, Path.Combine(images, "a.bmp"), "Seuillage", new Dictionary<string, string> {
+				f = Prepare(plugins, Path.Combine(images, "a.bmp"), "Seuillage", new Dictionary<string, string> {
 					{ "dir", images + Path.DirectorySeparatorChar }, { "savedir", save + Path.DirectorySeparatorChar }, { "groupby", groupby },
 					{ "nbproc", "2" }, { "proc1", "Seuillage" }, { "proc2", "Seuillage" } });
 
@@ -142,12 +151,13 @@ public class BatchTests
 				}
 				attendus.Sort(StringComparer.Ordinal);
 				Assert.Equal(attendus.ToArray(), Files(save));
-				f.Dispose();
+				End(f);
+				f = null;
 			}
 		}
 		finally
 		{
-			Parameters.PlugInsDir = "";
+			End(f);
 		}
 	}
 
@@ -172,9 +182,10 @@ public class BatchTests
 		string plugins = PlugIns();
 		Plugin(plugins, "Copie", "<TypeIN Value=\"fda\" /><IN Value=\"IN.fda\" /><OUT Value=\"OUT.fda\" />", "File.Copy(t + \"IN.fda\", t + \"OUT.fda\", true);");
 		string save = NewDir("savetif");
+		Form1 f = null;
 		try
 		{
-			Form1 f = Prepare(plugins, Path.Combine(images, "a.bmp"), "Copie", new Dictionary<string, string> {
+			f = Prepare(plugins, Path.Combine(images, "a.bmp"), "Copie", new Dictionary<string, string> {
 				{ "dir", images + Path.DirectorySeparatorChar }, { "savedir", save + Path.DirectorySeparatorChar }, { "savetif", "true" },
 				{ "nbproc", "1" }, { "proc1", "Copie" } });
 
@@ -183,11 +194,10 @@ public class BatchTests
 			Assert.Equal(new[] { "a_00000Copie.tif", "b_00000Copie.tif", "c_00000Copie.tif" }, Files(save));
 			byte[] tif = File.ReadAllBytes(Path.Combine(save, "b_00000Copie.tif"));
 			Assert.Equal("II*", System.Text.Encoding.ASCII.GetString(tif, 0, 3));
-			f.Dispose();
 		}
 		finally
 		{
-			Parameters.PlugInsDir = "";
+			End(f);
 		}
 	}
 
@@ -199,19 +209,19 @@ public class BatchTests
 		// It needs no input: it writes its result from nothing.
 		Plugin(plugins, "Genere", "<TypeIN Value=\".txt\" /><OUT Value=\"OUT.txt\" />", "File.WriteAllText(t + \"OUT.txt\", \"1\");");
 		string save = NewDir("nofile");
+		Form1 f = null;
 		try
 		{
-			Form1 f = Prepare(plugins, Path.Combine(images, "a.bmp"), "Genere", new Dictionary<string, string> {
+			f = Prepare(plugins, Path.Combine(images, "a.bmp"), "Genere", new Dictionary<string, string> {
 				{ "batchmode", "No file" }, { "nbite", "3" }, { "savedir", save + Path.DirectorySeparatorChar }, { "nbproc", "1" }, { "proc1", "Genere" } });
 
 			Run(f);
 
 			Assert.Equal(new[] { "File00000000_00000Genere.txt", "File00000001_00000Genere.txt", "File00000002_00000Genere.txt" }, Files(save));
-			f.Dispose();
 		}
 		finally
 		{
-			Parameters.PlugInsDir = "";
+			End(f);
 		}
 	}
 
@@ -221,9 +231,10 @@ public class BatchTests
 		string images = Images();
 		string plugins = PlugIns();
 		string save = NewDir("stop");
+		Form1 f = null;
 		try
 		{
-			Form1 f = Prepare(plugins, Path.Combine(images, "a.bmp"), "Seuillage", new Dictionary<string, string> {
+			f = Prepare(plugins, Path.Combine(images, "a.bmp"), "Seuillage", new Dictionary<string, string> {
 				{ "dir", images + Path.DirectorySeparatorChar }, { "savedir", save + Path.DirectorySeparatorChar }, { "nbproc", "1" }, { "proc1", "Seuillage" } });
 			Call(f, "TRGUIButLaunchBatchModeAction", 0);
 			f.BatchModeLoadandStartModuleAction();
@@ -254,11 +265,10 @@ public class BatchTests
 			Assert.Equal(-1, Module1.POSHeaderModules);
 			Assert.False(Get<TRGUIRoundButton>(f, "GUIButStopBatchMode").GetVisible());
 			Assert.False(Get<TRGUIText>(f, "GUITextBatchModeFileNumber").GetVisible());
-			f.Dispose();
 		}
 		finally
 		{
-			Parameters.PlugInsDir = "";
+			End(f);
 		}
 	}
 
@@ -268,9 +278,10 @@ public class BatchTests
 		string images = Images();
 		string plugins = PlugIns();
 		string save = NewDir("single");
+		Form1 f = null;
 		try
 		{
-			Form1 f = Prepare(plugins, Path.Combine(images, "a.bmp"), "Seuillage", new Dictionary<string, string> {
+			f = Prepare(plugins, Path.Combine(images, "a.bmp"), "Seuillage", new Dictionary<string, string> {
 				{ "batchmode", "Single file" }, { "dir", images + Path.DirectorySeparatorChar }, { "file", Path.Combine(images, "b.bmp") },
 				{ "savedir", save + Path.DirectorySeparatorChar }, { "nbproc", "2" }, { "proc1", "Seuillage" }, { "proc2", "Seuillage" } });
 
@@ -279,11 +290,10 @@ public class BatchTests
 			Assert.Equal("Batch process completed", Get<TRGUIText>(f, "GUITextBatchModeFileNumber").GetStr());
 			Assert.Equal(new[] { "_Export/b_00000Seuillage.csv", "_Export/b_00001Seuillage.csv", "_Preview/b_00000Seuillage.bmp", "_Preview/b_00001Seuillage.bmp", "b_00000Seuillage.bmp", "b_00001Seuillage.bmp" }, Files(save));
 			Assert.Equal(3, Get<List<string>>(f, "Historique").Count);
-			f.Dispose();
 		}
 		finally
 		{
-			Parameters.PlugInsDir = "";
+			End(f);
 		}
 	}
 }
