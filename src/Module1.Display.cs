@@ -359,7 +359,7 @@ internal unsafe partial class Module1
 		{
 			ci I = *(ci*)d;
 			if (type != 200 && type != 210)
-				I.V = conv = ValeursUC(type, d, (long)I.W * I.H);
+				I.V = conv = ValeursUC(type, I.V, (long)I.W * I.H);
 			ci* IR = &I, IG = &I, IB = &I;
 			if (type == 210)
 			{
@@ -372,7 +372,7 @@ internal unsafe partial class Module1
 		{
 			cs V = *(cs*)d;
 			if (type != 300 && type != 310)
-				V.V = conv = ValeursUC(type, d, (long)V.W * V.H * V.Z);
+				V.V = conv = ValeursUC(type, V.V, (long)V.W * V.H * V.Z);
 			if (type == 310)
 			{
 				F3UCPourAffichage(&V, R, WB, HB, Plan3D, Axe3D, decalX, decalY, scale, scaleh, fa, QualityReduction);

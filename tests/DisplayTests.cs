@@ -72,6 +72,24 @@ public unsafe class DisplayTests
 	}
 
 	[Fact]
+	public void FloatDataIsSpreadBetweenItsMinimumAndMaximum()
+	{
+		Form1 f = DeuxImages();
+		ck* F = (ck*)Module1.NouveauF2(2, 1, 4);
+		F->V[0] = -1000f;
+		F->V[1] = 3000f;
+		Module1.TypeData0 = 202;
+		Module1.IMF0 = F;
+		Module1.modeshow = 1;
+		Module1.scale = Module1.scaleh = 100;
+		f.Show(1);
+		Bitmap bmp = Get<Bitmap>(f, "BMPshow");
+		Assert.Equal(0, bmp.GetPixel(50, 50).R);
+		Assert.Equal(255, bmp.GetPixel(150, 50).R);
+		Module1.TypeData0 = 200;
+	}
+
+	[Fact]
 	public void ColourTableAndLimitsRecolourTheGrey()
 	{
 		Form1 f = DeuxImages();
