@@ -49,7 +49,7 @@ public unsafe class DisplayTests
 	[Fact]
 	public void EachModeShowsItsSlotsWhereItNamesThem()
 	{
-		Form1 f = DeuxImages();
+		using Form1 f = DeuxImages();
 		int[,] attendu = { { 10, 10 }, { 200, 200 }, { 10, 200 }, { 10, 200 }, { 200, 10 }, { 105, 105 } };
 		for (int mode = 1; mode <= 6; mode++)
 		{
@@ -74,7 +74,7 @@ public unsafe class DisplayTests
 	[Fact]
 	public void FloatDataIsSpreadBetweenItsMinimumAndMaximum()
 	{
-		Form1 f = DeuxImages();
+		using Form1 f = DeuxImages();
 		ck* F = (ck*)Module1.NouveauF2(2, 1, 4);
 		F->V[0] = -1000f;
 		F->V[1] = 3000f;
@@ -92,7 +92,7 @@ public unsafe class DisplayTests
 	[Fact]
 	public void ColourTableAndLimitsRecolourTheGrey()
 	{
-		Form1 f = DeuxImages();
+		using Form1 f = DeuxImages();
 		Module1.modeshow = 1;
 		Call(f, "ShowLUT");
 		TRGUIMultiStr lut = Get<TRGUIMultiStr>(f, "GUIMstrLUT");
@@ -124,7 +124,7 @@ public unsafe class DisplayTests
 		Assert.Equal(new[] { 2, 2 + 48, 2 + 9 }, new int[] { IM->V[0], IM->V[4], IM->V[3 * 5] });
 
 		// through the window: the X axis shows a Z x H plane, the plane kept within W
-		Form1 f = DeuxImages();
+		using Form1 f = DeuxImages();
 		Module1.LibererF2(Module1.IM0);
 		Module1.IM0 = null;
 		Module1.TypeData0 = 300;
@@ -142,7 +142,7 @@ public unsafe class DisplayTests
 	[Fact]
 	public void CursorInfoReadsPositionUnitsAndValue()
 	{
-		DeuxImages();
+		using Form1 f = DeuxImages();
 		Module1.TypeData0 = 200;
 		Module1.IM0 = Image(4, 4, (x, y) => x + 10 * y);
 		Module1.TypeData1 = -1;

@@ -106,7 +106,7 @@ public unsafe class RunTests
 	}
 
 	[Fact]
-	public void ExecuteReplacesData0ByTheResultAddsAStepAndShowsThePluginOutput()
+	public void ExecuteReplacesData0ByTheResultAndAddsAStep()
 	{
 		using Form1 f = OpenWithSeuillage(100);
 
@@ -116,7 +116,6 @@ public unsafe class RunTests
 		Assert.Equal(2, Get<List<string>>(f, "Historique").Count);
 		Assert.Equal("Seuillage (step 1).", Get<List<string>>(f, "HistoriqueDesc")[1]);
 		Assert.Equal(1, Get<int>(f, "posHistorique"));
-		Until(() => Get<TRGUIText>(f, "GUITextOutModule").GetStr().StartsWith("[Seuillage output]  Seuillage: "));
 	}
 
 	[Fact]
@@ -160,7 +159,7 @@ public unsafe class RunTests
 	}
 
 	[Fact]
-	public void PreviewLoadsPREVIntoSlot1BesideTheImageAndFollowsAParameterChange()
+	public void PreviewLoadsPREVIntoSlot1BesideTheImageFollowsAParameterAndShowsThePluginOutput()
 	{
 		using Form1 f = OpenWithSeuillage(100);
 
@@ -175,6 +174,7 @@ public unsafe class RunTests
 		Until(() => (IntPtr)Module1.IM1 != prev);
 		Assert.Equal(Seuil(150), Values(Module1.IM1));
 		Get<Process>(f, "proc").WaitForExit();
+		Until(() => Get<TRGUIText>(f, "GUITextOutModule").GetStr() == "[Seuillage output]  Seuillage: 13 pixels over the threshold, written to PREV.bmp");
 		Get<TRGUIBool>(f, "GUIBoolPreview").SetValue(false);
 	}
 }
