@@ -177,7 +177,9 @@ namespace INE
 			this.GUIMstrDrawOnPBSketch = new TRGUIMultiStr();
 			this.GUIMstrDrawOnPBSketch.Init(new string[] { "M", "M'", "E" });
 			this.PlaceGUI(this.GUIMstrDrawOnPBSketch, "GUIMstrDrawOnPBSketch", Module1.GetGUIMstrDrawOnPBSketchDesc(), 110, 315);
+			this.GUIMstrDrawOnPBSketch.ACTIONVALCHANGED = this.TRGUINudDrawOnPBSketchSizeAction;
 			this.GUIBooDrawOnPBSketchHide = this.NewBool("GUIBooDrawOnPBSketchHide", Module1.GetGUIBoolDrawOnPBSketchText(), Module1.GetGUIBoolDrawOnPBSketchDesc(), 20, 355);
+			this.GUIBooDrawOnPBSketchHide.ACTIONVALCHANGED = this.TRGUINudDrawOnPBSketchSizeAction;
 
 			// Help lines over the image, in the panel PaintHelp draws at (50, 135).
 			this.GUITextHelpTitle = this.NewText("GUITextHelpTitle", "", 60, 145, ft16);
@@ -518,8 +520,8 @@ namespace INE
 		/// <summary>
 		/// Every 20 ms: the message fades and pulses, the polls of the plugin runs and batch, the
 		/// help flash and image, then pan, zoom and slide. A moved or zoomed picture is drawn coarse
-		/// (fAcc FACCMOVE) and refined one step per tick; Show(2) draws at the current fAcc. The
-		/// window is repainted only when something changed.
+		/// (fAcc FACCMOVE) and refined one step per tick; Show(2) draws at the current fAcc, and 0
+		/// means done. The window is repainted only when something changed.
 		/// </summary>
 		private void timShow_Tick(object sender, EventArgs e)
 		{
@@ -566,6 +568,11 @@ namespace INE
 				this.Show(2);
 				return;
 			}
+			// A message fades in and out over a refinement from 15 down to 1 (AnimationMessage).
+			if (this.ShowMessage && Module1.fAcc < 1)
+			{
+				Module1.fAcc = 16;
+			}
 			if (Module1.fAcc > 1)
 			{
 				Module1.fAcc--;
@@ -585,11 +592,11 @@ namespace INE
 
 		private string FileINIPlugIm()
 		{
-			return Path.Combine(Parameters.GetDir(), "plugim.ini");
+			return Path.Combine(Parameters.GetDir(), "INE.ini");
 		}
 
 		/// <summary>
-		/// Writes the user's settings, one "name=value" line each, to plugim.ini in the program's
+		/// Writes the user's settings, one "name=value" line each, to INE.ini in the program's
 		/// folder: language, plugins folder, last data folder and the display toggles.
 		/// </summary>
 		private void SaveINIPlugIm()

@@ -132,6 +132,7 @@ namespace INE {
 			this.PBSplachScreen.TabStop = false;
 			this.PBSplachScreen.Visible = false;
 			this.AllowDrop = true;
+			this.PBshow.AllowDrop = true;
 			SizeF autoScaleDimensions = new SizeF(6F, 13F);
 			this.AutoScaleDimensions = autoScaleDimensions;
 			this.AutoScaleMode = AutoScaleMode.Font;
@@ -3379,7 +3380,7 @@ namespace INE {
 				string outFile = this.tabHeaderModules[Module1.POSHeaderModules].OUT;
 				if (File.Exists(outFile))
 				{
-					this.GUIBoolPreview.SetStr((Module1.Langue == 2) ? "Preview" : "Preview");
+					this.GUIButExecute.SetStr((Module1.Langue == 2) ? "Execute" : "Executer");
 				}
 				if (!Module1.procExecute)
 				{
@@ -3811,6 +3812,7 @@ namespace INE {
 			this.GUITextBatchModeModuleName.SetVisible(true);
 			this.DeleteINOUTPREVFiles();
 			this.UpdateParamInternal();
+			this.UpdateParamSpecialBatch();
 			bool flag = false;
 			// Module1.nd is a shared unsigned counter, reused by every loop of this block.
 			Module1.nd = 0U;
@@ -4249,8 +4251,8 @@ namespace INE {
 		/// <summary>
 		/// The save step runs once the plugin process has exited. It deletes IN and copies OUT,
 		/// PREV and export to their target folders, converting .fda to .tif when savetif is set. It
-		/// then advances to the next plugin and re-arms the load phase. In single-file mode it only
-		/// records OUT in history and returns true, leaving the flags unchanged.
+		/// then advances to the next plugin and re-arms the load phase. In single-file mode each
+		/// OUT is also recorded in history, and the next plugin starts from that copy.
 		/// </summary>
 		[return: MarshalAs(UnmanagedType.U1)]
 		public bool BatchModeSaveAction()
@@ -4270,15 +4272,6 @@ namespace INE {
 			if (File.Exists(this.tabHeaderModules[Module1.POSHeaderModules].IN))
 			{
 				File.Delete(this.tabHeaderModules[Module1.POSHeaderModules].IN);
-			}
-			if (this.BaMfilemode)
-			{
-				string outFile = this.tabHeaderModules[Module1.POSHeaderModules].OUT;
-				Module1.CreateNewItemHistorique(ref this.Historique, ref this.HistoriqueDesc, this.posHistorique, this.tabHeaderModules[Module1.POSHeaderModules], outFile);
-				int num = this.Historique.Count - 1;
-				this.posHistorique = num;
-				GC.KeepAlive(this);
-				return true;
 			}
 			string outFile2 = this.tabHeaderModules[Module1.POSHeaderModules].OUT;
 			string extension = Path.GetExtension(outFile2);

@@ -1,8 +1,8 @@
 // Stand-in plugin for the program's plugin mechanism (its own plugins are not available here): a
 // threshold on the image IN. It reads its parameters and the program's header in "namePAR.xml"
 // beside itself (name = its own file name, so a copy under another name reads its own PAR),
-// reads IN (a BMP), writes the result to PREV when procExecute is false and to OUT when true,
-// with an export .csv, and prints its progress on stdout.
+// reads IN (a BMP), writes the result to PREV when procExecute is false and to OUT when true
+// (or in a batch run), with an export .csv, and prints its progress on stdout.
 using System;
 using System.Drawing;
 using System.Drawing.Imaging;
@@ -22,7 +22,8 @@ static class Program
 			XmlDocument doc = new XmlDocument();
 			doc.Load(Path.Combine(Path.GetDirectoryName(exe), name + "PAR.xml"));
 
-			bool execute = Get(doc, "procExecute") == "true";
+			// A batch run (BatchMode) wants the final result too.
+			bool execute = Get(doc, "procExecute") == "true" || Get(doc, "BatchMode") == "true";
 			string fnOUT = execute ? Get(doc, "OUT") : Get(doc, "OUTPREV");
 			double seuil = ToDouble(Get(doc, "seuil"), 128);
 			int niveau = (int)ToDouble(Get(doc, "niveau"), 255);
@@ -32,11 +33,13 @@ static class Program
 
 			Console.WriteLine(name + ": reading " + Path.GetFileName(Get(doc, "IN")));
 			byte[] lum = Luminance(Get(doc, "IN"), out int W, out int H);
-			// Dark pixels of the mask (a BMP of the same size, otherwise ignored) stay off.
+			// Dark pixels of the mask (a BMP of the same size, otherwise ignored) stay off. In the
+			// drawing mode (parameter dessin) the mask is what was drawn on the picture (MaskBMP).
+			string fnMasque = Get(doc, "dessin") == "true" ? Get(doc, "MaskBMP") : Get(doc, "masque");
 			byte[] masque = null;
-			if (File.Exists(Get(doc, "masque")))
+			if (File.Exists(fnMasque))
 			{
-				masque = Luminance(Get(doc, "masque"), out int WM, out int HM);
+				masque = Luminance(fnMasque, out int WM, out int HM);
 				if (WM != W || HM != H) masque = null;
 			}
 
@@ -74,6 +77,8 @@ static class Program
 				res.Save(fs, ImageFormat.Bmp);
 			if (File.Exists(fnOUT)) File.Delete(fnOUT);
 			File.Move(fnOUT + ".tmp", fnOUT);
+			// A batch run keeps the preview of each step too.
+			if (Get(doc, "BatchMode") == "true") File.Copy(fnOUT, Get(doc, "OUTPREV"), true);
 			Console.WriteLine(name + ": " + nb + " pixels over the threshold, written to " + Path.GetFileName(fnOUT));
 			return 0;
 		}
