@@ -1,7 +1,7 @@
 // Stand-in for the parts of WPF's PresentationCore that the program calls; Mono has no
 // PresentationCore. TIFF pages are listed from the file's own IFDs and decoded one at a time
-// through System.Drawing (libgdiplus reads 8-bit, 16-bit grey and RGB pages); the clipboard goes
-// through the Windows Forms clipboard.
+// through System.Drawing (libgdiplus reads 8-bit, 16-bit grey and RGB pages); the clipboard's image
+// is read from the X clipboard with xclip.
 using System;
 using System.Collections.Generic;
 using System.Drawing.Imaging;
@@ -163,15 +163,44 @@ namespace System.Windows.Media.Imaging
 
 namespace System.Windows
 {
+	/// <summary>
+	/// The clipboard's image. Mono's Windows Forms clipboard gives no images, so the X clipboard is
+	/// read with xclip (its PNG form).
+	/// </summary>
 	public static class Clipboard
 	{
-		public static bool ContainsImage() { return System.Windows.Forms.Clipboard.ContainsImage(); }
+		public static bool ContainsImage()
+		{
+			return System.Text.Encoding.ASCII.GetString(Xclip("TARGETS")).Contains("image/png");
+		}
 
 		public static System.Windows.Media.Imaging.BitmapSource GetImage()
 		{
-			System.Drawing.Image img = System.Windows.Forms.Clipboard.GetImage();
-			if (img == null) return null;
-			return new System.Windows.Media.Imaging.BitmapFrame(new System.Drawing.Bitmap(img), System.Windows.Media.PixelFormats.Default);
+			byte[] png = Xclip("image/png");
+			if (png.Length == 0) return null;
+			return new System.Windows.Media.Imaging.BitmapFrame(new System.Drawing.Bitmap(new MemoryStream(png)), System.Windows.Media.PixelFormats.Default);
+		}
+
+		static byte[] Xclip(string target)
+		{
+			try
+			{
+				System.Diagnostics.ProcessStartInfo psi = new System.Diagnostics.ProcessStartInfo("xclip", "-selection clipboard -t " + target + " -o");
+				psi.UseShellExecute = false;
+				psi.RedirectStandardOutput = true;
+				psi.RedirectStandardError = true;
+				using (System.Diagnostics.Process p = System.Diagnostics.Process.Start(psi))
+				{
+					MemoryStream ms = new MemoryStream();
+					p.StandardOutput.BaseStream.CopyTo(ms);
+					p.WaitForExit();
+					return p.ExitCode == 0 ? ms.ToArray() : new byte[0];
+				}
+			}
+			catch (Exception)
+			{
+				return new byte[0];
+			}
 		}
 	}
 }
