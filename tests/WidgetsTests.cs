@@ -118,7 +118,7 @@ public class WidgetsTests
 			Module1.PourcAdaptLocal = 0.0;
 			Form1 f2 = Fenetre();
 			Set(f2, "ofd", new OpenFileDialog());
-			Call(f2, "LireINIPlugIm");
+			Call(f2, "LireINI");
 			Assert.Equal(2, Module1.Langue);
 			Assert.Equal("/tmp/autres", Parameters.PlugInsDir);
 			Assert.Equal(0.25, Module1.PourcAdaptLocal);

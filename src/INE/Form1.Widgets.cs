@@ -50,7 +50,7 @@ namespace INE
 			*this.MemTRGUIVisible = default(cb);
 			*this.MemTRGUIModuleVisible = default(cb);
 			*this.MemTRGUIHeaderModulesVisible = default(cb);
-			this.LireINIPlugIm();
+			this.LireINI();
 			Module1.GUIModuleLimitX0 = -300;
 			Module1.GUIModulePosX0 = -150;
 			Module1.GUIHeaderModulesPosX0 = -150;
@@ -590,7 +590,7 @@ namespace INE
 			}
 		}
 
-		private string FileINIPlugIm()
+		private string FileINI()
 		{
 			return Path.Combine(Parameters.GetDir(), "INE.ini");
 		}
@@ -601,7 +601,7 @@ namespace INE
 		/// </summary>
 		private void SaveINIPlugIm()
 		{
-			StreamWriter streamWriter = new StreamWriter(this.FileINIPlugIm());
+			StreamWriter streamWriter = new StreamWriter(this.FileINI());
 			streamWriter.WriteLine("Langue=" + Module1.Langue.ToString());
 			streamWriter.WriteLine("PlugInsDir=" + Parameters.PlugInsDir);
 			streamWriter.WriteLine("DirData=" + this.ofd.InitialDirectory);
@@ -620,9 +620,9 @@ namespace INE
 		/// Reads back what SaveINIPlugIm wrote; a missing file or name keeps the default. The two
 		/// toggles without a Module1 flag are kept until their widgets exist.
 		/// </summary>
-		private void LireINIPlugIm()
+		private void LireINI()
 		{
-			string fn = this.FileINIPlugIm();
+			string fn = this.FileINI();
 			if (!File.Exists(fn))
 			{
 				return;
