@@ -7,20 +7,26 @@ namespace INE
 	{
 		/// <summary>
 		/// Takes the values of the parameter widgets and shows those flagged NUDXline as lines on
-		/// the plots of both slots, dropping the lines of parameters no longer there.
+		/// the plots of both slots, dropping the lines of parameters no longer there, and draws
+		/// the plots again when they have lines.
 		/// </summary>
 		private unsafe void XlineUpdateFromGUI()
 		{
 			this.UpdateParamFromGUI();
+			bool maj = false;
 			if (Module1.GBP0 != null)
 			{
 				Module1.GBP0->G.Xlines.Clear();
-				Module1.UpdateXline(Module1.GBP0, this.tabParamModule);
+				maj = Module1.UpdateXline(Module1.GBP0, this.tabParamModule);
 			}
 			if (Module1.GBP1 != null)
 			{
 				Module1.GBP1->G.Xlines.Clear();
-				Module1.UpdateXline(Module1.GBP1, this.tabParamModule);
+				maj = Module1.UpdateXline(Module1.GBP1, this.tabParamModule) || maj;
+			}
+			if (maj)
+			{
+				this.Show(1);
 			}
 		}
 

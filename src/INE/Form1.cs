@@ -1755,6 +1755,9 @@ namespace INE {
 					this.GUIRbtFInstallPlugin.SetVisible(true);
 					this.GUIButStart.SetVisible(false);
 					this.GUIMstrLUT.SetVisible(true);
+					this.GUIBoolAutoDyn.SetVisible(true);
+					this.GUINudvalAutoDyn.SetVisible(Module1.AdaptLocal);
+					this.GUIBoolHQUpScale.SetVisible(true);
 					this.GUIButVisualisation.SetVisible(true);
 					this.GUIBoolHelp.SetVisible(true);
 					this.ShowLUT();
@@ -1785,6 +1788,9 @@ namespace INE {
 				this.GUIRbtFInstallPlugin.SetVisible(true);
 				this.GUIButStart.SetVisible(false);
 				this.GUIMstrLUT.SetVisible(true);
+				this.GUIBoolAutoDyn.SetVisible(true);
+				this.GUINudvalAutoDyn.SetVisible(Module1.AdaptLocal);
+				this.GUIBoolHQUpScale.SetVisible(true);
 				this.GUIButVisualisation.SetVisible(true);
 				this.ShowLUT();
 				this.Show2D3DAxis();
@@ -1993,6 +1999,7 @@ namespace INE {
 			}
 			this.GUIBool2D3DAxis.SetVisible(flag);
 			this.GUIBoolLockAR.SetVisible(Module1.DoShow2D3DAxis);
+			this.GUIBoolUnitinPixel.SetVisible(Module1.DoShow2D3DAxis);
 			if (!flag)
 			{
 				Module1.DoShow2D3DAxis = false;
@@ -4825,6 +4832,7 @@ namespace INE {
 			// while axes are drawn.
 			Module1.DoShow2D3DAxis = !Module1.DoShow2D3DAxis;
 			this.GUIBoolLockAR.SetVisible(Module1.DoShow2D3DAxis);
+			this.GUIBoolUnitinPixel.SetVisible(Module1.DoShow2D3DAxis);
 		}
 
 		private void TRGUILockARAction(int option)
