@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
 using System.Reflection;
-using System.Runtime.Serialization;
 using System.Windows.Forms;
 using INE;
 using Xunit;
@@ -12,15 +11,6 @@ using Xunit;
 [Collection("Form1")]
 public class WidgetsTests
 {
-	// A window without its constructor (which shows the splash through the display part): only
-	// the fields a test sets exist.
-	static Form1 Fenetre()
-	{
-		Form1 f = (Form1)FormatterServices.GetUninitializedObject(typeof(Form1));
-		GC.SuppressFinalize(f);
-		return f;
-	}
-
 	static void Set(Form1 f, string name, object value)
 	{
 		typeof(Form1).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).SetValue(f, value);
@@ -34,7 +24,7 @@ public class WidgetsTests
 	[Fact]
 	public void BroadcastFindsTheHoveredWidgetAndClicksIt()
 	{
-		Form1 f = Fenetre();
+		Form1 f = new Form1(new string[0]);
 		int clicks = 0;
 		TRGUIRoundButton but = new TRGUIRoundButton();
 		but.SetStr("Ok", 40);
@@ -72,6 +62,7 @@ public class WidgetsTests
 		Call(f, "TRGUI_MouseDown", false);
 		Call(f, "TRGUI_MouseUp");
 		Assert.Equal(1, clicks);
+		f.Dispose();
 	}
 
 	[Fact]
@@ -99,14 +90,10 @@ public class WidgetsTests
 	public void SettingsWrittenAreReadBack()
 	{
 		string fn = Path.Combine(Parameters.GetDir(), "INE.ini");
-		Form1 f = Fenetre();
-		OpenFileDialog ofd = new OpenFileDialog();
-		ofd.InitialDirectory = "/tmp/donnees";
-		Set(f, "ofd", ofd);
-		TRGUIBool axes = new TRGUIBool();
-		axes.SetValue(true);
-		Set(f, "GUIBool2D3DAxis", axes);
-		Set(f, "GUIBoolUnitinPixel", new TRGUIBool());
+		Form1 f = new Form1(new string[0]);
+		Form1 f2 = null;
+		Get<OpenFileDialog>(f, "ofd").InitialDirectory = "/tmp/donnees";
+		Get<TRGUIBool>(f, "GUIBool2D3DAxis").SetValue(true);
 		Module1.Langue = 2;
 		Parameters.PlugInsDir = "/tmp/autres";
 		Module1.PourcAdaptLocal = 0.25;
@@ -116,18 +103,20 @@ public class WidgetsTests
 			Module1.Langue = 0;
 			Parameters.PlugInsDir = "";
 			Module1.PourcAdaptLocal = 0.0;
-			Form1 f2 = Fenetre();
-			Set(f2, "ofd", new OpenFileDialog());
-			Call(f2, "LireINI");
+			// The next start reads them back: the texts are English.
+			f2 = new Form1(new string[0]);
 			Assert.Equal(2, Module1.Langue);
+			Assert.Equal("Open", Get<TRGUIRoundButton>(f2, "GUIButOuvrir").GetName());
 			Assert.Equal("/tmp/autres", Parameters.PlugInsDir);
 			Assert.Equal(0.25, Module1.PourcAdaptLocal);
 			Assert.Equal("/tmp/donnees", Get<OpenFileDialog>(f2, "ofd").InitialDirectory);
-			Assert.True(Get<bool>(f2, "INIAxes"));
-			Assert.False(Get<bool>(f2, "INIUnitPixel"));
+			Assert.True(Get<TRGUIBool>(f2, "GUIBool2D3DAxis").GetValue());
+			Assert.False(Get<TRGUIBool>(f2, "GUIBoolUnitinPixel").GetValue());
 		}
 		finally
 		{
+			f.Dispose();
+			if (f2 != null) f2.Dispose();
 			File.Delete(fn);
 			Module1.Langue = 0;
 			Parameters.PlugInsDir = "";
