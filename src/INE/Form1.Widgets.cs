@@ -144,30 +144,36 @@ namespace INE
 			this.GUIButStopBatchMode.centerscreenY = true;
 
 			// Volume navigation, display mode and mix, centred over the view by
-			// PositionGUIVisualizationUnderGUI.
+			// PositionGUIVisualizationUnderGUI, below its middle (a selector's list of entries
+			// shows only at a positive Y).
 			this.GUIMstrAffMode = new TRGUIMultiStr();
 			this.GUIMstrAffMode.SetForceNoSortOrder(true);
 			this.GUIMstrAffMode.Init((Module1.Langue == 2) ? new string[] { "Data 0", "Data 1", "Side by side", "Split", "Split reversed", "Mix" } : new string[] { "Donnee 0", "Donnee 1", "Cote a cote", "Partage", "Partage inverse", "Melange" });
-			this.PlaceGUI(this.GUIMstrAffMode, "GUIMstrAffMode", (Module1.Langue == 2) ? "Display mode of the two data." : "Mode d'affichage des deux donnees.", 0, -185);
+			this.PlaceGUI(this.GUIMstrAffMode, "GUIMstrAffMode", (Module1.Langue == 2) ? "Display mode of the two data." : "Mode d'affichage des deux donnees.", 0, 180);
 			this.GUIMstrAffMode.SetcenterscreenX(true);
+			this.GUIMstrAffMode.SetcenterscreenY(true);
 			this.GUIMstrAffMode.ACTIONVALCHANGED = this.TRGUIMstrAffModeAction;
-			this.GUINudMix = this.NewNud("GUINudMix", Module1.GetGUINudMixText(), Module1.GetGUINudMixDesc(), 0, -140, 100);
+			this.GUINudMix = this.NewNud("GUINudMix", Module1.GetGUINudMixText(), Module1.GetGUINudMixDesc(), 0, 225, 100);
 			this.GUINudMix.Init((double)Module1.MixOpa, 0.0, 255.0, 0, 5.0);
 			this.GUINudMix.SetcenterscreenX(true);
+			this.GUINudMix.SetcenterscreenY(true);
 			this.GUINudMix.ACTIONVALCHANGED = this.TRGUINudMixAction;
-			this.GUINudPlan3D = this.NewNud("GUINudPlan3D", Module1.GetGUINudPlan3DText(), Module1.GetGUINudPlan3DDesc(), 0, -100, 100);
+			this.GUINudPlan3D = this.NewNud("GUINudPlan3D", Module1.GetGUINudPlan3DText(), Module1.GetGUINudPlan3DDesc(), 0, 265, 100);
 			this.GUINudPlan3D.Init(0.0, 0.0, 0.0, 0, 1.0);
 			this.GUINudPlan3D.SetcenterscreenX(true);
+			this.GUINudPlan3D.SetcenterscreenY(true);
 			this.GUINudPlan3D.ACTIONVALCHANGED = this.TRGUINudPlan3DAction;
 			this.GUIMstrAxe3D = new TRGUIMultiStr();
 			this.GUIMstrAxe3D.SetForceNoSortOrder(true);
 			this.GUIMstrAxe3D.Init(new string[] { Module1.GetGUIMstrAxe3DText(0), Module1.GetGUIMstrAxe3DText(1), Module1.GetGUIMstrAxe3DText(2) });
-			this.PlaceGUI(this.GUIMstrAxe3D, "GUIMstrAxe3D", Module1.GetGUIMstrAxe3DDesc(), 0, -60);
+			this.PlaceGUI(this.GUIMstrAxe3D, "GUIMstrAxe3D", Module1.GetGUIMstrAxe3DDesc(), 0, 305);
 			this.GUIMstrAxe3D.SetcenterscreenX(true);
+			this.GUIMstrAxe3D.SetcenterscreenY(true);
 			this.GUIMstrAxe3D.ACTIONVALCHANGED = this.TRGUIMstrAxe3DAction;
 			this.GUI3Dwidget = new TRGUI3DCubeWidget();
 			this.GUI3Dwidget.SetcenterscreenX(true);
-			this.PlaceGUI(this.GUI3Dwidget, "GUI3Dwidget", Module1.GetGUINudPlan3DDesc(), 0, -95);
+			this.GUI3Dwidget.SetcenterscreenY(true);
+			this.PlaceGUI(this.GUI3Dwidget, "GUI3Dwidget", Module1.GetGUINudPlan3DDesc(), 0, 270);
 
 			// Drawing tools for plugins that ask for a drawing, on the left.
 			this.GUIRbtFDrawOnPBSketch = this.NewFonction("GUIRbtFDrawOnPBSketch", "10", "Pen", "Draw on image.", 100, 200, colFonction, this.TRGUIRbtFDrawOnPBSketchAction);
