@@ -121,10 +121,10 @@ internal unsafe partial class Module1
 		if (EstGris(R->V, G->V, B->V, (long)W * H * Z))
 		{
 			LibererF3(G); LibererF3(B);
-			PoserData(slot, 300, W, H, Z, true, R, null, null, NouvelleUnite(UniteDefaut));
+			PoserData(slot, 300, W, H, Z, false, R, null, null, NouvelleUnite(UniteDefaut));
 		}
 		else
-			PoserData(slot, 310, W, H, Z, true, R, G, B, NouvelleUnite(UniteDefaut));
+			PoserData(slot, 310, W, H, Z, false, R, G, B, NouvelleUnite(UniteDefaut));
 		return true;
 	}
 

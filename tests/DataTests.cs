@@ -104,7 +104,7 @@ public unsafe class DataTests
 		Assert.True(Module1.ChargerData1(Fichier("v8.tif")));
 		Assert.Equal(300, Module1.TypeData1);
 		Assert.Equal(3, Module1.ZVOL1);
-		Assert.True(Module1.serie3D1);
+		Assert.False(Module1.serie3D1);
 		Assert.Equal(250, Module1.VOL1->V[5]);
 
 		// 16-bit grey pages, as a plugin asking for tif3D16 gets them, load reduced to 8 bits
