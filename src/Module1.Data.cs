@@ -492,7 +492,7 @@ internal unsafe partial class Module1
 	}
 
 	// le plan c (0, ou 0 à 2 pour 210 et 310) de la donnée du slot
-	static void* PlanData(int slot, int type, int c)
+	internal static void* PlanData(int slot, int type, int c)
 	{
 		switch (type)
 		{

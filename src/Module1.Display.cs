@@ -286,48 +286,10 @@ internal unsafe partial class Module1
 		return TypeData0;
 	}
 
-	// la structure des valeurs d'un slot (le premier plan pour 210 et 310) : ci* pour 2xx, cs* pour 3xx
-	internal static void* DataSlot(int slot, int type)
-	{
-		if (slot == 0)
-			switch (type)
-			{
-				case 200: return IM0;
-				case 210: return IM0R;
-				case 201: return IMI0;
-				case 202: return IMF0;
-				case 203: return IMD0;
-				case 204: return IMCX0;
-				case 300: return VOL0;
-				case 310: return VOL0R;
-				case 301: return VOLI0;
-				case 302: return VOLF0;
-				case 303: return VOLD0;
-				case 304: return VOLCX0;
-			}
-		else
-			switch (type)
-			{
-				case 200: return IM1;
-				case 210: return IM1R;
-				case 201: return IMI1;
-				case 202: return IMF1;
-				case 203: return IMD1;
-				case 204: return IMCX1;
-				case 300: return VOL1;
-				case 310: return VOL1R;
-				case 301: return VOLI1;
-				case 302: return VOLF1;
-				case 303: return VOLD1;
-				case 304: return VOLCX1;
-			}
-		return null;
-	}
-
 	// la taille de ce que montre un slot d'image : l'image, ou le plan courant du volume
 	internal static bool TaillePlanSlot(int slot, int type, int* Wp, int* Hp)
 	{
-		void* d = type >= 200 ? DataSlot(slot, type) : null;
+		void* d = PlanData(slot, type, 0);
 		if (d == null)
 			return false;
 		if (type < 300)
@@ -350,7 +312,7 @@ internal unsafe partial class Module1
 	/// </summary>
 	internal static Bitmap ImageSlotPourAffichage(int slot, int type, int WB, int HB, int decalX, int decalY, int fa)
 	{
-		void* d = DataSlot(slot, type);
+		void* d = PlanData(slot, type, 0);
 		ci* R = NouveauF2((WB + fa - 1) / fa, (HB + fa - 1) / fa, 1);
 		ci* G = NouveauF2(R->W, R->H, 1);
 		ci* B = NouveauF2(R->W, R->H, 1);
@@ -411,12 +373,6 @@ internal unsafe partial class Module1
 		return (int)Math.Floor((ecran - Math.Floor(decal)) / s);
 	}
 
-	// les valeurs d'une structure de donnée (ci* pour 2xx, cs* pour 3xx)
-	static void* ValeursSlot(void* d, int type)
-	{
-		return type >= 300 ? (void*)((cs*)d)->V : ((ci*)d)->V;
-	}
-
 	// la valeur de l'index i sur un axe (0 X, 1 Y, 2 Z) dans l'unité de la donnée, avec son nom et
 	// son unité ; en pixels avec UnitinPixel ou sans unités
 	static double ValeurAxe(sUNIT* U, int axe, double i, out string nom, out string unite)
@@ -473,7 +429,7 @@ internal unsafe partial class Module1
 		if (u < 0 || v < 0 || u >= Wp || v >= Hp)
 			return "";
 		sUNIT* U = slot == 0 ? UNIT0 : UNIT1;
-		void* d = DataSlot(slot, type);
+		void* d = PlanData(slot, type, 0);
 		long i = (long)v * Wp + u;
 		string s = Coordonnee(U, 0, u) + "   " + Coordonnee(U, 1, v);
 		if (type >= 300)
@@ -484,11 +440,11 @@ internal unsafe partial class Module1
 			i = b + u * su + v * sv;
 			s = Coordonnee(U, 0, (int)(i % V->W)) + "   " + Coordonnee(U, 1, (int)(i / V->W % V->H)) + "   " + Coordonnee(U, 2, (int)(i / ((long)V->W * V->H)));
 		}
-		void* val = ValeursSlot(d, type);
+		void* val = Valeurs(d, type);
 		if (type == 210 || type == 310)
 		{
-			void* g = ValeursSlot(type == 210 ? (void*)(slot == 0 ? IM0G : IM1G) : (slot == 0 ? VOL0G : VOL1G), type);
-			void* b = ValeursSlot(type == 210 ? (void*)(slot == 0 ? IM0B : IM1B) : (slot == 0 ? VOL0B : VOL1B), type);
+			void* g = Valeurs(PlanData(slot, type, 1), type);
+			void* b = Valeurs(PlanData(slot, type, 2), type);
 			return s + "   :   R G B = " + ((byte*)val)[i] + " " + ((byte*)g)[i] + " " + ((byte*)b)[i];
 		}
 		if (type % 100 == 4)
@@ -537,7 +493,7 @@ internal unsafe partial class Module1
 		Graduer(g, U, vol && Axe3D == 1 ? 2 : 1, T, scaleh, t, b, l, false, ft);
 		if (vol)
 		{
-			cs* V = (cs*)DataSlot(slot, type);
+			cs* V = (cs*)PlanData(slot, type, 0);
 			int axe = Axe3D == 1 ? 1 : (Axe3D == 2 ? 0 : 2);
 			int p = Math.Max(0, Math.Min(Plan3D, (axe == 1 ? V->H : (axe == 0 ? V->W : V->Z)) - 1));
 			ddm(g, Coordonnee(U, axe, p), ft, 255, (int)l + 8, (int)t + 4);
@@ -582,7 +538,7 @@ internal unsafe partial class Module1
 			return "";
 		if (TypeData0 < 200)
 			return (Langue == 2) ? "Curve" : "Courbe";
-		void* d = DataSlot(0, TypeData0);
+		void* d = PlanData(0, TypeData0, 0);
 		if (d == null)
 			return "";
 		string[] nom = { "8 bits", "int", "float", "double", (Langue == 2) ? "complex" : "complexe" };

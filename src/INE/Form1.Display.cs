@@ -198,7 +198,7 @@ namespace INE
 			for (int slot = 0; slot < 2; slot++)
 			{
 				int type = Module1.TypeAffiche(slot);
-				cs* V = (type >= 300) ? (cs*)Module1.DataSlot(slot, type) : null;
+				cs* V = (type >= 300) ? (cs*)Module1.PlanData(slot, type, 0) : null;
 				if (V != null)
 				{
 					vol = true;
