@@ -27,6 +27,8 @@ class DrawOnPictureBox
 	public Point P1;
 	public List<Point> TabPoint = new List<Point>();
 	public List<Point> TabPointScreen = new List<Point>();
+	// Every point of the polygon drawn, side after side.
+	public List<Point> TabPolygone = new List<Point>();
 
 	// The view of the last mouse position, used to map image points back to the screen.
 	int decalX;
@@ -61,6 +63,7 @@ class DrawOnPictureBox
 		}
 		Final = false;
 		ClearTabPoint();
+		TabPolygone.Clear();
 		InitDrawSketch();
 	}
 
@@ -113,9 +116,9 @@ class DrawOnPictureBox
 	}
 
 	// Pen of the mark in use, tMark image pixels wide; the eraser writes transparent pixels.
-	Graphics GraphicsOver(out Pen pen, out Brush brush)
+	Graphics GraphicsOver(Bitmap bmp, out Pen pen, out Brush brush)
 	{
-		Graphics g = Graphics.FromImage(BMPOver);
+		Graphics g = Graphics.FromImage(bmp);
 		Color C = ColorInUse();
 		if (TypeMark == 3)
 		{
@@ -133,13 +136,13 @@ class DrawOnPictureBox
 		return g;
 	}
 
-	void DrawOnOver(Point[] tp)
+	void DrawOnOver(Bitmap bmp, Point[] tp)
 	{
-		if (BMPOver == null || tp.Length == 0)
+		if (bmp == null || tp.Length == 0)
 			return;
 		Pen pen;
 		Brush brush;
-		using (Graphics g = GraphicsOver(out pen, out brush))
+		using (Graphics g = GraphicsOver(bmp, out pen, out brush))
 		{
 			if (tp.Length > 1)
 			{
@@ -159,13 +162,31 @@ class DrawOnPictureBox
 
 	public void DrawOnOverTabPoint()
 	{
-		DrawOnOver(TabPoint.ToArray());
+		DrawOnOver(BMPOver, TabPoint.ToArray());
 	}
 
 	// One side of the polygon: from P0 where the mouse was pressed to P1 where it was released.
+	// Its ends join the polygon's points; a side that starts where the last one ended adds P1.
 	public void DrawOnOverPolygoneLine()
 	{
-		DrawOnOver(new Point[] { P0, P1 });
+		if (TabPolygone.Count == 0 || TabPolygone[TabPolygone.Count - 1] != P0)
+			TabPolygone.Add(P0);
+		TabPolygone.Add(P1);
+		DrawOnOver(BMPOver, new Point[] { P0, P1 });
+	}
+
+	// The shapes shown from P0 and P1 alone (line, horizontal and vertical line across the
+	// image, point), drawn with the pen into bmp.
+	public void DrawShape(Bitmap bmp)
+	{
+		if (DrawMode == 1)
+			DrawOnOver(bmp, new Point[] { P0, P1 });
+		if (DrawMode == 4)
+			DrawOnOver(bmp, new Point[] { new Point(0, P1.Y), new Point(bmp.Width - 1, P1.Y) });
+		if (DrawMode == 5)
+			DrawOnOver(bmp, new Point[] { new Point(P1.X, 0), new Point(P1.X, bmp.Height - 1) });
+		if (DrawMode == 6)
+			DrawOnOver(bmp, new Point[] { P1 });
 	}
 
 	// Screen position of the centre of an image pixel.

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 
-// What makes a plugin the batch one (filled by the batch issue).
+// What makes a plugin the batch one.
 internal unsafe partial class Module1
 {
 	/// <summary>

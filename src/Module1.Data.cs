@@ -187,7 +187,14 @@ internal unsafe partial class Module1
 	internal static bool SaveData(string fn)
 	{
 		int slot = modeshow == 2 ? 1 : 0;
-		return SauverData(slot, fn, slot == 0 ? TypeData0 : TypeData1);
+		try
+		{
+			return SauverData(slot, fn, slot == 0 ? TypeData0 : TypeData1);
+		}
+		catch (Exception)
+		{
+			return false;
+		}
 	}
 
 	// TypeIN : le type d'entrée du module (noms de Data0Compatible) décide de la conversion de la donnée 0

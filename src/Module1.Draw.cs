@@ -7,12 +7,13 @@ using System.IO;
 internal unsafe partial class Module1
 {
 	/// <summary>
-	/// Writes a finished drawing into dir for the plugin: the overlay as MASK.png (with its alpha),
-	/// the drawn area as MASK.bmp (white on black: the marks, and the inside of a circle or a box),
-	/// and MASK.txt with the draw mode on the first line, then one "x y" image point per line
-	/// (mode 0: the last stroke; 4, 5, 6: P1; the others: P0 then P1, for a circle its centre and a
-	/// point on it). False when nothing was drawn (the files are then removed) or when they cannot
-	/// be written.
+	/// Writes a finished drawing into dir for the plugin: the overlay with the line, horizontal or
+	/// vertical line or point drawn last as MASK.png (with its alpha), the drawn area as MASK.bmp
+	/// (white on black: the marks, and the inside of a circle or a box), and MASK.txt with the
+	/// draw mode on the first line, then one "x y" image point per line (mode 0: the last stroke;
+	/// 7: every point of the polygon; 4, 5, 6: P1; the others: P0 then P1, for a circle its centre
+	/// and a point on it). False when nothing was drawn (the files are then removed) or when they
+	/// cannot be written.
 	/// </summary>
 	internal static bool SaveOnDiskDrawOnPB(ref DrawOnPictureBox DPB, string dir)
 	{
@@ -28,10 +29,12 @@ internal unsafe partial class Module1
 			}
 			if (DPB.BMPOver != null)
 			{
-				using (FileStream fs = new FileStream(dir + "MASK.png", FileMode.Create))
-					DPB.BMPOver.Save(fs, ImageFormat.Png);
+				using (Bitmap over = new Bitmap(DPB.BMPOver))
 				using (Bitmap mask = new Bitmap(DPB.BMPOver.Width, DPB.BMPOver.Height, PixelFormat.Format24bppRgb))
 				{
+					DPB.DrawShape(over);
+					using (FileStream fs = new FileStream(dir + "MASK.png", FileMode.Create))
+						over.Save(fs, ImageFormat.Png);
 					using (Graphics g = Graphics.FromImage(mask))
 					{
 						g.Clear(Color.Black);
@@ -40,7 +43,7 @@ internal unsafe partial class Module1
 						ia.SetColorMatrix(new ColorMatrix(new float[][] {
 							new float[] { 0, 0, 0, 0, 0 }, new float[] { 0, 0, 0, 0, 0 }, new float[] { 0, 0, 0, 0, 0 },
 							new float[] { 0, 0, 0, 1, 0 }, new float[] { 1, 1, 1, 0, 1 } }));
-						g.DrawImage(DPB.BMPOver, new Rectangle(0, 0, mask.Width, mask.Height), 0, 0, mask.Width, mask.Height, GraphicsUnit.Pixel, ia);
+						g.DrawImage(over, new Rectangle(0, 0, mask.Width, mask.Height), 0, 0, mask.Width, mask.Height, GraphicsUnit.Pixel, ia);
 						int X = Math.Min(DPB.P0.X, DPB.P1.X);
 						int Y = Math.Min(DPB.P0.Y, DPB.P1.Y);
 						if (DPB.DrawMode == 3)
@@ -58,9 +61,9 @@ internal unsafe partial class Module1
 			using (StreamWriter sw = new StreamWriter(dir + "MASK.txt"))
 			{
 				sw.WriteLine(DPB.DrawMode);
-				if (DPB.DrawMode == 0)
+				if (DPB.DrawMode == 0 || DPB.DrawMode == 7)
 				{
-					foreach (Point P in DPB.TabPoint)
+					foreach (Point P in DPB.DrawMode == 0 ? DPB.TabPoint : DPB.TabPolygone)
 						sw.WriteLine(P.X + " " + P.Y);
 				}
 				else

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 
-// Plugin results and the history (filled by the running-plugins issue).
+// Plugin results and the history.
 internal unsafe partial class Module1
 {
 	/// <summary>

@@ -332,8 +332,8 @@ class TRGUIMultiStr: TRGUI
 		  // When sorting is on, Array.Sort reorders the display strings and moves the value
 		  // strings in step, so TabStr[i] stays paired with TabStrgui[i]. Both arrays are sorted
 		  // in place, so the caller's arrays come back reordered too. With one argument both names
-		  // point to the same array.
-		  if(!this.ForceNoSortOrder)Array.Sort(TabStrgui, _TabStr) ;
+		  // point to the same array, which is sorted alone.
+		  if(!this.ForceNoSortOrder)Array.Sort(TabStrgui, TabStrgui == _TabStr ? null : _TabStr) ;
 
 
          pos = 0;
@@ -366,7 +366,7 @@ class TRGUIMultiStr: TRGUI
 		else
 		 TabStrgui = _TabStrgui;
 
-		if(!this.ForceNoSortOrder)Array.Sort(TabStrgui, _TabStr) ;
+		if(!this.ForceNoSortOrder)Array.Sort(TabStrgui, TabStrgui == _TabStr ? null : _TabStr) ;
 
 
         pos = 0;

@@ -5,27 +5,17 @@ using System.Diagnostics;
 using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
-using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 using INE;
 using Xunit;
+using static Form1Access;
 
-// Batch runs (issue 9): the window's batch state machine, the shipped batch definition and the
+// Batch runs: the window's batch state machine, the shipped batch definition and the
 // stand-in plugin Seuillage, in a plugins folder of the test.
 [Collection("Form1")]
 public class BatchTests
 {
-	static object Call(Form1 f, string name, params object[] args)
-	{
-		return typeof(Form1).GetMethod(name, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance, null, Array.ConvertAll(args, a => a.GetType()), null).Invoke(f, args);
-	}
-
-	static T Get<T>(Form1 f, string name)
-	{
-		return (T)typeof(Form1).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(f);
-	}
-
 	static string NewDir(string name)
 	{
 		string dir = Path.Combine(Path.GetTempPath(), "inebatch_" + name);
@@ -206,18 +196,21 @@ public class BatchTests
 	{
 		string images = Images();
 		string plugins = PlugIns();
-		// It needs no input: it writes its result from nothing.
+		// They need no input: the first writes nothing, the second its result from nothing.
+		Plugin(plugins, "Rien", "<TypeIN Value=\".txt\" /><OUT Value=\"OUT.txt\" />", "File.Delete(t + \"OUT.txt\");");
 		Plugin(plugins, "Genere", "<TypeIN Value=\".txt\" /><OUT Value=\"OUT.txt\" />", "File.WriteAllText(t + \"OUT.txt\", \"1\");");
 		string save = NewDir("nofile");
 		Form1 f = null;
 		try
 		{
 			f = Prepare(plugins, Path.Combine(images, "a.bmp"), "Genere", new Dictionary<string, string> {
-				{ "batchmode", "No file" }, { "nbite", "3" }, { "savedir", save + Path.DirectorySeparatorChar }, { "nbproc", "1" }, { "proc1", "Genere" } });
+				{ "batchmode", "No file" }, { "nbite", "3" }, { "savedir", save + Path.DirectorySeparatorChar }, { "nbproc", "2" }, { "proc1", "Rien" }, { "proc2", "Genere" } });
 
 			Run(f);
 
-			Assert.Equal(new[] { "File00000000_00000Genere.txt", "File00000001_00000Genere.txt", "File00000002_00000Genere.txt" }, Files(save));
+			Assert.Equal(new[] { "File00000000_00001Genere.txt", "File00000001_00001Genere.txt", "File00000002_00001Genere.txt" }, Files(save));
+			// A step without output does not count as a new file.
+			Assert.Equal(3, Get<int>(f, "BaMnbfileencours"));
 		}
 		finally
 		{
@@ -236,6 +229,8 @@ public class BatchTests
 		{
 			f = Prepare(plugins, Path.Combine(images, "a.bmp"), "Seuillage", new Dictionary<string, string> {
 				{ "dir", images + Path.DirectorySeparatorChar }, { "savedir", save + Path.DirectorySeparatorChar }, { "nbproc", "1" }, { "proc1", "Seuillage" } });
+			// The chain's last parameters lie below the panel: its down arrow shows.
+			Assert.True(Get<TRGUIRoundButton>(f, "GUIButLimitParamModuleBas").GetVisible());
 			Call(f, "TRGUIButLaunchBatchModeAction", 0);
 			f.BatchModeLoadandStartModuleAction();
 			Process proc = Get<Process>(f, "proc");
@@ -265,6 +260,13 @@ public class BatchTests
 			Assert.Equal(-1, Module1.POSHeaderModules);
 			Assert.False(Get<TRGUIRoundButton>(f, "GUIButStopBatchMode").GetVisible());
 			Assert.False(Get<TRGUIText>(f, "GUITextBatchModeFileNumber").GetVisible());
+
+			// Launched without an input folder, it fails and starts nothing.
+			Select(f, "Batch");
+			Get<List<TRGUI>>(f, "tabTRGUIModule").Find(g => g.GetId() == "dir").SetStringValue("");
+			Call(f, "TRGUIModuleParamAction", 0);
+			Assert.ThrowsAny<Exception>(() => Call(f, "TRGUIButLaunchBatchModeAction", 0));
+			Assert.False(Get<bool>(f, "BaMBatchModeGo"));
 		}
 		finally
 		{

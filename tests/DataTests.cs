@@ -82,6 +82,8 @@ public unsafe class DataTests
 			Assert.True(Module1.SaveData(Fichier("copie.fda")));
 			Assert.Equal(File.ReadAllBytes(fn), File.ReadAllBytes(Fichier("copie.fda")));
 		}
+		// A folder that does not exist: nothing written, false.
+		Assert.False(Module1.SaveData(Fichier(Path.Combine("absent", "copie.fda"))));
 		Assert.Equal(301, Module1.TypeData0);
 		Assert.Equal(3, Module1.ZVOL0);
 		Assert.Equal(70000, Module1.VOLI0->V[2]);
@@ -150,10 +152,17 @@ public unsafe class DataTests
 	{
 		Bitmap bmp = new Bitmap(2, 2);
 		bmp.SetPixel(1, 1, Color.White);
-		Assert.True(Module1.ChargerData1IfNew(new System.Windows.Media.Imaging.BitmapFrame(bmp, System.Windows.Media.PixelFormats.Default)));
+		string fn = Fichier("presse.png");
+		using (FileStream fs = new FileStream(fn, FileMode.Create))
+			bmp.Save(fs, ImageFormat.Png);
+		// On the X clipboard, read as the preview reads it (Form1, CheckClipboardImage).
+		// xclip stays to serve the clipboard: without the test's output, which it would hold open.
+		System.Diagnostics.Process.Start("sh", "-c \"xclip -selection clipboard -t image/png -i " + fn + " </dev/null >/dev/null 2>&1\"").WaitForExit();
+		Assert.True(System.Windows.Clipboard.ContainsImage());
+		Assert.True(Module1.ChargerData1IfNew(System.Windows.Clipboard.GetImage()));
 		Assert.Equal(200, Module1.TypeData1);
 		Assert.Equal(255, Module1.IM1->V[3]);
-		Assert.False(Module1.ChargerData1IfNew(new System.Windows.Media.Imaging.BitmapFrame(new Bitmap(bmp), System.Windows.Media.PixelFormats.Default)));
+		Assert.False(Module1.ChargerData1IfNew(System.Windows.Clipboard.GetImage()));
 	}
 
 	[Fact]

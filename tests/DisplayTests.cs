@@ -1,22 +1,12 @@
 using System.Drawing;
-using System.Reflection;
 using System.Runtime.InteropServices;
 using INE;
 using Xunit;
+using static Form1Access;
 
 [Collection("Form1")]
 public unsafe class DisplayTests
 {
-	static object Call(Form1 f, string name, params object[] args)
-	{
-		return typeof(Form1).GetMethod(name, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance).Invoke(f, args);
-	}
-
-	static T Get<T>(Form1 f, string name)
-	{
-		return (T)typeof(Form1).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(f);
-	}
-
 	// a W x H grey image whose values are given by v(x, y)
 	static ci* Image(int W, int H, System.Func<int, int, int> v)
 	{
@@ -137,6 +127,22 @@ public unsafe class DisplayTests
 		Assert.Equal(2, Module1.Plan3D);
 		Assert.Equal(5, Module1.WIM0);
 		Assert.Equal(4, Module1.HIM0);
+	}
+
+	[Fact]
+	public void AVolumeJustOpenedTakesTheVerticalRightDragOnItsPlane()
+	{
+		string fn = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "inevolume.fda");
+		using (System.IO.BinaryWriter bw = new System.IO.BinaryWriter(System.IO.File.Create(fn)))
+		{
+			bw.Write(300); bw.Write(2); bw.Write(2); bw.Write(3);
+			bw.Write(new byte[12]);
+		}
+		using Form1 f = new Form1(new string[0]);
+		Call(f, "TRGUIButStartAction", 0);
+		Call(f, "OuvrirAction", fn);
+		Assert.True(Get<bool>(f, "GUINumSelMouseUpDownIsActivated"));
+		Assert.Same(Get<TRGUINumericalSelection>(f, "GUINudPlan3D"), Get<TRGUINumericalSelection>(f, "GUINumSelMouseUpDown"));
 	}
 
 	[Fact]

@@ -85,6 +85,34 @@ public class DrawTests
 	}
 
 	[Fact]
+	public void AHorizontalLineReachesTheMaskWithThePenSizeAndAPolygonKeepsEveryPoint()
+	{
+		DrawOnPictureBox DPB = NewDrawing();
+		DPB.tMark = 3;
+		string dir = TempDir();
+		Module1.DrawOnPBInitandStartDrawLineHor(DPB);
+		Stroke(DPB, 21, 31, 41, 31);
+		Assert.True(Module1.SaveOnDiskDrawOnPB(ref DPB, dir));
+		Assert.Equal(new[] { "4", "15 5" }, File.ReadAllLines(dir + "MASK.txt"));
+		using (Bitmap mask = Load(dir + "MASK.bmp"))
+		{
+			Assert.Equal(Color.White.ToArgb(), mask.GetPixel(0, 5).ToArgb());
+			Assert.Equal(Color.White.ToArgb(), mask.GetPixel(39, 6).ToArgb());
+			Assert.Equal(Color.Black.ToArgb(), mask.GetPixel(20, 8).ToArgb());
+		}
+		using (Bitmap png = Load(dir + "MASK.png"))
+			Assert.Equal(Color.OrangeRed.ToArgb(), png.GetPixel(30, 5).ToArgb());
+
+		// As the window starts mode 8: each side adds its end to the points.
+		DPB.InitDrawPolygone();
+		DPB.EnableDraw = true;
+		Stroke(DPB, 21, 31, 41, 31);
+		Stroke(DPB, 41, 31, 41, 45);
+		Assert.True(Module1.SaveOnDiskDrawOnPB(ref DPB, dir));
+		Assert.Equal(new[] { "7", "5 5", "15 5", "15 12" }, File.ReadAllLines(dir + "MASK.txt"));
+	}
+
+	[Fact]
 	public void EraserClearsTheOverlay()
 	{
 		DrawOnPictureBox DPB = NewDrawing();

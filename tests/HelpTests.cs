@@ -1,16 +1,11 @@
 using System.Collections.Generic;
 using System.IO;
-using System.Reflection;
 using INE;
 using Xunit;
+using static Form1Access;
 
 public class HelpTests
 {
-	static object Get(Form1 f, string name)
-	{
-		return typeof(Form1).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(f);
-	}
-
 	[Fact]
 	public void HelpOfTheProgramWithoutDataNamesAndFlashesTheOpenButton()
 	{
@@ -18,10 +13,10 @@ public class HelpTests
 		{
 			Module1.POSHeaderModules = -1;
 			Module1.TypeData0 = 0;
-			((TRGUIBool)Get(f, "GUIBoolHelp")).SetValue(true);
-			Assert.Equal(3, ((List<HELPOBJ>)Get(f, "tabHelp")).Count);
-			Assert.Equal(((TRGUI)Get(f, "GUIButOuvrir")).GetName(), ((TRGUIText)Get(f, "GUITextHelpLine1")).GetStr());
-			Assert.Equal("GUIButOuvrir", Get(f, "FlashGUIId"));
+			Get<TRGUIBool>(f, "GUIBoolHelp").SetValue(true);
+			Assert.Equal(3, Get<List<HELPOBJ>>(f, "tabHelp").Count);
+			Assert.Equal(Get<TRGUI>(f, "GUIButOuvrir").GetName(), Get<TRGUIText>(f, "GUITextHelpLine1").GetStr());
+			Assert.Equal("GUIButOuvrir", Get<string>(f, "FlashGUIId"));
 		}
 	}
 

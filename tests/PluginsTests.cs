@@ -2,11 +2,15 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 using System.IO;
 using System.IO.Compression;
-using Shell32;
+using System.Diagnostics;
+using System.Threading;
+using INE;
 using System.Xml;
 using Xunit;
+using static Form1Access;
 
-// The plugin list, the parameters of the INI file and the PAR file (issue 7).
+// The plugin list, the parameters of the INI file and the PAR file.
+[Collection("Form1")]
 public class PluginsTests
 {
 	static string NewDir(string name)
@@ -159,16 +163,25 @@ public class PluginsTests
 	}
 
 	[Fact]
-	public void AZIPInstalledAsTheProgramDoesShowsInTheListAndItsFolder()
+	public void AZIPAndAFolderDroppedOnThePictureAreInstalledAndListed()
 	{
 		string dir = NewDir("install");
 		string src = NewDir("zipsrc");
 		WritePlugin(Path.Combine(src, "Net"), "Net", "<Name Value=\"Net\" /><Id Value=\"N1\" /><Folder Value=\"Outils\" /><TypeIN Value=\"bmp\" />");
 		string zip = Path.Combine(NewDir("zip"), "Net.zip");
 		ZipFile.CreateFromDirectory(src, zip);
-		// As TRGUIRbtFInstallPluginAction and PBshow_DragDrop install a ZIP.
-		ShellClass shell = new ShellClass();
-		shell.NameSpace(dir).CopyHere(shell.NameSpace(zip).Items(), 16);
+		string folder = Path.Combine(NewDir("foldersrc"), "Flou");
+		WritePlugin(folder, "Flou", "<Name Value=\"Flou\" /><Id Value=\"F1\" /><Folder Value=\"Outils\" /><TypeIN Value=\"bmp\" />");
+		using (Form1 f = new Form1(new string[0]))
+		{
+			Parameters.PlugInsDir = dir;
+			Call(f, "PBshow_DragDrop", null, new DragEventArgs(new DataObject(DataFormats.FileDrop, new[] { zip, folder }), 0, 0, 0, DragDropEffects.Copy, DragDropEffects.Copy));
+			Parameters.PlugInsDir = "";
+		}
+		// The folder's copy (xcopy) is not waited for by the program.
+		Stopwatch sw = Stopwatch.StartNew();
+		while (!File.Exists(Path.Combine(dir, "Flou", "Flou.exe")) && sw.ElapsedMilliseconds < 10000)
+			Thread.Sleep(50);
 
 		List<HEADERMODULEOBJ> tab = new List<HEADERMODULEOBJ>();
 		Module1.InitHeaderModules(dir, ref tab);
@@ -176,17 +189,17 @@ public class PluginsTests
 		Module1.InitButtonModules(tab, ref tgui, v => { }, v => { });
 		Assert.Single(tgui);
 		Assert.Equal("Folder", tgui[0].GUIType);
-		Assert.Equal("N1", tgui[0].GetId());
+		Assert.Equal("F1", tgui[0].GetId());
 		Module1.InitButtonModulesFolder(tab, ref tgui, "Outils", v => { }, v => { });
-		Assert.Equal(new[] { "", "N1" }, tgui.ConvertAll(g => g.GetId()).ToArray());
+		Assert.Equal(new[] { "", "F1", "N1" }, tgui.ConvertAll(g => g.GetId()).ToArray());
 
 		// A plugin of bmp images shows once an image is loaded; the back button always.
 		Module1.TypeData0 = 0;
 		Module1.UpdateVisibleHeaderModulesTRGUI(tgui, tab);
-		Assert.Equal(new[] { true, false }, tgui.ConvertAll(g => g.visible).ToArray());
+		Assert.Equal(new[] { true, false, false }, tgui.ConvertAll(g => g.visible).ToArray());
 		Module1.TypeData0 = 200;
 		Module1.UpdateVisibleHeaderModulesTRGUI(tgui, tab);
-		Assert.True(tgui[1].visible);
+		Assert.True(tgui[2].visible);
 		Module1.TypeData0 = 0;
 	}
 }

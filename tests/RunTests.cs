@@ -4,13 +4,13 @@ using System.Diagnostics;
 using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
-using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 using INE;
 using Xunit;
+using static Form1Access;
 
-// Running the stand-in plugin Seuillage from the window: execute, history, preview, export (issue 8).
+// Running the stand-in plugin Seuillage from the window: execute, history, preview, export.
 public unsafe class RunTests
 {
 	// A grey 8 x 4 BMP whose pixel i has the level 8 * i.
@@ -25,19 +25,6 @@ public unsafe class RunTests
 		using (FileStream fs = new FileStream(fn, FileMode.Create))
 			bmp.Save(fs, ImageFormat.Bmp);
 		return fn;
-	}
-
-	static object Call(Form1 f, string name, params object[] args)
-	{
-		foreach (MethodInfo m in typeof(Form1).GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
-			if (m.Name == name && m.GetParameters().Length == args.Length)
-				return m.Invoke(f, args);
-		throw new MissingMethodException(name);
-	}
-
-	static T Get<T>(Form1 f, string name)
-	{
-		return (T)typeof(Form1).GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(f);
 	}
 
 	// The window with the image open and Seuillage chosen at the given threshold, as a user gets
@@ -55,10 +42,10 @@ public unsafe class RunTests
 		return f;
 	}
 
-	static void Choose(Form1 f)
+	static void Choose(Form1 f, string name = "Seuillage")
 	{
 		List<HEADERMODULEOBJ> tab = Get<List<HEADERMODULEOBJ>>(f, "tabHeaderModules");
-		Call(f, "UpdatePOSHeaderModules", tab.FindIndex(hd => hd.Name == "Seuillage"));
+		Call(f, "UpdatePOSHeaderModules", tab.FindIndex(hd => hd.Name == name));
 		Call(f, "TRGUIShowModuleParamAction", 0);
 	}
 
@@ -106,7 +93,7 @@ public unsafe class RunTests
 	}
 
 	[Fact]
-	public void ExecuteReplacesData0ByTheResultAndAddsAStep()
+	public void ExecuteReplacesData0ByTheResultAddsAStepAndOffersItsExport()
 	{
 		using Form1 f = OpenWithSeuillage(100);
 
@@ -116,15 +103,6 @@ public unsafe class RunTests
 		Assert.Equal(2, Get<List<string>>(f, "Historique").Count);
 		Assert.Equal("Seuillage (step 1).", Get<List<string>>(f, "HistoriqueDesc")[1]);
 		Assert.Equal(1, Get<int>(f, "posHistorique"));
-	}
-
-	[Fact]
-	public void TheExportFileOfARunIsOfferedAndCopiedByExporterData()
-	{
-		using Form1 f = OpenWithSeuillage(100);
-
-		Execute(f);
-
 		Assert.True(Get<TRGUIRoundButton>(f, "GUIButExport").GetVisible());
 		string fn = Path.Combine(Path.GetTempPath(), "inetest_run", "export.csv");
 		Assert.True(f.ExporterData(fn));
@@ -176,5 +154,19 @@ public unsafe class RunTests
 		Get<Process>(f, "proc").WaitForExit();
 		Until(() => Get<TRGUIText>(f, "GUITextOutModule").GetStr() == "[Seuillage output]  Seuillage: 13 pixels over the threshold, written to PREV.bmp");
 		Get<TRGUIBool>(f, "GUIBoolPreview").SetValue(false);
+	}
+
+	[Fact]
+	public void BackToThePluginListTheDrawingEnds()
+	{
+		using Form1 f = OpenWithSeuillage(100);
+		Choose(f, "Seuillage dessin");
+		Assert.True(Get<DrawOnPictureBox>(f, "DrawOnPB").EnableDraw);
+
+		Call(f, "TRGUIShowFonctionAction", 0);
+
+		Assert.Equal(0, Module1.OnPictureDrawMode);
+		Assert.False(Get<DrawOnPictureBox>(f, "DrawOnPB").EnableDraw);
+		Assert.False(Get<TRGUIRoundButtonFonction>(f, "GUIRbtFDrawOnPBSketch").GetVisible());
 	}
 }

@@ -2,25 +2,15 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
-using System.Reflection;
 using System.Windows.Forms;
 using INE;
 using Xunit;
+using static Form1Access;
 
 // Form1 and its widgets share Module1's static state: these tests run one after another.
 [Collection("Form1")]
 public class WidgetsTests
 {
-	static void Set(Form1 f, string name, object value)
-	{
-		typeof(Form1).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).SetValue(f, value);
-	}
-
-	static object Call(Form1 f, string name, params object[] args)
-	{
-		return typeof(Form1).GetMethod(name, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance).Invoke(f, args);
-	}
-
 	[Fact]
 	public void BroadcastFindsTheHoveredWidgetAndClicksIt()
 	{
@@ -112,6 +102,15 @@ public class WidgetsTests
 			Assert.Equal("/tmp/donnees", Get<OpenFileDialog>(f2, "ofd").InitialDirectory);
 			Assert.True(Get<TRGUIBool>(f2, "GUIBool2D3DAxis").GetValue());
 			Assert.False(Get<TRGUIBool>(f2, "GUIBoolUnitinPixel").GetValue());
+			// With an image open the axes are drawn, and their toggles show with them.
+			string image = Path.Combine(Path.GetTempPath(), "inewidgets.bmp");
+			using (FileStream fs = new FileStream(image, FileMode.Create))
+				new Bitmap(4, 4).Save(fs, System.Drawing.Imaging.ImageFormat.Bmp);
+			Call(f2, "TRGUIButStartAction", 0);
+			Call(f2, "OuvrirAction", image);
+			Assert.True(Module1.DoShow2D3DAxis);
+			Assert.True(Get<TRGUIBool>(f2, "GUIBoolLockAR").GetVisible());
+			Assert.True(Get<TRGUIBool>(f2, "GUIBoolUnitinPixel").GetVisible());
 		}
 		finally
 		{
@@ -124,9 +123,23 @@ public class WidgetsTests
 		}
 	}
 
-	static T Get<T>(Form1 f, string name)
+	[Fact]
+	public void AListOfMoreThan16NamesIsSortedWithEachNameOnce()
 	{
-		return (T)typeof(Form1).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(f);
+		string[] noms = new string[20];
+		for (int i = 0; i < 20; i++)
+			noms[i] = "f" + (239 + 7 * i % 20) + ".bmp";
+		string[] tries = (string[])noms.Clone();
+		Array.Sort(tries, StringComparer.Ordinal);
+		TRGUIMultiStr mstr = new TRGUIMultiStr();
+		mstr.Init(noms);
+		string[] lus = new string[20];
+		for (int i = 0; i < 20; i++)
+		{
+			mstr.SetPos(i);
+			lus[i] = mstr.GetStringValue();
+		}
+		Assert.Equal(tries, lus);
 	}
 
 	[Fact]

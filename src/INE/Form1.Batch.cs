@@ -2,7 +2,7 @@ using System;
 
 namespace INE
 {
-	// The Stop/Exit button of a batch run (batch issue).
+	// The Stop/Exit button of a batch run.
 	public partial class Form1
 	{
 		/// <summary>

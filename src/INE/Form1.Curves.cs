@@ -30,30 +30,42 @@ namespace INE
 			}
 		}
 
-		// Mouse down on the view: takes a parameter line of a plot under the mouse; true when the
-		// press is the line's (the view then does not pan).
+		/// <summary>
+		/// Mouse down on the view: takes a parameter line of a plot under the mouse; true when the
+		/// press is the line's (the view then does not pan).
+		/// </summary>
 		private bool XlineMouseDown()
 		{
 			return Module1.XlineMouseDown();
 		}
 
-		// Mouse move while a line is dragged: its value goes into the parameter and its widget,
-		// and the plot is drawn again.
+		/// <summary>
+		/// Mouse move while a line is dragged: its value goes into the parameter and its widget,
+		/// and the plot is drawn again.
+		/// </summary>
 		private bool XlineMouseMove()
 		{
 			if (!Module1.XlineMouseMove(this.tabParamModule))
+			{
 				return false;
+			}
 			for (int i = 0; i < this.tabTRGUIModule.Count; i++)
+			{
 				Module1.UpdateModuleTRGUI(this.tabTRGUIModule[i], this.tabParamModule);
+			}
 			this.Show(1);
 			return true;
 		}
 
-		// Mouse up: the drag ends and the parameter change acts as a change of its widget.
+		/// <summary>
+		/// Mouse up: the drag ends and the parameter change acts as a change of its widget.
+		/// </summary>
 		private bool XlineMouseUp()
 		{
 			if (!Module1.XlineMouseUp())
+			{
 				return false;
+			}
 			this.TRGUIModuleParamAction(0);
 			return true;
 		}

@@ -61,12 +61,20 @@ namespace INE
 			GC.KeepAlive(this);
 		}
 
+		/// <summary>
+		/// Saves the shown data; a save that fails (a folder that does not exist, say) says the
+		/// file is not accessible.
+		/// </summary>
 		private void SauverData(string fn)
 		{
 			this.Busy(true);
 			if (Module1.SaveData(fn))
 			{
 				this.Message(Module1.GetMessageSave());
+			}
+			else
+			{
+				this.Message(Module1.GetMessageFileIsNotAccessible());
 			}
 			this.Busy(false);
 			GC.KeepAlive(this);

@@ -78,6 +78,9 @@ namespace INE
 			this.Show(1);
 		}
 
+		/// <summary>
+		/// A new view picture of W by H divided by fa, cleared.
+		/// </summary>
 		private Bitmap NewBMPshow(int W, int H, int fa)
 		{
 			Bitmap bmp = new Bitmap((W + fa - 1) / fa, (H + fa - 1) / fa, PixelFormat.Format32bppArgb);

@@ -8,7 +8,8 @@ namespace INE
 		/// <summary>
 		/// Back to the plugin list: the plugin is stopped and its preview switched off, the list
 		/// is read again from the plugins folder (a plugin just installed shows) and rebuilt from
-		/// the top, no plugin stays selected. val -1 skips the closing redraw.
+		/// the top, no plugin stays selected. The drags bound to its parameters go (a volume's plane
+		/// keeps its drag) and its drawing ends. val -1 skips the closing redraw.
 		/// </summary>
 		private void TRGUIShowFonctionAction(int val)
 		{
@@ -22,6 +23,8 @@ namespace INE
 			Module1.POSHeaderModules = -1;
 			this.GUINumSelMouseUpDownIsActivated = false;
 			this.GUINumSelMouseRightLeftIsActivated = false;
+			this.Navigation3DMouseInteraction();
+			this.DrawOnStop();
 			this.ShowGUIFonction();
 			this.GUIRbtFInstallPlugin.SetVisible(true);
 			Module1.InitHeaderModules(Parameters.GetPlugInsDir(), ref this.tabHeaderModules);

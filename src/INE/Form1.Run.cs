@@ -4,7 +4,7 @@ using System.Windows.Forms;
 
 namespace INE
 {
-	// Plugin output and preview (filled by the running-plugins issue).
+	// Plugin output and preview.
 	public partial class Form1
 	{
 		/// <summary>

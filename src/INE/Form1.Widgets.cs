@@ -284,6 +284,9 @@ namespace INE
 
 		private bool INIUnitPixel;
 
+		/// <summary>
+		/// Gives a widget its Id, description and place, and adds it to the general widgets.
+		/// </summary>
 		private void PlaceGUI(TRGUI gui, string id, string desc, int x, int y)
 		{
 			gui.SetId(id);
@@ -293,6 +296,9 @@ namespace INE
 			this.tabTRGUI.Add(gui);
 		}
 
+		/// <summary>
+		/// A round button with its caption, font and click action.
+		/// </summary>
 		private TRGUIRoundButton NewRoundButton(string id, string str, int size, string desc, int x, int y, Font ft, ActionRoundButtonClick act)
 		{
 			TRGUIRoundButton gui = new TRGUIRoundButton();
@@ -304,6 +310,9 @@ namespace INE
 			return gui;
 		}
 
+		/// <summary>
+		/// A plugin list button with its name, its "+" text and its colour.
+		/// </summary>
 		private TRGUIRoundButtonFonction NewFonction(string id, string name, string plus, string desc, int x, int y, Color col, ActionRoundButtonClick act)
 		{
 			TRGUIRoundButtonFonction gui = new TRGUIRoundButtonFonction();
@@ -314,6 +323,9 @@ namespace INE
 			return gui;
 		}
 
+		/// <summary>
+		/// A toggle with its caption.
+		/// </summary>
 		private TRGUIBool NewBool(string id, string str, string desc, int x, int y)
 		{
 			TRGUIBool gui = new TRGUIBool();
@@ -323,6 +335,9 @@ namespace INE
 			return gui;
 		}
 
+		/// <summary>
+		/// A numerical selection with its caption and width, drawn on the view.
+		/// </summary>
 		private TRGUINumericalSelection NewNud(string id, string str, string desc, int x, int y, int lengthmax)
 		{
 			TRGUINumericalSelection gui = new TRGUINumericalSelection();
@@ -333,15 +348,24 @@ namespace INE
 			return gui;
 		}
 
+		/// <summary>
+		/// A text; without a font it keeps the widget's own.
+		/// </summary>
 		private TRGUIText NewText(string id, string str, int x, int y, Font ft)
 		{
 			TRGUIText gui = new TRGUIText();
 			gui.SetStr(str);
-			if (ft != null) gui.SetFt(ft);
+			if (ft != null)
+			{
+				gui.SetFt(ft);
+			}
 			this.PlaceGUI(gui, id, "", x, y);
 			return gui;
 		}
 
+		/// <summary>
+		/// A text centred on the view, at y from its middle.
+		/// </summary>
 		private TRGUIText NewCentredText(string id, int y, Font ft)
 		{
 			TRGUIText gui = this.NewText(id, "", 0, y, ft);
@@ -386,6 +410,9 @@ namespace INE
 			this.PBshow.Invalidate();
 		}
 
+		/// <summary>
+		/// The press, as described at PBshow_MouseMove.
+		/// </summary>
 		private void PBshow_MouseDown(object sender, MouseEventArgs e)
 		{
 			Module1.MouseX = e.X;
@@ -434,6 +461,9 @@ namespace INE
 			this.SafeRefresh();
 		}
 
+		/// <summary>
+		/// The release, as described at PBshow_MouseMove.
+		/// </summary>
 		private void PBshow_MouseUp(object sender, MouseEventArgs e)
 		{
 			Module1.MouseX = e.X;
@@ -601,6 +631,9 @@ namespace INE
 			}
 		}
 
+		/// <summary>
+		/// The settings file, INE.ini beside the program.
+		/// </summary>
 		private string FileINI()
 		{
 			return Path.Combine(Parameters.GetDir(), "INE.ini");
@@ -648,17 +681,50 @@ namespace INE
 				string name = line.Substring(0, pos);
 				string value = line.Substring(pos + 1);
 				bool val = value == "true";
-				if (name == "Langue") Module1.Langue = Module1.GetIntFromStr(value);
-				if (name == "PlugInsDir") Parameters.PlugInsDir = value;
-				if (name == "DirData") this.ofd.InitialDirectory = value;
-				if (name == "Axes") this.INIAxes = val;
-				if (name == "LockAR") Module1.KeepAspectRatio = val;
-				if (name == "AutoDyn") Module1.AdaptLocal = val;
-				if (name == "AutoDynValue") Module1.PourcAdaptLocal = double.Parse(value, CultureInfo.InvariantCulture);
-				if (name == "HQScale") Module1.ZoomFilter = val;
-				if (name == "QualityReduction") Module1.QualityReduction = val;
-				if (name == "UnitPixel") this.INIUnitPixel = val;
-				if (name == "VisualizationUnderGUI") Module1.VisualizationUnderGUI = val;
+				if (name == "Langue")
+				{
+					Module1.Langue = Module1.GetIntFromStr(value);
+				}
+				if (name == "PlugInsDir")
+				{
+					Parameters.PlugInsDir = value;
+				}
+				if (name == "DirData")
+				{
+					this.ofd.InitialDirectory = value;
+				}
+				if (name == "Axes")
+				{
+					this.INIAxes = val;
+				}
+				if (name == "LockAR")
+				{
+					Module1.KeepAspectRatio = val;
+				}
+				if (name == "AutoDyn")
+				{
+					Module1.AdaptLocal = val;
+				}
+				if (name == "AutoDynValue")
+				{
+					Module1.PourcAdaptLocal = double.Parse(value, CultureInfo.InvariantCulture);
+				}
+				if (name == "HQScale")
+				{
+					Module1.ZoomFilter = val;
+				}
+				if (name == "QualityReduction")
+				{
+					Module1.QualityReduction = val;
+				}
+				if (name == "UnitPixel")
+				{
+					this.INIUnitPixel = val;
+				}
+				if (name == "VisualizationUnderGUI")
+				{
+					Module1.VisualizationUnderGUI = val;
+				}
 			}
 		}
 

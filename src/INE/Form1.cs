@@ -1598,7 +1598,7 @@ namespace INE {
 			}
 			this.InitModuleGUI();
 			this.InitModuleMouseUpDownRightLeft();
-			this.InitPosYGUIModule();
+			this.MaJPosYGUIModule();
 			this.XlineUpdateFromGUI();
 			this.DrawOnInitMark();
 			this.DrawOnStart();
@@ -1998,8 +1998,6 @@ namespace INE {
 				flag = true;
 			}
 			this.GUIBool2D3DAxis.SetVisible(flag);
-			this.GUIBoolLockAR.SetVisible(Module1.DoShow2D3DAxis);
-			this.GUIBoolUnitinPixel.SetVisible(Module1.DoShow2D3DAxis);
 			if (!flag)
 			{
 				Module1.DoShow2D3DAxis = false;
@@ -2008,6 +2006,8 @@ namespace INE {
 			{
 				Module1.DoShow2D3DAxis = this.GUIBool2D3DAxis.GetValue();
 			}
+			this.GUIBoolLockAR.SetVisible(Module1.DoShow2D3DAxis);
+			this.GUIBoolUnitinPixel.SetVisible(Module1.DoShow2D3DAxis);
 			return flag;
 		}
 
@@ -2222,12 +2222,15 @@ namespace INE {
 		{
 			// Mono's auto-scaling resizes PBshow inside InitializeComponent, before the constructor
 			// has made the widgets; the constructor lays them out itself.
-			if (this.tabTRGUI == null) return;
+			if (this.tabTRGUI == null)
+			{
+				return;
+			}
 			Module1.WPB = this.GetW();
 			Module1.HPB = this.GetH();
 			this.GUITextCursorInfo.SetVisible(false);
 			this.InitPosYGUIHeaderModules();
-			this.InitPosYGUIModule();
+			this.MaJPosYGUIModule();
 			this.GUITextOutModule.Setlengthmax(this.GetW() - 120);
 			this.GUITextDesc.Setlengthmax(this.GetW() - 20);
 			this.GUITextCursorInfo.Setlengthmax(this.GetW() - 20);
@@ -3803,12 +3806,12 @@ namespace INE {
 		/// <summary>
 		/// Prepares a batch run from parameters with the Ids batchmode, nbite, savedir, groupby,
 		/// savetif, nbproc and proc1 to procN. It builds the input file list and output folders and
-		/// resets the counters. BatchModeLoadandStartModuleAction and BatchModeSaveAction then
-		/// alternate, driven by the LoadNew and Save flags.
+		/// resets the counters, and only then arms the run, so a missing input folder starts
+		/// nothing. BatchModeLoadandStartModuleAction and BatchModeSaveAction then alternate,
+		/// driven by the LoadNew and Save flags.
 		/// </summary>
 		public void TRGUIButLaunchBatchModeAction(int option)
 		{
-			this.BaMBatchModeGo = true;
 			this.BaMBatchModeLoadNew = true;
 			this.BaMBatchModeSave = false;
 			this.BatchModeScreen(1);
@@ -4111,6 +4114,7 @@ namespace INE {
 			this.BaMfileencours = 0;
 			this.BaMmoduleencours = 0;
 			this.BaMpreviousfile = "";
+			this.BaMBatchModeGo = true;
 			GC.KeepAlive(this);
 		}
 
@@ -4180,7 +4184,7 @@ namespace INE {
 					{
 						this.BaMfile = this.BaMpreviousfile;
 					}
-					else
+					else if (this.BaMmoduleencours == 0)
 					{
 						this.BaMnbfileencours++;
 					}

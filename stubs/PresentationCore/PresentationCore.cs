@@ -15,8 +15,6 @@ namespace System.Windows.Media
 		internal PixelFormat(int bits) { Bits = bits; }
 		public static bool operator ==(PixelFormat a, PixelFormat b) { return a.Bits == b.Bits; }
 		public static bool operator !=(PixelFormat a, PixelFormat b) { return a.Bits != b.Bits; }
-		public override bool Equals(object o) { return o is PixelFormat && ((PixelFormat)o).Bits == Bits; }
-		public override int GetHashCode() { return Bits; }
 	}
 
 	public static class PixelFormats
@@ -34,8 +32,8 @@ namespace System.Windows.Ink
 
 namespace System.Windows.Media.Imaging
 {
-	public enum BitmapCreateOptions { None = 0, PreservePixelFormat = 1 }
-	public enum BitmapCacheOption { Default = 0, OnDemand = 0, OnLoad = 1, None = 2 }
+	public enum BitmapCreateOptions { PreservePixelFormat = 1 }
+	public enum BitmapCacheOption { Default = 0 }
 
 	/// <summary>A picture held as a System.Drawing bitmap, decoded when first used.</summary>
 	public class BitmapSource
