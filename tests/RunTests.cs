@@ -161,7 +161,9 @@ public unsafe class RunTests
 	{
 		using Form1 f = OpenWithSeuillage(100);
 		Choose(f, "Seuillage dessin");
+		// It starts with the pen "M", the first of its marks.
 		Assert.True(Get<DrawOnPictureBox>(f, "DrawOnPB").EnableDraw);
+		Assert.Equal(1, Get<DrawOnPictureBox>(f, "DrawOnPB").TypeMark);
 
 		Call(f, "TRGUIShowFonctionAction", 0);
 

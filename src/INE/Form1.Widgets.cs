@@ -181,6 +181,8 @@ namespace INE
 			this.GUINudDrawOnPBSketchSize.Init(10.0, 1.0, 99.0, 0, 1.0);
 			this.GUINudDrawOnPBSketchSize.ACTIONVALCHANGED = this.TRGUINudDrawOnPBSketchSizeAction;
 			this.GUIMstrDrawOnPBSketch = new TRGUIMultiStr();
+			// The marks keep their order: the first, "M", is the pen a drawing starts with.
+			this.GUIMstrDrawOnPBSketch.SetForceNoSortOrder(true);
 			this.GUIMstrDrawOnPBSketch.Init(new string[] { "M", "M'", "E" });
 			this.PlaceGUI(this.GUIMstrDrawOnPBSketch, "GUIMstrDrawOnPBSketch", Module1.GetGUIMstrDrawOnPBSketchDesc(), 110, 315);
 			this.GUIMstrDrawOnPBSketch.ACTIONVALCHANGED = this.TRGUINudDrawOnPBSketchSizeAction;
