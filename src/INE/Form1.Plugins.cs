@@ -21,8 +21,6 @@ namespace INE
 			this.tabParamModule.Clear();
 			this.tabTRGUIModule.Clear();
 			Module1.POSHeaderModules = -1;
-			this.GUINumSelMouseUpDownIsActivated = false;
-			this.GUINumSelMouseRightLeftIsActivated = false;
 			this.Navigation3DMouseInteraction();
 			this.DrawOnStop();
 			this.ShowGUIFonction();
