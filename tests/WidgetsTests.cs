@@ -111,6 +111,11 @@ public class WidgetsTests
 			Assert.True(Module1.DoShow2D3DAxis);
 			Assert.True(Get<TRGUIBool>(f2, "GUIBoolLockAR").GetVisible());
 			Assert.True(Get<TRGUIBool>(f2, "GUIBoolUnitinPixel").GetVisible());
+			// A hand-broken AutoDynValue line still gives a window.
+			f2.Dispose();
+			File.WriteAllText(fn, File.ReadAllText(fn).Replace("AutoDynValue=0.25", "AutoDynValue=abc"));
+			f2 = new Form1(new string[0]);
+			Assert.Equal(0.0, Module1.PourcAdaptLocal);
 		}
 		finally
 		{

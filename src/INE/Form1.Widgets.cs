@@ -709,7 +709,7 @@ namespace INE
 				}
 				if (name == "AutoDynValue")
 				{
-					Module1.PourcAdaptLocal = double.Parse(value, CultureInfo.InvariantCulture);
+					Module1.PourcAdaptLocal = Module1.GetDoubleFromStr(value);
 				}
 				if (name == "HQScale")
 				{
