@@ -308,8 +308,8 @@ internal partial class Module1
 		int left = (x2 - x0) * y / H + x0;
 		int bottom;
 		int right = (x3 - x1) * y / H + x1;
-		top = (y2 - y0) * x / W + y0;
-		bottom = (y3 - y1) * x / W + y1;
+		top = (y1 - y0) * x / W + y0;
+		bottom = (y3 - y2) * x / W + y2;
 		// A zero-width span would divide by zero, so the edge position is returned instead.
 		if (right != left)
 		{
@@ -764,8 +764,10 @@ internal partial class Module1
 			}
 			catch (FileFormatException)
 			{
-				result = new Bitmap(fileStream);
 				fileStream.Close();
+				// The Bitmap gets its own copy of the file, as it needs its stream for its whole
+				// lifetime.
+				result = new Bitmap(new MemoryStream(File.ReadAllBytes(fnIN)));
 			}
 			result2 = result;
 		}
@@ -800,8 +802,10 @@ internal partial class Module1
 		// FileShare.ReadWrite lets the file be read while another process is writing it.
 		FileStream fileStream = File.Open(fnIN, FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
 		Bitmap bitmap = new Bitmap(fileStream);
+		bool result = Module1.BmpToF2UC(bitmap, IM, IR, IG, IB);
+		bitmap.Dispose();
 		fileStream.Close();
-		return Module1.BmpToF2UC(bitmap, IM, IR, IG, IB);
+		return result;
 	}
 
 	/// <summary>
@@ -827,17 +831,22 @@ internal partial class Module1
 	internal unsafe static bool F2UCToBmp(ci* TR, ci* TG, ci* TB, string fn)
 	{
 		bool result;
+		FileStream fileStream = null;
 		try
 		{
 			Bitmap image = Module1.F2UCToBmp(TR, TG, TB);
-			FileStream fileStream = null;
 			fileStream = new FileStream(fn, FileMode.Create);
 			image.Save(fileStream, ImageFormat.Bmp);
 			fileStream.Close();
+			image.Dispose();
 			result = true;
 		}
 		catch (Exception)
 		{
+			if (fileStream != null)
+			{
+				fileStream.Close();
+			}
 			result = false;
 		}
 		return result;
@@ -847,17 +856,22 @@ internal partial class Module1
 	internal unsafe static bool F2UCToPng(ci* TR, ci* TG, ci* TB, string fn)
 	{
 		bool result;
+		FileStream fileStream = null;
 		try
 		{
 			Bitmap image = Module1.F2UCToBmp(TR, TG, TB);
-			FileStream fileStream = null;
 			fileStream = new FileStream(fn, FileMode.Create);
 			image.Save(fileStream, ImageFormat.Png);
 			fileStream.Close();
+			image.Dispose();
 			result = true;
 		}
 		catch (Exception)
 		{
+			if (fileStream != null)
+			{
+				fileStream.Close();
+			}
 			result = false;
 		}
 		return result;
@@ -867,17 +881,22 @@ internal partial class Module1
 	internal unsafe static bool F2UCToTif(ci* TR, ci* TG, ci* TB, string fn)
 	{
 		bool result;
+		FileStream fileStream = null;
 		try
 		{
 			Bitmap image = Module1.F2UCToBmp(TR, TG, TB);
-			FileStream fileStream = null;
 			fileStream = new FileStream(fn, FileMode.Create);
 			image.Save(fileStream, ImageFormat.Tiff);
 			fileStream.Close();
+			image.Dispose();
 			result = true;
 		}
 		catch (Exception)
 		{
+			if (fileStream != null)
+			{
+				fileStream.Close();
+			}
 			result = false;
 		}
 		return result;
@@ -887,17 +906,22 @@ internal partial class Module1
 	internal unsafe static bool F2UCToBmp(ci* TR, string fn)
 	{
 		bool result;
+		FileStream fileStream = null;
 		try
 		{
 			Bitmap image = Module1.F2UCToBmp(TR);
-			FileStream fileStream = null;
 			fileStream = new FileStream(fn, FileMode.Create);
 			image.Save(fileStream, ImageFormat.Bmp);
 			fileStream.Close();
+			image.Dispose();
 			result = true;
 		}
 		catch (Exception)
 		{
+			if (fileStream != null)
+			{
+				fileStream.Close();
+			}
 			result = false;
 		}
 		return result;

@@ -244,6 +244,8 @@ partial class Module1
             if (TypeData0 == 300) sFilter += "|TIF|*.tif";
             if (TypeData0 == 301) sFilter += "|TIF|*.tif";
             if (TypeData0 == 302) sFilter += "|TIF|*.tif";
+            if (TypeData0 == 303) sFilter += "|TIF|*.tif";
+            if (TypeData0 == 310) sFilter += "|TIF|*.tif";
             return sFilter;
         }
         if (modeshow == 2)
@@ -254,6 +256,8 @@ partial class Module1
             if (TypeData1 == 300) sFilter += "|TIF|*.tif";
             if (TypeData1 == 301) sFilter += "|TIF|*.tif";
             if (TypeData1 == 302) sFilter += "|TIF|*.tif";
+            if (TypeData1 == 303) sFilter += "|TIF|*.tif";
+            if (TypeData1 == 310) sFilter += "|TIF|*.tif";
             return sFilter;
         }
         // Mode 6 offers a full-resolution BMP capture.
@@ -309,10 +313,12 @@ partial class Module1
             p.DashStyle = System.Drawing.Drawing2D.DashStyle.Dash;
             float fxp = ipos;
             g.DrawLine(p, fxp, 135, fxp, FH / 4);
+            p.Dispose();
 
             p = new Pen(Color.FromArgb(200, 235, 235, 235), 2);
             p.DashStyle = System.Drawing.Drawing2D.DashStyle.Dash;
             g.DrawLine(p, fxp, FH * 3 / 4, fxp, FH - 100);
+            p.Dispose();
 
             return true;
         }
@@ -324,10 +330,12 @@ partial class Module1
             p.DashStyle = System.Drawing.Drawing2D.DashStyle.Dash;
             float fxp = ipos;
             g.DrawLine(p, fxp, 135, fxp, FH / 4);
+            p.Dispose();
 
             p = new Pen(Color.FromArgb(200, 235, 235, 235), 2);
             p.DashStyle = System.Drawing.Drawing2D.DashStyle.Dash;
             g.DrawLine(p, fxp, FH * 3 / 4, fxp, FH - 100);
+            p.Dispose();
             return true;
         }
         if (modeshow == 3)
@@ -336,6 +344,7 @@ partial class Module1
             p.DashStyle = System.Drawing.Drawing2D.DashStyle.Dash;
             float fxp = W / 2;
             g.DrawLine(p, fxp, 135, fxp, FH - 100);
+            p.Dispose();
             return true;
         }
         return false;

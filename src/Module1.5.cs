@@ -115,6 +115,7 @@ internal partial class Module1
         Bitmap mosaicImage = new Bitmap(bmp, bmp.Width / 16, bmp.Height / 16);
         Rectangle destRect = new Rectangle(0, 0, FW, FH);
         g.DrawImage(mosaicImage, destRect); // destination rectangle 
+        mosaicImage.Dispose();
 
         return true;
     }
@@ -200,6 +201,7 @@ internal partial class Module1
 
             SolidBrush brush = new SolidBrush(Color.FromArgb(180, 30, 30, 30));
             g.FillRectangle(brush, 50, 135, 775, 235);
+            brush.Dispose();
 
             if (HelpImageOK)
             {
@@ -211,8 +213,9 @@ internal partial class Module1
                 w = im.Width / 775d;
                 h = im.Height / 400d;
 
-                // When w equals h, neither branch runs and the image fills the whole 775x400 box,
-                // which has the same proportions.
+                // When w equals h, the second branch takes it: an image larger than the box fills
+                // the whole 775x400 box, which has the same proportions, and a smaller one keeps
+                // its size.
                 if (w < h)
                 {
                     if (h > 1)
@@ -226,7 +229,7 @@ internal partial class Module1
                         TH = im.Height;
                     }
                 }
-                if (w > h)
+                if (w >= h)
                 {
                     if (w > 1)
                     {
@@ -539,6 +542,7 @@ internal partial class Module1
                             {
                                 g.FillRectangle(SBRUSH, tPointScreen[0].X, tPointScreen[0].Y, 1, 1);
                             }
+                            SBRUSH.Dispose();
                         }
                     }
                 }
@@ -570,6 +574,7 @@ internal partial class Module1
                         }
                     }
                 }
+                pen.Dispose();
             }
         }
         catch (Exception ex)
@@ -618,6 +623,8 @@ internal partial class Module1
                 g.DrawLine(pen, PXY, PXY2);
                 g.DrawEllipse(pen, xc22, yc22, 20, 20);
                 g.DrawEllipse(pen, xc222, yc222, 20, 20);
+                pen.Dispose();
+                pen2.Dispose();
 
             }
         }
@@ -663,6 +670,8 @@ internal partial class Module1
                 int xc22 = xc - rad;
                 g.DrawEllipse(pen2, xc22, yc22, diam, diam);
                 g.DrawEllipse(pen, xc22, yc22, diam, diam);
+                pen.Dispose();
+                pen2.Dispose();
             }
         }
         catch (Exception ex)
@@ -713,6 +722,8 @@ internal partial class Module1
 
                 g.DrawRectangle(pen2, Xr, Yr, W, HH);
                 g.DrawRectangle(pen, Xr, Yr, W, HH);
+                pen.Dispose();
+                pen2.Dispose();
 
             }
         }
@@ -911,6 +922,8 @@ internal partial class Module1
                 g.DrawLine(pen, PXY, PXY2);
                 g.DrawEllipse(pen, xc22, yc22, 20, 20);
                 g.DrawEllipse(pen, xc222, yc222, 20, 20);
+                pen.Dispose();
+                pen2.Dispose();
 
             }
         }

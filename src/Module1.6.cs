@@ -323,10 +323,10 @@ internal unsafe partial class Module1
 
             XmlWriter writer = XmlWriter.Create(strm, settings);
             doc.Save(writer);
+            // The writer is flushed before the stream closes, so no buffered output is lost.
+            writer.Flush();
 
             strm.Unlock(0, strm.Length);
-            // Closing the stream without flushing or disposing the XmlWriter can leave buffered
-            // output unwritten; the writer has to be flushed before the stream closes.
             strm.Close();
         }
         catch (Exception)
@@ -420,6 +420,7 @@ internal unsafe partial class Module1
       
 
         XmlDocument doc = new XmlDocument();
+        FileStream strm = null;
 
         try
         {
@@ -453,7 +454,7 @@ internal unsafe partial class Module1
 
             // Reached only after all replacements succeed, so a failure earlier leaves the file on
             // disk unchanged.
-            FileStream strm = new FileStream(fn, FileMode.Create);
+            strm = new FileStream(fn, FileMode.Create);
 
             XmlWriterSettings settings = new XmlWriterSettings();
             settings.Encoding = new UTF8Encoding(false);
@@ -461,10 +462,15 @@ internal unsafe partial class Module1
 
             XmlWriter writer = XmlWriter.Create(strm, settings);
             doc.Save(writer);
+            writer.Flush();
             strm.Close();
         }
         catch (Exception)
         {
+            if (strm != null)
+            {
+                strm.Close();
+            }
             return false;
         }
 
@@ -555,9 +561,10 @@ internal unsafe partial class Module1
 
 
     /// <summary>
-    /// Tries the current culture first, then fr-FR (comma decimal), then en-EN (dot decimal). With
-    /// NumberStyles.Any under fr-FR, "1.5" is not read as 1.5. When all three attempts fail, the
-    /// result is 0, so an unparsable string cannot be told apart from "0".
+    /// Tries the current culture first, without group separators, so "1,5" is not read as 15 where
+    /// the comma groups thousands; then fr-FR (comma decimal), then en-EN (dot decimal). With NumberStyles.Any under
+    /// fr-FR, "1.5" is not read as 1.5. When all three attempts fail, the result is 0, so an
+    /// unparsable string cannot be told apart from "0".
     /// </summary>
     internal static double ConvertToDouble(string A)
     {
@@ -569,7 +576,7 @@ internal unsafe partial class Module1
         cultus = CultureInfo.CreateSpecificCulture("en-EN");
         cultfr = CultureInfo.CreateSpecificCulture("fr-FR");
 
-        if (double.TryParse(A, out data))
+        if (double.TryParse(A, NumberStyles.Float, CultureInfo.CurrentCulture, out data))
         {
             return data;
         }

@@ -202,6 +202,8 @@ internal partial class Module1
 		g.DrawString(str, Ft, solidBrush, num, num2 + 1f);
 		SolidBrush brush = new SolidBrush(Color.FromArgb(255, 235, 235, 235));
 		g.DrawString(str, Ft, brush, num, num2);
+		solidBrush.Dispose();
+		brush.Dispose();
 		return true;
 	}
 
@@ -227,6 +229,8 @@ internal partial class Module1
 		SolidBrush brush = new SolidBrush(Color.FromArgb(alpha, 235, 235, 235));
 		RectangleF layoutRectangle5 = new RectangleF(num, num2, (float)W, (float)H);
 		g.DrawString(str, Ft, brush, layoutRectangle5);
+		solidBrush.Dispose();
+		brush.Dispose();
 		return true;
 	}
 
@@ -243,6 +247,8 @@ internal partial class Module1
 		g.DrawString(str, Ft, solidBrush, num, num2 + 1f);
 		SolidBrush brush = new SolidBrush(Color.FromArgb(alpha, 235, 235, 235));
 		g.DrawString(str, Ft, brush, num, num2);
+		solidBrush.Dispose();
+		brush.Dispose();
 		return true;
 	}
 
@@ -257,6 +263,8 @@ internal partial class Module1
 		Pen pen2 = new Pen(Color.FromArgb(150, 30, 30, 30), (float)(t + 2));
 		g.DrawLine(pen2, x1, y1, x2, y2);
 		g.DrawLine(pen, x1, y1, x2, y2);
+		pen.Dispose();
+		pen2.Dispose();
 		return true;
 	}
 
@@ -269,11 +277,15 @@ internal partial class Module1
 		Pen pen = new Pen(Color.FromArgb(200, 235, 235, 235), (float)t);
 		pen.DashStyle = DashStyle.Dash;
 		g.DrawLine(pen, x1, y1, x2, y2);
+		pen.Dispose();
 		return true;
 	}
 
 	internal static int AlphaBlendingBMP32ARGB(ref Bitmap bmpr, Bitmap bmp1, Bitmap bmp2, int Opacity)
 	{
+		BitmapData bitmapData = null;
+		BitmapData bitmapData2 = null;
+		BitmapData bitmapData3 = null;
 		try
 		{
 			// Returns 0 without touching anything if any bitmap is not 32bpp ARGB. The byte loop
@@ -306,18 +318,18 @@ internal partial class Module1
 			Rectangle rect = new Rectangle(0, 0, width, height);
 			// bmpr is locked WriteOnly but is still copied into the buffer first, so its alpha
 			// bytes are written back unchanged.
-			BitmapData bitmapData = bmpr.LockBits(rect, ImageLockMode.WriteOnly, PixelFormat.Format32bppArgb);
+			bitmapData = bmpr.LockBits(rect, ImageLockMode.WriteOnly, PixelFormat.Format32bppArgb);
 			IntPtr scan = bitmapData.Scan0;
 			// The buffer size is taken from bmpr's stride and is reused for bmp1 and bmp2. This is
 			// valid only because all three share the same format and size, which is checked above.
 			int num = bitmapData.Stride * bitmapData.Height;
 			byte[] array = new byte[num];
 			Marshal.Copy(scan, array, 0, num);
-			BitmapData bitmapData2 = bmp1.LockBits(rect, ImageLockMode.ReadOnly, PixelFormat.Format32bppArgb);
+			bitmapData2 = bmp1.LockBits(rect, ImageLockMode.ReadOnly, PixelFormat.Format32bppArgb);
 			IntPtr scan2 = bitmapData2.Scan0;
 			byte[] array2 = new byte[num];
 			Marshal.Copy(scan2, array2, 0, num);
-			BitmapData bitmapData3 = bmp2.LockBits(rect, ImageLockMode.ReadOnly, PixelFormat.Format32bppArgb);
+			bitmapData3 = bmp2.LockBits(rect, ImageLockMode.ReadOnly, PixelFormat.Format32bppArgb);
 			IntPtr scan3 = bitmapData3.Scan0;
 			byte[] array3 = new byte[num];
 			Marshal.Copy(scan3, array3, 0, num);
@@ -341,7 +353,7 @@ internal partial class Module1
 				num2++;
 			}
 			// The unlocks come after the copy back, because Scan0 is valid only while the bits are
-			// locked. An exception before this point leaves the bitmaps locked.
+			// locked. An exception before this point unlocks what was locked, in the catch.
 			Marshal.Copy(array, 0, scan, num);
 			bmp1.UnlockBits(bitmapData2);
 			bmp2.UnlockBits(bitmapData3);
@@ -350,6 +362,18 @@ internal partial class Module1
 		}
 		catch (Exception)
 		{
+			if (bitmapData != null)
+			{
+				bmpr.UnlockBits(bitmapData);
+			}
+			if (bitmapData2 != null)
+			{
+				bmp1.UnlockBits(bitmapData2);
+			}
+			if (bitmapData3 != null)
+			{
+				bmp2.UnlockBits(bitmapData3);
+			}
 			return 0;
 		}
 	}

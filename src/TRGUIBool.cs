@@ -39,13 +39,13 @@ class TRGUIBool : TRGUI
 
     public override void SetX(int _X)
     {
-        // The whole control moves 10 px right of the requested X, and the label sits 35 px right
-        // of the box.
+        // The box is drawn 10 px right of the requested X, which X keeps, so SetcenterscreenX
+        // places it again at the same spot; the label sits 35 px right of the box.
         int bx = _X + 10;
-        X = bx;
+        X = _X;
         BtBool.X = bx;
         BtBool.centerscreenX = centerscreenX;
-        Txt.X = X + 35;
+        Txt.X = bx + 35;
         Txt.centerscreenX = centerscreenX;
     }
 

@@ -68,8 +68,8 @@ class TRGUIMultiStr: TRGUI
 	TRGUIText[] tabText;
 
 	/// <summary>
-	/// Builds one hidden text item per display string, 20 pixels apart below Y. UpdatePosXtabText
-	/// and UpdatePosYtabText later move them into place.
+	/// Builds one hidden text item per display string, 20 pixels apart below Y, then moves them
+	/// into place with UpdatePosXtabText and UpdatePosYtabText.
 	/// </summary>
 	void InittabText()
 	{
@@ -91,6 +91,8 @@ class TRGUIMultiStr: TRGUI
 				this.tabText[i] = t;
 				YYY+=rayon;
 			}
+		UpdatePosXtabText();
+		UpdatePosYtabText();
 	}
 
 
@@ -372,10 +374,11 @@ class TRGUIMultiStr: TRGUI
         pos = 0;
 
 		// The listener is switched off only around Update, so loading a new list does not report a
-		// selection change. It is switched back on afterwards, whatever it was before.
+		// selection change. It is then set back to what it was.
+		bool doaction = DoACTIONVALCHANGED;
 		DoACTIONVALCHANGED = false;
         Update();
-        DoACTIONVALCHANGED = true;
+        DoACTIONVALCHANGED = doaction;
 
 		InittabText();
 		SetVisibletabText(false);
@@ -522,6 +525,7 @@ class TRGUIMultiStr: TRGUI
 			LabP.SetStr(ttab[mM]);
 
 		LabStr2.SetStr(Lab.GetStr());
+		UpdatePosYtabText();
 
 
 		// Exceptions thrown by the change listener are swallowed, so a failing handler never stops
@@ -577,6 +581,7 @@ class TRGUIMultiStr: TRGUI
 
 
 				g.DrawLine(p,x,yy,x,yy+32);
+				p.Dispose();
 
 			 }
 		}

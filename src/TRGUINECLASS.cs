@@ -712,6 +712,7 @@ class TRGUIDirFileSelect : TRGUI
                     this.NameFileDir = fileName;
                     this.Update();
                 }
+                openFileDialog.Dispose();
             }
             if (this.FileDialogType == "OpenDir")
             {
@@ -739,6 +740,7 @@ class TRGUIDirFileSelect : TRGUI
                         this.NameFileDir = selectedPath;
                         this.Update();
                     }
+                    folderBrowserDialog.Dispose();
                 }
                 else
                 {
@@ -764,6 +766,7 @@ class TRGUIDirFileSelect : TRGUI
                         this.NameFileDir = Path.GetDirectoryName(openFileDialog2.FileName) + "\\";
                         this.Update();
                     }
+                    openFileDialog2.Dispose();
                 }
             }
             if (this.FileDialogType == "SaveFile")
@@ -789,6 +792,7 @@ class TRGUIDirFileSelect : TRGUI
                     this.NameFileDir = fileName2;
                     this.Update();
                 }
+                saveFileDialog.Dispose();
             }
         }
         return false;
@@ -991,14 +995,17 @@ class TRGUI3DCubeWidget : TRGUI
         // The three dashed edges are the hidden edges of the cube, meeting at its back lower-left
         // corner.
         g.DrawLine(pen, (float)(this.XX + num), (float)(this.YY - num), (float)(this.XX + num), (float)(this.YY - num + this.L));
+        pen.Dispose();
         Pen pen2;
         pen2 = new Pen(Color.FromArgb(200, 235, 235, 235), 2f);
         pen2.DashStyle = DashStyle.Dash;
         g.DrawLine(pen2, (float)this.XX, (float)(this.YY + this.L), (float)(this.XX + num), (float)(this.YY + this.L - num));
+        pen2.Dispose();
         Pen pen3;
         pen3 = new Pen(Color.FromArgb(200, 235, 235, 235), 2f);
         pen3.DashStyle = DashStyle.Dash;
         g.DrawLine(pen3, (float)(this.XX + num), (float)(this.YY + this.L - num), (float)(this.XX + this.L + num), (float)(this.YY + this.L - num));
+        pen3.Dispose();
         float num2;
         float num3;
         float num4;
@@ -1031,7 +1038,9 @@ class TRGUI3DCubeWidget : TRGUI
             array[3] = new Point(this.XX + num, this.YY + (depth - num));
             Color color;
             color = Color.FromArgb(150, 235, 235, 235);
-            g.FillPolygon(new SolidBrush(color), array);
+            SolidBrush brush = new SolidBrush(color);
+            g.FillPolygon(brush, array);
+            brush.Dispose();
         }
         if (this.axe == 1)
         {
@@ -1050,7 +1059,9 @@ class TRGUI3DCubeWidget : TRGUI
             array2[3] = new Point(this.XX + depth2, this.YY - depth2 + this.L);
             Color color2;
             color2 = Color.FromArgb(150, 235, 235, 235);
-            g.FillPolygon(new SolidBrush(color2), array2);
+            SolidBrush brush2 = new SolidBrush(color2);
+            g.FillPolygon(brush2, array2);
+            brush2.Dispose();
         }
         if (this.axe == 2)
         {
@@ -1067,7 +1078,9 @@ class TRGUI3DCubeWidget : TRGUI
             array3[3] = new Point(this.XX + depth3, this.L + this.YY);
             Color color3;
             color3 = Color.FromArgb(150, 235, 235, 235);
-            g.FillPolygon(new SolidBrush(color3), array3);
+            SolidBrush brush3 = new SolidBrush(color3);
+            g.FillPolygon(brush3, array3);
+            brush3.Dispose();
         }
         return 1;
     }

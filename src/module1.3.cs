@@ -36,6 +36,8 @@ internal partial class Module1
         // it.
         RectangleF textrectangletmp = new RectangleF((float)cx, (float)cy, (float)bufx, (float)bufy);
         g.DrawString(str, Ft, btexttmp, textrectangletmp);
+        bshadowtmp.Dispose();
+        btexttmp.Dispose();
 
         return true;
     }
@@ -54,6 +56,8 @@ internal partial class Module1
         g.DrawString(str, Ft, bshadowtmp, dcx, dcy+1);
         SolidBrush btexttmp = new SolidBrush(Color.FromArgb(alpha, 235, 235, 235));
         g.DrawString(str, Ft, btexttmp, (float)cx, (float)cy);
+        bshadowtmp.Dispose();
+        btexttmp.Dispose();
 
         return true;
     }
@@ -67,6 +71,8 @@ internal partial class Module1
         Pen pshadowtmp = new Pen(Color.FromArgb(150, 30, 30, 30), (float)t+2);
         g.DrawLine(pshadowtmp, x1, y1, x2, y2);
         g.DrawLine(pshadow, x1, y1, x2, y2);
+        pshadow.Dispose();
+        pshadowtmp.Dispose();
 
         return true;
     }
@@ -78,6 +84,7 @@ internal partial class Module1
         Pen padshow = new Pen(Color.FromArgb(200, 235, 235, 235), (float)t);
         padshow.DashStyle = System.Drawing.Drawing2D.DashStyle.Dash;
         g.DrawLine(padshow, x1, y1, x2, y2);
+        padshow.Dispose();
 
         return true;
     }
@@ -108,6 +115,8 @@ internal partial class Module1
             Graphics g = Graphics.FromImage(pb);
             SolidBrush sb = new SolidBrush(Color.White);
             g.FillRectangle(sb, 0, 0, W, H);
+            sb.Dispose();
+            g.Dispose();
             return true;
         }
         else

@@ -166,6 +166,22 @@ public unsafe class DataTests
 	}
 
 	[Fact]
+	public void RawVolumeOver2GBGivesItsBytesPerVoxel()
+	{
+		string fn = Fichier("grand.raw");
+		using (FileStream fs = new FileStream(fn, FileMode.Create))
+			fs.SetLength(2L * 1024 * 1024 * 1024);
+		try
+		{
+			Assert.Equal(2, Module1.RawType(fn, 1024, 1024, 1024));
+		}
+		finally
+		{
+			File.Delete(fn);
+		}
+	}
+
+	[Fact]
 	public void UnreadableFileReturnsFalseAndKeepsTheSlot()
 	{
 		Assert.True(Module1.ChargerData0(Image("k.png", ImageFormat.Png, false)));

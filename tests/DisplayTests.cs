@@ -49,6 +49,10 @@ public unsafe class DisplayTests
 			Assert.Equal(attendu[mode - 1, 0], bmp.GetPixel(10, 10).R);
 			Assert.Equal(attendu[mode - 1, 1], bmp.GetPixel(bmp.Width - 10, 10).R);
 		}
+		// a mix whose result is also one of its sources fails, and leaves that bitmap usable
+		Bitmap seul = new Bitmap(4, 4, System.Drawing.Imaging.PixelFormat.Format32bppArgb);
+		Assert.Equal(0, Module1.AlphaBlendingBMP32ARGB(ref seul, seul, new Bitmap(4, 4, System.Drawing.Imaging.PixelFormat.Format32bppArgb), 128));
+		Assert.Equal(0, seul.GetPixel(0, 0).A);
 		// fit: the 4 x 4 image is centred in the view; outside it the view keeps its colour
 		Module1.modeshow = 1;
 		f.Show(3);
@@ -59,6 +63,16 @@ public unsafe class DisplayTests
 		Module1.fAcc = 4;
 		f.Show(2);
 		Assert.Equal((fit.Width + 3) / 4, Get<Bitmap>(f, "BMPshow").Width);
+	}
+
+	[Fact]
+	public void ParallaxMapsAQuadrilateralWithSlopedEdgesOntoTheRectangle()
+	{
+		// corners: top-left (0,0), top-right (100,20), bottom-left (0,100), bottom-right (100,120)
+		int xf, yf;
+		Assert.True(Module1.ParalaxeXY(100, 20, &xf, &yf, 100, 100, 0, 100, 0, 100, 0, 20, 100, 120));
+		Assert.Equal(100, xf);
+		Assert.Equal(0, yf);
 	}
 
 	[Fact]

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Drawing;
 using System.IO;
 using INE;
 using Xunit;
@@ -17,6 +18,35 @@ public class HelpTests
 			Assert.Equal(3, Get<List<HELPOBJ>>(f, "tabHelp").Count);
 			Assert.Equal(Get<TRGUI>(f, "GUIButOuvrir").GetName(), Get<TRGUIText>(f, "GUITextHelpLine1").GetStr());
 			Assert.Equal("GUIButOuvrir", Get<string>(f, "FlashGUIId"));
+		}
+	}
+
+	[Fact]
+	public void ExampleOfTheProgramsOwnHelpLoadsWithoutAPlugin()
+	{
+		string fn = Path.Combine(Parameters.GetDir(), "_Help", "000", "ineexemple.bmp");
+		using (FileStream fs = new FileStream(fn, FileMode.Create))
+			new Bitmap(4, 4).Save(fs, System.Drawing.Imaging.ImageFormat.Bmp);
+		try
+		{
+			using (Form1 f = new Form1(new string[0]))
+			{
+				Call(f, "TRGUIButStartAction", 0);
+				Module1.POSHeaderModules = -1;
+				Module1.TypeData0 = 0;
+				Get<List<HELPOBJ>>(f, "tabHelp").Clear();
+				Get<List<HELPOBJ>>(f, "tabHelp").Add(new HELPOBJ { LoadDefault = "ineexemple.bmp" });
+				Module1.HelpStep = 0;
+				Call(f, "UpdateHelpShow");
+				Call(f, "TRGUIRbtFHelpLoadDefaultAction", 0);
+				Assert.Equal(200, Module1.TypeData0);
+				// The plugins list stays, for the data just loaded.
+				Assert.NotEmpty(Get<List<TRGUI>>(f, "tabTRGUIHeaderModules"));
+			}
+		}
+		finally
+		{
+			File.Delete(fn);
 		}
 	}
 

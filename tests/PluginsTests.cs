@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Drawing;
 using System.Windows.Forms;
 using System.IO;
 using System.IO.Compression;
@@ -129,6 +130,18 @@ public class PluginsTests
 		Assert.True(Module1.UpdateFromPARXML(ref tab2, fn));
 		Module1.InitModuleTRGUI(ref tgui, tab2, PB, v => { }, 0, 0, false, false);
 		Assert.Equal(new[] { "20", "def", "false", "c", "/tmp/y.bmp", ";" }, tgui.ConvertAll(g => g.GetStringValue()).ToArray());
+
+		// A value saved with a decimal comma reads the same here.
+		tab2[0].Value = "7,5";
+		Module1.InitModuleTRGUI(ref tgui, tab2, PB, v => { }, 0, 0, false, false);
+		Assert.Equal("7.5", tgui[0].GetStringValue());
+		// The toggle's box stays 10 px right of the X it was placed at, however often it is placed.
+		TRGUIBool inv = (TRGUIBool)tgui[2];
+		inv.SetY(100);
+		inv.SetcenterscreenX(false);
+		inv.Draw(Graphics.FromImage(new Bitmap(300, 200)));
+		inv.DoMouseMove(12, 110);
+		Assert.True(inv.GetIsMouseOn());
 	}
 
 	[Fact]

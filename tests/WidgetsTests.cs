@@ -148,6 +148,31 @@ public class WidgetsTests
 	}
 
 	[Fact]
+	public void HoverListStacksOnTheSelectedEntry()
+	{
+		TRGUIMultiStr mstr = new TRGUIMultiStr();
+		mstr.Setlengthmax(100);
+		mstr.SetX(300);
+		mstr.SetY(200);
+		mstr.Init(new[] { "a", "b", "c", "d", "e" });
+		TRGUIText[] rows = (TRGUIText[])typeof(TRGUIMultiStr).GetField("tabText", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(mstr);
+		// The selected entry's row sits on the control's Y, fully opaque, the others faded.
+		Assert.Equal(200, rows[0].Y);
+		Assert.Equal(255, rows[0].GetAlpha());
+		Assert.Equal(100, rows[1].GetAlpha());
+		// The down arrow (30 px, 80 px left of X) steps to the next entry: the list follows.
+		mstr.Draw(Graphics.FromImage(new Bitmap(400, 300)));
+		mstr.DoMouseMove(235, 210);
+		mstr.DoMouseDown(false);
+		mstr.DoMouseUp();
+		Assert.Equal("b", mstr.GetStringValue());
+		Assert.Equal(185, rows[0].Y);
+		Assert.Equal(200, rows[1].Y);
+		Assert.Equal(255, rows[1].GetAlpha());
+		Assert.Equal(100, rows[0].GetAlpha());
+	}
+
+	[Fact]
 	public void TypedValueIsCommittedOnReturn()
 	{
 		TRGUINumericalSelection nud = new TRGUINumericalSelection();

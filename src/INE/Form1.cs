@@ -1080,6 +1080,8 @@ namespace INE {
 				{
 					Module1.ddm(graphics, text, font, 150, 0, 320, 532, 60);
 				}
+				graphics.Dispose();
+				font.Dispose();
 			}
 			// TypeData0 is reset to 0 after loading so the splash counts as no data everywhere
 			// else. Cursor info, panning and zooming are switched off, and Fitonresize makes a
@@ -1274,6 +1276,7 @@ namespace INE {
 			this.MemHeaderModulesPath = this.tabHeaderModules[Module1.POSHeaderModules].Path;
 			// The plugin path is also published as an unmanaged ANSI string through a pointer in
 			// Module1, for code that reads it as a char array.
+			Marshal.FreeHGlobal((IntPtr)Module1.MemHeaderModulesPathChar);
 			IntPtr intPtr = Marshal.StringToHGlobalAnsi(this.MemHeaderModulesPath);
 			Module1.MemHeaderModulesPathChar = (sbyte*)(void*)intPtr;
 			this.MemHeaderModulesCreateNoWindow = this.tabHeaderModules[Module1.POSHeaderModules].CreateNoWindow;
@@ -1650,7 +1653,7 @@ namespace INE {
 			intPtr = Marshal.StringToHGlobalAnsi(this.DirData0 + "\\" + this.FileNameData0);
 			Module1.MemFileNameData0 = (sbyte*)(void*)intPtr;
 			dirData = this.DirData0;
-			intPtr = Marshal.StringToHGlobalAnsi(dirData + "\\" + dirData);
+			intPtr = Marshal.StringToHGlobalAnsi(dirData);
 			Module1.MemDirData0 = (sbyte*)(void*)intPtr;
 			// The next open dialog starts in the folder of the file just opened.
 			this.ofd.InitialDirectory = this.DirData0;
@@ -1694,7 +1697,7 @@ namespace INE {
 				intPtr = Marshal.StringToHGlobalAnsi(this.DirData0 + "\\" + this.FileNameData0);
 				Module1.MemFileNameData0 = (sbyte*)(void*)intPtr;
 				dirData = this.DirData0;
-				intPtr = Marshal.StringToHGlobalAnsi(dirData + "\\" + dirData);
+				intPtr = Marshal.StringToHGlobalAnsi(dirData);
 				Module1.MemDirData0 = (sbyte*)(void*)intPtr;
 				this.ofd.InitialDirectory = this.DirData0;
 				this.InitFastOpenList();
@@ -2251,8 +2254,8 @@ namespace INE {
 		}
 
 		/// <summary>
-		/// Handles each dropped path. A path with an extension other than .zip opens data, and the
-		/// path at index 0 is the one loaded, once per such entry. A .zip is unpacked into the
+		/// Handles each dropped path. A path with an extension other than .zip opens data, each
+		/// in turn, so the last one stays shown. A .zip is unpacked into the
 		/// plugins folder. A path without an extension is taken as a plugin folder and copied
 		/// there. Any exception ends the loop silently.
 		/// </summary>
@@ -2274,7 +2277,7 @@ namespace INE {
 							{
 								this.TRGUIButStartAction(0);
 							}
-							string text3 = value.GetValue(0).ToString();
+							string text3 = value.GetValue(num3).ToString();
 							this.ForceModeShow1();
 							this.OuvrirData0(text3);
 							this.DirData0 = Path.GetDirectoryName(text3);
@@ -2287,7 +2290,7 @@ namespace INE {
 							intPtr = Marshal.StringToHGlobalAnsi(this.DirData0 + "\\" + this.FileNameData0);
 							Module1.MemFileNameData0 = (sbyte*)(void*)intPtr;
 							dirData = this.DirData0;
-							intPtr = Marshal.StringToHGlobalAnsi(dirData + "\\" + dirData);
+							intPtr = Marshal.StringToHGlobalAnsi(dirData);
 							Module1.MemDirData0 = (sbyte*)(void*)intPtr;
 							this.ofd.InitialDirectory = this.DirData0;
 							this.InitFastOpenList();
@@ -2699,7 +2702,7 @@ namespace INE {
 			intPtr = Marshal.StringToHGlobalAnsi(this.DirData0 + "\\" + this.FileNameData0);
 			Module1.MemFileNameData0 = (sbyte*)(void*)intPtr;
 			string dirData = this.DirData0;
-			intPtr = Marshal.StringToHGlobalAnsi(dirData + "\\" + dirData);
+			intPtr = Marshal.StringToHGlobalAnsi(dirData);
 			Module1.MemDirData0 = (sbyte*)(void*)intPtr;
 			this.InitHistorique();
 			Module1.InitTempDir(Parameters.GetTempDir());
@@ -4205,8 +4208,8 @@ namespace INE {
 					this.FileNameFullData0 = bamnomfilefull;
 					IntPtr intPtr = Marshal.StringToHGlobalAnsi(bamnomfiledir + "\\" + bamnomfilefull);
 					Module1.MemFileNameFullData0 = (sbyte*)(void*)intPtr;
-					// In batch mode the name-only and folder-only paths are published, not the
-					// combined forms used by the interactive open paths.
+					// In batch mode the name is published without its folder, not in the combined
+					// form used by the interactive open paths.
 					intPtr = Marshal.StringToHGlobalAnsi(this.FileNameData0);
 					Module1.MemFileNameData0 = (sbyte*)(void*)intPtr;
 					intPtr = Marshal.StringToHGlobalAnsi(this.DirData0);
@@ -4693,7 +4696,7 @@ namespace INE {
 				this.FlashGUIId = this.tabHelp[Module1.HelpStep].GUIId;
 			}
 			// The example-data path is resolved with the same plugin-or-type-band rule as the help
-			// file, and the load button appears only if that file exists.
+			// file, and the load button appears only if that file exists; its action loads it.
 			string text;
 			if (Module1.POSHeaderModules >= 0)
 			{
@@ -4723,6 +4726,7 @@ namespace INE {
 			{
 				this.GUIRbtFHelpLoadDefault.SetVisible(Module1.ShowHelp);
 			}
+			this.MemHelpLoadDefault = text;
 			string text2;
 			if (Module1.POSHeaderModules >= 0)
 			{
@@ -4750,14 +4754,19 @@ namespace INE {
 			}
 			if (File.Exists(text2))
 			{
-				Module1.HelpImageOK = true;
 				try
 				{
-					// The help image is registered with ImageAnimator. Its frames are advanced by
-					// AnimateHelpImage and drawn by the next paint, and a failed load returns
-					// false.
+					// The previous step's image is taken off ImageAnimator and released. The new
+					// one is registered with it: its frames are advanced by AnimateHelpImage and
+					// drawn by the next paint, and a failed load shows none and returns false.
+					if (this.HelpImage != null)
+					{
+						ImageAnimator.StopAnimate(this.HelpImage, this.OnFrameChanged);
+						this.HelpImage.Dispose();
+					}
 					this.HelpImage = new Bitmap(new FileStream(text2, FileMode.Open, FileAccess.Read));
 					ImageAnimator.Animate(this.HelpImage, this.OnFrameChanged);
+					Module1.HelpImageOK = true;
 				}
 				catch (Exception)
 				{
@@ -4776,14 +4785,15 @@ namespace INE {
 		}
 
 		/// <summary>
-		/// Loads the help step's example data from the selected plugin's "_Help" folder and
-		/// restores the full main controls. The plugin index is restored, temp files cleared and
-		/// the plugin reopened with default parameters. Help is then reloaded, and the splash is
-		/// shown if the data could not be loaded.
+		/// Loads the help step's example data from where UpdateHelpShow found it (the selected
+		/// plugin's "_Help" folder, or the program's for its own help) and restores the full main
+		/// controls. The plugin index is restored, temp files cleared and the plugin reopened with
+		/// default parameters, or without a plugin the list shown for the new data. Help is then
+		/// reloaded, and the splash is shown if the data could not be loaded.
 		/// </summary>
 		private unsafe void TRGUIRbtFHelpLoadDefaultAction(int option)
 		{
-			string text = this.tabHeaderModules[Module1.POSHeaderModules].Path + "_Help\\" + this.tabHelp[Module1.HelpStep].LoadDefault;
+			string text = this.MemHelpLoadDefault;
 			int posHeaderModules = Module1.POSHeaderModules;
 			if (File.Exists(text))
 			{
@@ -4817,7 +4827,14 @@ namespace INE {
 				Module1.IsStart = true;
 				Module1.POSHeaderModules = posHeaderModules;
 				this.DeleteINOUTPREVFiles();
-				this.TRGUIRbtFDefaultAction(0);
+				if (posHeaderModules >= 0)
+				{
+					this.TRGUIRbtFDefaultAction(0);
+				}
+				else
+				{
+					this.TRGUIShowFonctionAction(-1);
+				}
 				this.UpdateHelp();
 				if (Module1.TypeData0 == 0)
 				{
@@ -5253,5 +5270,10 @@ namespace INE {
 		private string FlashGUIId;
 
 		private Bitmap HelpImage;
+
+		/// <summary>
+		/// The current help step's example file, as UpdateHelpShow resolved it.
+		/// </summary>
+		private string MemHelpLoadDefault;
 	}
 }

@@ -82,7 +82,7 @@ using System.Windows.Threading;
 			try
 			{
 				binReader = new BinaryReader(File.Open(fnIN, FileMode.Open));
-				type = (int)binReader.BaseStream.Length / (W * H * Z);
+				type = (int)(binReader.BaseStream.Length / ((long)W * H * Z));
 			}
 			catch (EndOfStreamException)
 			{
@@ -250,8 +250,10 @@ using System.Windows.Threading;
 				}
 				catch (FileFormatException) //otherwise -> PNG BMP JPEG...
 				{
-					bmp = new System.Drawing.Bitmap(file); // PNG BMP JPEG...
 					file.Close(); // otherwise we lock it
+					// The Bitmap gets its own copy of the file, as it needs its stream for its whole
+					// lifetime.
+					bmp = new System.Drawing.Bitmap(new MemoryStream(File.ReadAllBytes(fnIN))); // PNG BMP JPEG...
 				}
 
 			}
@@ -319,8 +321,10 @@ using System.Windows.Threading;
 				}
 				catch (FileFormatException) //otherwise -> PNG BMP JPEG...
 				{
-					bmp = new System.Drawing.Bitmap(file); // PNG BMP JPEG...
 					file.Close(); // otherwise we lock it
+					// The Bitmap gets its own copy of the file, as it needs its stream for its whole
+					// lifetime.
+					bmp = new System.Drawing.Bitmap(new MemoryStream(File.ReadAllBytes(fnIN))); // PNG BMP JPEG...
 				}
 			}
 					// 	   if the choosen file resolve in a wrong format -> ArgumentException
@@ -515,6 +519,7 @@ using System.Windows.Threading;
 			strTitre = (sbyte*)unmanagedTitre.ToPointer();
 
 			SauvegardeCUR(fn, strTitre, notnew);
+			System.Runtime.InteropServices.Marshal.FreeHGlobal(unmanagedTitre);
 		}
 
 		/// <summary>
@@ -536,6 +541,7 @@ using System.Windows.Threading;
 			strTitre = (sbyte*)unmanagedTitre.ToPointer();
 
 			SauvegardeCUR(sw, strTitre);
+			System.Runtime.InteropServices.Marshal.FreeHGlobal(unmanagedTitre);
 		}
 
 
@@ -573,6 +579,7 @@ using System.Windows.Threading;
 			strlegendx = (sbyte*)unmanagedlegendx.ToPointer();
 
 			Module1.SauvegardeCURXLegend(fn, strlegendx, notnew, center);
+			System.Runtime.InteropServices.Marshal.FreeHGlobal(unmanagedlegendx);
 		}
 		internal static unsafe void SauvegardeCURXLegend(StreamWriter sw, string legendx, [MarshalAs(UnmanagedType.U1)] bool center)
 		{
@@ -582,6 +589,7 @@ using System.Windows.Threading;
 			strlegendx = (sbyte*)unmanagedlegendx.ToPointer();
 
 			Module1.SauvegardeCURXLegend(sw, strlegendx, center);
+			System.Runtime.InteropServices.Marshal.FreeHGlobal(unmanagedlegendx);
 		}
 
 		/// <summary>
@@ -618,6 +626,7 @@ using System.Windows.Threading;
 			strlegendy = (sbyte*)unmanagedlegendy.ToPointer();
 
 			Module1.SauvegardeCURYLegend(fn, strlegendy, notnew, center);
+			System.Runtime.InteropServices.Marshal.FreeHGlobal(unmanagedlegendy);
 		}
 		internal static unsafe void SauvegardeCURYLegend(StreamWriter sw, string legendy, [MarshalAs(UnmanagedType.U1)] bool center)
 		{
@@ -627,6 +636,7 @@ using System.Windows.Threading;
 			strlegendy = (sbyte*)unmanagedlegendy.ToPointer();
 
 			Module1.SauvegardeCURYLegend(sw, strlegendy, center);
+			System.Runtime.InteropServices.Marshal.FreeHGlobal(unmanagedlegendy);
 		}
 
 
