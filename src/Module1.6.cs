@@ -562,9 +562,9 @@ internal unsafe partial class Module1
 
     /// <summary>
     /// Tries the current culture first, without group separators, so "1,5" is not read as 15 where
-    /// the comma groups thousands; then fr-FR (comma decimal), then en-EN (dot decimal). With NumberStyles.Any under
-    /// fr-FR, "1.5" is not read as 1.5. When all three attempts fail, the result is 0, so an
-    /// unparsable string cannot be told apart from "0".
+    /// the comma groups thousands; then fr-FR (comma decimal), then en-EN (dot decimal). With
+    /// NumberStyles.Any under fr-FR, "1.5" is not read as 1.5. When all three attempts fail, the
+    /// result is 0, so an unparsable string cannot be told apart from "0".
     /// </summary>
     internal static double ConvertToDouble(string A)
     {
