@@ -78,7 +78,7 @@ internal unsafe partial class Module1
 	// image 2D grise (200) ou couleur (210)
 	static bool ChargerBitmap(int slot, Bitmap bmp)
 	{
-		ci* IM = NouveauF2(0, 0, 0), R = NouveauF2(0, 0, 0), G = NouveauF2(0, 0, 0), B = NouveauF2(0, 0, 0);
+		F2UC* IM = NouveauF2(0, 0, 0), R = NouveauF2(0, 0, 0), G = NouveauF2(0, 0, 0), B = NouveauF2(0, 0, 0);
 		BmpToF2UC(bmp, IM, R, G, B);
 		if (EstGris(R->V, G->V, B->V, (long)IM->W * IM->H))
 		{
@@ -96,10 +96,10 @@ internal unsafe partial class Module1
 	// TIFF multi-pages : une série d'images devient un volume (300 ou 310)
 	static bool ChargerTIFF3D(int slot, string fn, int W, int H, int Z)
 	{
-		cs* R = NouveauF3(W, H, Z, 1), G = NouveauF3(W, H, Z, 1), B = NouveauF3(W, H, Z, 1);
+		F3UC* R = NouveauF3(W, H, Z, 1), G = NouveauF3(W, H, Z, 1), B = NouveauF3(W, H, Z, 1);
 		for (int z = 0; z < Z; z++)
 		{
-			bs IM, PR, PG, PB;
+			V2UC IM, PR, PG, PB;
 			int n = z;
 			// a 16-bit page gives -10, with its values already in the buffers
 			if (TiffMPToV2UC(fn, &n, &IM, &PR, &PG, &PB) == 0)
@@ -141,13 +141,13 @@ internal unsafe partial class Module1
 		if (type == 204)
 		{
 			d[0] = NouveauF2(0, 0, 0);
-			ok = LoadF2CX(fn, (cm*)d[0]);
+			ok = LoadF2CX(fn, (F2CX*)d[0]);
 		}
 		else if (type == 210)
 		{
-			ci* I = NouveauF2(0, 0, 0);
+			F2UC* I = NouveauF2(0, 0, 0);
 			d[0] = NouveauF2(0, 0, 0); d[1] = NouveauF2(0, 0, 0); d[2] = NouveauF2(0, 0, 0);
-			ok = LoadRGBF2UC(fn, (ci*)d[0], (ci*)d[1], (ci*)d[2], I);
+			ok = LoadRGBF2UC(fn, (F2UC*)d[0], (F2UC*)d[1], (F2UC*)d[2], I);
 			LibererF2(I);
 		}
 		else
@@ -244,23 +244,23 @@ internal unsafe partial class Module1
 		bool converti = cible != type;
 		if (converti)
 			Convertir(type, d, cible, d);
-		int W = ((ci*)d[0])->W, H = ((ci*)d[0])->H, Z = type >= 300 ? ((cs*)d[0])->Z : 1;
+		int W = ((F2UC*)d[0])->W, H = ((F2UC*)d[0])->H, Z = type >= 300 ? ((F3UC*)d[0])->Z : 1;
 		bool ok = false;
 		if (ext == ".fda")
 		{
 			if (cible == 210)
-				ok = SaveRGBF2UC((ci*)d[0], (ci*)d[1], (ci*)d[2], fn);
+				ok = SaveRGBF2UC((F2UC*)d[0], (F2UC*)d[1], (F2UC*)d[2], fn);
 			else
 				ok = EcrireFDA(fn, cible, W, H, Z, d);
 			if (ok)
 				EcrireFDI(fn, slot == 0 ? UNIT0 : UNIT1);
 		}
 		if (ext == ".bmp")
-			ok = cible == 200 ? F2UCToBmp((ci*)d[0], fn) : F2UCToBmp((ci*)d[0], (ci*)d[1], (ci*)d[2], fn);
+			ok = cible == 200 ? F2UCToBmp((F2UC*)d[0], fn) : F2UCToBmp((F2UC*)d[0], (F2UC*)d[1], (F2UC*)d[2], fn);
 		if (ext == ".tif" && cible == 200)
-			ok = F2UCToTif((ci*)d[0], (ci*)d[0], (ci*)d[0], fn);
+			ok = F2UCToTif((F2UC*)d[0], (F2UC*)d[0], (F2UC*)d[0], fn);
 		else if (ext == ".tif" && cible == 210)
-			ok = F2UCToTif((ci*)d[0], (ci*)d[1], (ci*)d[2], fn);
+			ok = F2UCToTif((F2UC*)d[0], (F2UC*)d[1], (F2UC*)d[2], fn);
 		else if (ext == ".tif")
 			ok = EcrireTIFF(fn, cible, W, H, Z, d);
 		if (converti)
@@ -292,7 +292,7 @@ internal unsafe partial class Module1
 				d[c] = PlanData(slot, type, c);
 			if (type != 210)
 				Convertir(type, d, 210, d);
-			bmp[slot] = F2UCToBmp((ci*)d[0], (ci*)d[1], (ci*)d[2]);
+			bmp[slot] = F2UCToBmp((F2UC*)d[0], (F2UC*)d[1], (F2UC*)d[2]);
 			if (type != 210)
 				for (int c = 0; c < 3; c++)
 					LibererData(d[c], 210);
@@ -306,7 +306,7 @@ internal unsafe partial class Module1
 		return true;
 	}
 
-	internal static bool LoadF2CX_2(string fn, cm* I)
+	internal static bool LoadF2CX_2(string fn, F2CX* I)
 	{
 		int type, W, H, Z;
 		BinaryReader br = EnteteFDA(fn, &type, &W, &H, &Z);
@@ -323,7 +323,7 @@ internal unsafe partial class Module1
 	}
 
 	// .fda 210 dans IR, IG, IB ; I reçoit le gris (moyenne des trois)
-	internal static bool LoadRGBF2UC_2(string fn, ci* IR, ci* IG, ci* IB, ci* I)
+	internal static bool LoadRGBF2UC_2(string fn, F2UC* IR, F2UC* IG, F2UC* IB, F2UC* I)
 	{
 		int type, W, H, Z;
 		BinaryReader br = EnteteFDA(fn, &type, &W, &H, &Z);
@@ -333,7 +333,7 @@ internal unsafe partial class Module1
 			return false;
 		}
 		long n = (long)W * H;
-		ci** T = stackalloc ci*[4];
+		F2UC** T = stackalloc F2UC*[4];
 		T[0] = IR; T[1] = IG; T[2] = IB; T[3] = I;
 		for (int c = 0; c < 4; c++)
 		{
@@ -348,7 +348,7 @@ internal unsafe partial class Module1
 		return true;
 	}
 
-	internal static bool SaveRGBF2UC_2(ci* IR, ci* IG, ci* IB, string fn)
+	internal static bool SaveRGBF2UC_2(F2UC* IR, F2UC* IG, F2UC* IB, string fn)
 	{
 		void** d = stackalloc void*[3];
 		d[0] = IR; d[1] = IG; d[2] = IB;
@@ -356,7 +356,7 @@ internal unsafe partial class Module1
 	}
 
 	// lit l'image dans IM (gris, moyenne des canaux) et IR, IG, IB ; les valeurs sont allouées ici
-	internal static bool BmpToF2UC(Bitmap bmp, ci* IM, ci* IR, ci* IG, ci* IB)
+	internal static bool BmpToF2UC(Bitmap bmp, F2UC* IM, F2UC* IR, F2UC* IG, F2UC* IB)
 	{
 		int W = bmp.Width, H = bmp.Height;
 		Bitmap b32 = new Bitmap(W, H, PixelFormat.Format32bppArgb);
@@ -364,7 +364,7 @@ internal unsafe partial class Module1
 		g.DrawImage(bmp, 0, 0, W, H);
 		g.Dispose();
 		BitmapData data = b32.LockBits(new Rectangle(0, 0, W, H), ImageLockMode.ReadOnly, PixelFormat.Format32bppArgb);
-		ci** T = stackalloc ci*[4];
+		F2UC** T = stackalloc F2UC*[4];
 		T[0] = IM; T[1] = IR; T[2] = IG; T[3] = IB;
 		for (int c = 0; c < 4; c++)
 			if (T[c] != null)
@@ -388,15 +388,15 @@ internal unsafe partial class Module1
 		return true;
 	}
 
-	internal static bool BmpToV2UC(Bitmap bmp, bs* IM, bs* IR, bs* IG, bs* IB)
+	internal static bool BmpToV2UC(Bitmap bmp, V2UC* IM, V2UC* IR, V2UC* IG, V2UC* IB)
 	{
-		return BmpToF2UC(bmp, (ci*)IM, (ci*)IR, (ci*)IG, (ci*)IB);
+		return BmpToF2UC(bmp, (F2UC*)IM, (F2UC*)IR, (F2UC*)IG, (F2UC*)IB);
 	}
 
 	// valeurs entières (gris) de l'image, allouées ici
 	internal static int* BmpToI(Bitmap bmp, int* W, int* H)
 	{
-		ci IM;
+		F2UC IM;
 		BmpToF2UC(bmp, &IM, null, null, null);
 		long n = (long)IM.W * IM.H;
 		int* V = (int*)Marshal.AllocHGlobal((IntPtr)(n * 4));
@@ -407,17 +407,17 @@ internal unsafe partial class Module1
 		return V;
 	}
 
-	internal static Bitmap V2UCToBmp(bs* TR, bs* TG, bs* TB)
+	internal static Bitmap V2UCToBmp(V2UC* TR, V2UC* TG, V2UC* TB)
 	{
-		return F2UCToBmp((ci*)TR, (ci*)TG, (ci*)TB);
+		return F2UCToBmp((F2UC*)TR, (F2UC*)TG, (F2UC*)TB);
 	}
 
-	internal static bool V2UCToBmp(bs* TR, bs* TG, bs* TB, string fnOUT)
+	internal static bool V2UCToBmp(V2UC* TR, V2UC* TG, V2UC* TB, string fnOUT)
 	{
-		return F2UCToBmp((ci*)TR, (ci*)TG, (ci*)TB, fnOUT);
+		return F2UCToBmp((F2UC*)TR, (F2UC*)TG, (F2UC*)TB, fnOUT);
 	}
 
-	internal static Bitmap F2UCToBmp(ci* TR, ci* TG, ci* TB)
+	internal static Bitmap F2UCToBmp(F2UC* TR, F2UC* TG, F2UC* TB)
 	{
 		int W = TR->W, H = TR->H;
 		Bitmap bmp = new Bitmap(W, H, PixelFormat.Format32bppArgb);
@@ -436,7 +436,7 @@ internal unsafe partial class Module1
 	}
 
 	// image 8 bits en niveaux de gris (palette de GetBmpGrayScalePalette)
-	internal static Bitmap F2UCToBmp(ci* TR)
+	internal static Bitmap F2UCToBmp(F2UC* TR)
 	{
 		int W = TR->W, H = TR->H;
 		Bitmap bmp = new Bitmap(W, H, PixelFormat.Format8bppIndexed);
@@ -460,16 +460,16 @@ internal unsafe partial class Module1
 		if (slot == 0)
 		{
 			LibererF2(IM0); LibererF2(IM0R); LibererF2(IM0G); LibererF2(IM0B);
-			LibererF2((ci*)IMI0); LibererF2((ci*)IMF0); LibererF2((ci*)IMD0); LibererF2((ci*)IMCX0);
+			LibererF2((F2UC*)IMI0); LibererF2((F2UC*)IMF0); LibererF2((F2UC*)IMD0); LibererF2((F2UC*)IMCX0);
 			LibererF3(VOL0); LibererF3(VOL0R); LibererF3(VOL0G); LibererF3(VOL0B);
-			LibererF3((cs*)VOLI0); LibererF3((cs*)VOLF0); LibererF3((cs*)VOLD0); LibererF3((cs*)VOLCX0);
+			LibererF3((F3UC*)VOLI0); LibererF3((F3UC*)VOLF0); LibererF3((F3UC*)VOLD0); LibererF3((F3UC*)VOLCX0);
 			LibererUnite(UNIT0);
-			IM0 = type == 200 ? (ci*)a : null;
-			IM0R = type == 210 ? (ci*)a : null; IM0G = type == 210 ? (ci*)b : null; IM0B = type == 210 ? (ci*)c : null;
-			IMI0 = type == 201 ? (cj*)a : null; IMF0 = type == 202 ? (ck*)a : null; IMD0 = type == 203 ? (cl*)a : null; IMCX0 = type == 204 ? (cm*)a : null;
-			VOL0 = type == 300 ? (cs*)a : null;
-			VOL0R = type == 310 ? (cs*)a : null; VOL0G = type == 310 ? (cs*)b : null; VOL0B = type == 310 ? (cs*)c : null;
-			VOLI0 = type == 301 ? (ct*)a : null; VOLF0 = type == 302 ? (cu*)a : null; VOLD0 = type == 303 ? (cv*)a : null; VOLCX0 = type == 304 ? (cw*)a : null;
+			IM0 = type == 200 ? (F2UC*)a : null;
+			IM0R = type == 210 ? (F2UC*)a : null; IM0G = type == 210 ? (F2UC*)b : null; IM0B = type == 210 ? (F2UC*)c : null;
+			IMI0 = type == 201 ? (F2I*)a : null; IMF0 = type == 202 ? (F2F*)a : null; IMD0 = type == 203 ? (F2D*)a : null; IMCX0 = type == 204 ? (F2CX*)a : null;
+			VOL0 = type == 300 ? (F3UC*)a : null;
+			VOL0R = type == 310 ? (F3UC*)a : null; VOL0G = type == 310 ? (F3UC*)b : null; VOL0B = type == 310 ? (F3UC*)c : null;
+			VOLI0 = type == 301 ? (F3I*)a : null; VOLF0 = type == 302 ? (F3F*)a : null; VOLD0 = type == 303 ? (F3D*)a : null; VOLCX0 = type == 304 ? (F3CX*)a : null;
 			GBP0 = null;
 			UNIT0 = u;
 			TypeData0 = type; WIM0 = W; HIM0 = H; ZVOL0 = Z; serie3D0 = serie;
@@ -479,16 +479,16 @@ internal unsafe partial class Module1
 		else
 		{
 			LibererF2(IM1); LibererF2(IM1R); LibererF2(IM1G); LibererF2(IM1B);
-			LibererF2((ci*)IMI1); LibererF2((ci*)IMF1); LibererF2((ci*)IMD1); LibererF2((ci*)IMCX1);
+			LibererF2((F2UC*)IMI1); LibererF2((F2UC*)IMF1); LibererF2((F2UC*)IMD1); LibererF2((F2UC*)IMCX1);
 			LibererF3(VOL1); LibererF3(VOL1R); LibererF3(VOL1G); LibererF3(VOL1B);
-			LibererF3((cs*)VOLI1); LibererF3((cs*)VOLF1); LibererF3((cs*)VOLD1); LibererF3((cs*)VOLCX1);
+			LibererF3((F3UC*)VOLI1); LibererF3((F3UC*)VOLF1); LibererF3((F3UC*)VOLD1); LibererF3((F3UC*)VOLCX1);
 			LibererUnite(UNIT1);
-			IM1 = type == 200 ? (ci*)a : null;
-			IM1R = type == 210 ? (ci*)a : null; IM1G = type == 210 ? (ci*)b : null; IM1B = type == 210 ? (ci*)c : null;
-			IMI1 = type == 201 ? (cj*)a : null; IMF1 = type == 202 ? (ck*)a : null; IMD1 = type == 203 ? (cl*)a : null; IMCX1 = type == 204 ? (cm*)a : null;
-			VOL1 = type == 300 ? (cs*)a : null;
-			VOL1R = type == 310 ? (cs*)a : null; VOL1G = type == 310 ? (cs*)b : null; VOL1B = type == 310 ? (cs*)c : null;
-			VOLI1 = type == 301 ? (ct*)a : null; VOLF1 = type == 302 ? (cu*)a : null; VOLD1 = type == 303 ? (cv*)a : null; VOLCX1 = type == 304 ? (cw*)a : null;
+			IM1 = type == 200 ? (F2UC*)a : null;
+			IM1R = type == 210 ? (F2UC*)a : null; IM1G = type == 210 ? (F2UC*)b : null; IM1B = type == 210 ? (F2UC*)c : null;
+			IMI1 = type == 201 ? (F2I*)a : null; IMF1 = type == 202 ? (F2F*)a : null; IMD1 = type == 203 ? (F2D*)a : null; IMCX1 = type == 204 ? (F2CX*)a : null;
+			VOL1 = type == 300 ? (F3UC*)a : null;
+			VOL1R = type == 310 ? (F3UC*)a : null; VOL1G = type == 310 ? (F3UC*)b : null; VOL1B = type == 310 ? (F3UC*)c : null;
+			VOLI1 = type == 301 ? (F3I*)a : null; VOLF1 = type == 302 ? (F3F*)a : null; VOLD1 = type == 303 ? (F3D*)a : null; VOLCX1 = type == 304 ? (F3CX*)a : null;
 			GBP1 = null;
 			UNIT1 = u;
 			TypeData1 = type; WIM1 = W; HIM1 = H; ZVOL1 = Z; serie3D1 = serie;
@@ -522,7 +522,7 @@ internal unsafe partial class Module1
 	// convertit les plans d (type) en nouveaux plans r (cible, même dimension) : gris = moyenne de R, G, B, 8 bits bornés à 0..255
 	static void Convertir(int type, void** d, int cible, void** r)
 	{
-		long n = type >= 300 ? (long)((cs*)d[0])->W * ((cs*)d[0])->H * ((cs*)d[0])->Z : (long)((ci*)d[0])->W * ((ci*)d[0])->H;
+		long n = type >= 300 ? (long)((F3UC*)d[0])->W * ((F3UC*)d[0])->H * ((F3UC*)d[0])->Z : (long)((F2UC*)d[0])->W * ((F2UC*)d[0])->H;
 		void** s = stackalloc void*[3];
 		for (int c = 0; c < 3; c++)
 			s[c] = d[c];
@@ -530,7 +530,7 @@ internal unsafe partial class Module1
 		{
 			r[c] = null;
 			if (c < NombrePlans(cible))
-				r[c] = type >= 300 ? (void*)NouveauF3(((cs*)s[0])->W, ((cs*)s[0])->H, ((cs*)s[0])->Z, TailleElement(cible)) : NouveauF2(((ci*)s[0])->W, ((ci*)s[0])->H, TailleElement(cible));
+				r[c] = type >= 300 ? (void*)NouveauF3(((F3UC*)s[0])->W, ((F3UC*)s[0])->H, ((F3UC*)s[0])->Z, TailleElement(cible)) : NouveauF2(((F2UC*)s[0])->W, ((F2UC*)s[0])->H, TailleElement(cible));
 		}
 		for (int c = 0; c < NombrePlans(cible); c++)
 		{
@@ -575,17 +575,17 @@ internal unsafe partial class Module1
 	// ---- native memory of the data
 
 	// W x H valeurs de t octets (t 0 : la structure seule, les valeurs sont allouées par le convertisseur)
-	internal static ci* NouveauF2(int W, int H, int t)
+	internal static F2UC* NouveauF2(int W, int H, int t)
 	{
-		ci* I = (ci*)Marshal.AllocHGlobal(sizeof(ci));
+		F2UC* I = (F2UC*)Marshal.AllocHGlobal(sizeof(F2UC));
 		I->W = W; I->H = H;
 		I->V = t == 0 ? null : (byte*)Marshal.AllocHGlobal((IntPtr)((long)W * H * t));
 		return I;
 	}
 
-	internal static cs* NouveauF3(int W, int H, int Z, int t)
+	internal static F3UC* NouveauF3(int W, int H, int Z, int t)
 	{
-		cs* V = (cs*)Marshal.AllocHGlobal(sizeof(cs));
+		F3UC* V = (F3UC*)Marshal.AllocHGlobal(sizeof(F3UC));
 		V->W = W; V->H = H; V->Z = Z;
 		V->V = (byte*)Marshal.AllocHGlobal((IntPtr)((long)W * H * Z * t));
 		return V;
@@ -596,7 +596,7 @@ internal unsafe partial class Module1
 		return type >= 300 ? (void*)NouveauF3(W, H, Z, TailleElement(type)) : NouveauF2(W, H, TailleElement(type));
 	}
 
-	internal static void LibererF2(ci* I)
+	internal static void LibererF2(F2UC* I)
 	{
 		if (I == null)
 			return;
@@ -604,7 +604,7 @@ internal unsafe partial class Module1
 		Marshal.FreeHGlobal((IntPtr)I);
 	}
 
-	internal static void LibererF3(cs* V)
+	internal static void LibererF3(F3UC* V)
 	{
 		if (V == null)
 			return;
@@ -615,14 +615,14 @@ internal unsafe partial class Module1
 	static void LibererData(void* p, int type)
 	{
 		if (type >= 300)
-			LibererF3((cs*)p);
+			LibererF3((F3UC*)p);
 		else
-			LibererF2((ci*)p);
+			LibererF2((F2UC*)p);
 	}
 
 	static byte* Valeurs(void* p, int type)
 	{
-		return type >= 300 ? ((cs*)p)->V : ((ci*)p)->V;
+		return type >= 300 ? ((F3UC*)p)->V : ((F2UC*)p)->V;
 	}
 
 	// octets d'une valeur selon le code : x00 et x10 8 bits, x01 int, x02 float, x03 double, x04 complexe

@@ -7,7 +7,7 @@ using System.Runtime.InteropServices;
 internal struct cLUT { public int Type; public int Min; public int Max; }
 
 // Drawing data for the screen: the visible part of a slot is sampled at the view's scale and
-// offsets into 8-bit planes (the F2UC/F3UCPourAffichage cores), normalised (Auto DYN), coloured
+// offsets into 8-bit planes (the F2UCPourAffichage and F3UCPourAffichage cores), normalised (Auto DYN), coloured
 // (dbs) and smoothed (HQ) before it becomes a bitmap.
 internal unsafe partial class Module1
 {
@@ -16,11 +16,11 @@ internal unsafe partial class Module1
 	// axes et curseur en pixels plutôt que dans les unités de la donnée (GUIBoolUnitinPixel)
 	internal static bool UnitinPixel;
 	// les plans de la partie visible en cours de préparation (InterpolationToShowINE())
-	static ci* IMAffR, IMAffG, IMAffB;
+	static F2UC* IMAffR, IMAffG, IMAffB;
 
 	// applique la table entre Min et Max : la table grise étire chaque plan, une table de couleur
 	// part de la moyenne des trois plans (le gris d'une image grise)
-	internal static bool dbs(cLUT* CLUT, ci* IMR, ci* IMG, ci* IMB)
+	internal static bool dbs(cLUT* CLUT, F2UC* IMR, F2UC* IMG, F2UC* IMB)
 	{
 		if (CLUT->Type == 0 && CLUT->Min <= 0 && CLUT->Max >= 255)
 			return true;
@@ -54,7 +54,7 @@ internal unsafe partial class Module1
 
 	// étire I dans R (qui peut être I) : les tv % les plus sombres vont à 0 et les tv2 % les plus
 	// clairs à 255, les bornes étant lues sur un histogramme de 2^power classes (power de 1 à 8)
-	internal static bool MinMaxNormalisation(ci* I, ci* R, int power, int tv, int tv2)
+	internal static bool MinMaxNormalisation(F2UC* I, F2UC* R, int power, int tv, int tv2)
 	{
 		int nb = 1 << Math.Max(1, Math.Min(8, power));
 		int larg = 256 / nb;
@@ -98,7 +98,7 @@ internal unsafe partial class Module1
 	// échantillonne le plan src[b + u*su + v*sv] (Wp x Hp) dans IM, dont le pixel (i, j) est le
 	// point (i*fact, j*fact) de l'écran WB x HB ; 0 hors du plan. Avec superqualityreduction, un
 	// pixel qui couvre plusieurs valeurs prend leur moyenne.
-	static void EchantillonnerPlan(byte* src, long b, long su, long sv, int Wp, int Hp, ci* IM, int WB, int HB, int decalX, int decalY, double sw, double sh, int fact, bool superqualityreduction)
+	static void EchantillonnerPlan(byte* src, long b, long su, long sv, int Wp, int Hp, F2UC* IM, int WB, int HB, int decalX, int decalY, double sw, double sh, int fact, bool superqualityreduction)
 	{
 		if (fact < 1) fact = 1;
 		IM->W = (WB + fact - 1) / fact;
@@ -136,17 +136,17 @@ internal unsafe partial class Module1
 		}
 	}
 
-	internal static bool F3UCPourAffichage(cs* VOL, ci* IM, int WB, int HB, int Plan3D, int Axe3D, int decalX, int decalY, double scale, int fAcc)
+	internal static bool F3UCPourAffichage(F3UC* VOL, F2UC* IM, int WB, int HB, int Plan3D, int Axe3D, int decalX, int decalY, double scale, int fAcc)
 	{
 		return F3UCPourAffichage(VOL, IM, WB, HB, Plan3D, Axe3D, decalX, decalY, scale, scale, fAcc, false);
 	}
 
-	internal static bool F3UCPourAffichage(cs* VOL, ci* IMR, ci* IMG, ci* IMB, int WB, int HB, int Plan3D, int Axe3D, int decalX, int decalY, double scale, int fAcc)
+	internal static bool F3UCPourAffichage(F3UC* VOL, F2UC* IMR, F2UC* IMG, F2UC* IMB, int WB, int HB, int Plan3D, int Axe3D, int decalX, int decalY, double scale, int fAcc)
 	{
 		return F3UCPourAffichage(VOL, IMR, IMG, IMB, WB, HB, Plan3D, Axe3D, decalX, decalY, scale, scale, fAcc, false);
 	}
 
-	internal static bool F3UCPourAffichage(cs* VOL, ci* IM, int WB, int HB, int Plan3D, int Axe3D, int decalX, int decalY, double scalew, double scaleh, int fAcc, bool superqualityreduction)
+	internal static bool F3UCPourAffichage(F3UC* VOL, F2UC* IM, int WB, int HB, int Plan3D, int Axe3D, int decalX, int decalY, double scalew, double scaleh, int fAcc, bool superqualityreduction)
 	{
 		int Wp, Hp;
 		long b, su, sv;
@@ -156,7 +156,7 @@ internal unsafe partial class Module1
 	}
 
 	// un volume gris dans les trois plans
-	internal static bool F3UCPourAffichage(cs* VOL, ci* IMR, ci* IMG, ci* IMB, int WB, int HB, int Plan3D, int Axe3D, int decalX, int decalY, double scalew, double scaleh, int fAcc, bool superqualityreduction)
+	internal static bool F3UCPourAffichage(F3UC* VOL, F2UC* IMR, F2UC* IMG, F2UC* IMB, int WB, int HB, int Plan3D, int Axe3D, int decalX, int decalY, double scalew, double scaleh, int fAcc, bool superqualityreduction)
 	{
 		F3UCPourAffichage(VOL, IMR, WB, HB, Plan3D, Axe3D, decalX, decalY, scalew, scaleh, fAcc, superqualityreduction);
 		CopierPlan(IMR, IMG);
@@ -164,20 +164,20 @@ internal unsafe partial class Module1
 		return true;
 	}
 
-	static void CopierPlan(ci* A, ci* B)
+	static void CopierPlan(F2UC* A, F2UC* B)
 	{
 		B->W = A->W;
 		B->H = A->H;
 		Buffer.MemoryCopy(A->V, B->V, (long)A->W * A->H, (long)A->W * A->H);
 	}
 
-	internal static bool F2UCPourAffichage(ci* IR, ci* IG, ci* IB, ci* IMR, ci* IMG, ci* IMB, int WB, int HB, cLUT* CLUT, int decalX, int decalY, double s, int fact)
+	internal static bool F2UCPourAffichage(F2UC* IR, F2UC* IG, F2UC* IB, F2UC* IMR, F2UC* IMG, F2UC* IMB, int WB, int HB, cLUT* CLUT, int decalX, int decalY, double s, int fact)
 	{
 		return F2UCPourAffichage(IR, IG, IB, IMR, IMG, IMB, WB, HB, CLUT, decalX, decalY, s, s, fact, false);
 	}
 
 	// une image (trois fois le même plan si elle est grise) ; la table CLUT quand elle est donnée
-	internal static bool F2UCPourAffichage(ci* IR, ci* IG, ci* IB, ci* IMR, ci* IMG, ci* IMB, int WB, int HB, cLUT* CLUT, int decalX, int decalY, double sw, double sh, int fact, bool superqualityreduction)
+	internal static bool F2UCPourAffichage(F2UC* IR, F2UC* IG, F2UC* IB, F2UC* IMR, F2UC* IMG, F2UC* IMB, int WB, int HB, cLUT* CLUT, int decalX, int decalY, double sw, double sh, int fact, bool superqualityreduction)
 	{
 		EchantillonnerPlan(IR->V, 0, 1, IR->W, IR->W, IR->H, IMR, WB, HB, decalX, decalY, sw, sh, fact, superqualityreduction);
 		if (IG == IR)
@@ -201,7 +201,7 @@ internal unsafe partial class Module1
 
 	// moyenne glissante sur la taille d'un pixel de l'image à l'écran (scale / fAcc) : une passe
 	// rend linéaire l'agrandissement au plus proche voisin, deux passes l'adoucissent encore
-	internal static bool InterpolationToShowINE(ci* IMR, ci* IMG, ci* IMB)
+	internal static bool InterpolationToShowINE(F2UC* IMR, F2UC* IMG, F2UC* IMB)
 	{
 		int fa = Math.Max(1, fAcc);
 		int kx = (int)Math.Round(scale / fa), ky = (int)Math.Round(scaleh / fa);
@@ -213,7 +213,7 @@ internal unsafe partial class Module1
 		return true;
 	}
 
-	static void Lisser(ci* I, int kx, int ky)
+	static void Lisser(F2UC* I, int kx, int ky)
 	{
 		int W = I->W, H = I->H;
 		long[] s = new long[Math.Max(W, H) + 1];
@@ -294,12 +294,12 @@ internal unsafe partial class Module1
 			return false;
 		if (type < 300)
 		{
-			*Wp = ((ci*)d)->W;
-			*Hp = ((ci*)d)->H;
+			*Wp = ((F2UC*)d)->W;
+			*Hp = ((F2UC*)d)->H;
 			return true;
 		}
 		long b, su, sv;
-		PlanVolume(((cs*)d)->W, ((cs*)d)->H, ((cs*)d)->Z, Plan3D, Axe3D, Wp, Hp, &b, &su, &sv);
+		PlanVolume(((F3UC*)d)->W, ((F3UC*)d)->H, ((F3UC*)d)->Z, Plan3D, Axe3D, Wp, Hp, &b, &su, &sv);
 		return true;
 	}
 
@@ -313,16 +313,16 @@ internal unsafe partial class Module1
 	internal static Bitmap ImageSlotPourAffichage(int slot, int type, int WB, int HB, int decalX, int decalY, int fa)
 	{
 		void* d = PlanData(slot, type, 0);
-		ci* R = NouveauF2((WB + fa - 1) / fa, (HB + fa - 1) / fa, 1);
-		ci* G = NouveauF2(R->W, R->H, 1);
-		ci* B = NouveauF2(R->W, R->H, 1);
+		F2UC* R = NouveauF2((WB + fa - 1) / fa, (HB + fa - 1) / fa, 1);
+		F2UC* G = NouveauF2(R->W, R->H, 1);
+		F2UC* B = NouveauF2(R->W, R->H, 1);
 		byte* conv = null;
 		if (type < 300)
 		{
-			ci I = *(ci*)d;
+			F2UC I = *(F2UC*)d;
 			if (type != 200 && type != 210)
 				I.V = conv = ValeursUC(type, I.V, (long)I.W * I.H);
-			ci* IR = &I, IG = &I, IB = &I;
+			F2UC* IR = &I, IG = &I, IB = &I;
 			if (type == 210)
 			{
 				IG = slot == 0 ? IM0G : IM1G;
@@ -332,7 +332,7 @@ internal unsafe partial class Module1
 		}
 		else
 		{
-			cs V = *(cs*)d;
+			F3UC V = *(F3UC*)d;
 			if (type != 300 && type != 310)
 				V.V = conv = ValeursUC(type, V.V, (long)V.W * V.H * V.Z);
 			if (type == 310)
@@ -434,7 +434,7 @@ internal unsafe partial class Module1
 		string s = Coordonnee(U, 0, u) + "   " + Coordonnee(U, 1, v);
 		if (type >= 300)
 		{
-			cs* V = (cs*)d;
+			F3UC* V = (F3UC*)d;
 			long b, su, sv;
 			PlanVolume(V->W, V->H, V->Z, Plan3D, Axe3D, &Wp, &Hp, &b, &su, &sv);
 			i = b + u * su + v * sv;
@@ -493,7 +493,7 @@ internal unsafe partial class Module1
 		Graduer(g, U, vol && Axe3D == 1 ? 2 : 1, T, scaleh, t, b, l, false, ft);
 		if (vol)
 		{
-			cs* V = (cs*)PlanData(slot, type, 0);
+			F3UC* V = (F3UC*)PlanData(slot, type, 0);
 			int axe = Axe3D == 1 ? 1 : (Axe3D == 2 ? 0 : 2);
 			int p = Math.Max(0, Math.Min(Plan3D, (axe == 1 ? V->H : (axe == 0 ? V->W : V->Z)) - 1));
 			ddm(g, Coordonnee(U, axe, p), ft, 255, (int)l + 8, (int)t + 4);
@@ -544,7 +544,7 @@ internal unsafe partial class Module1
 		string[] nom = { "8 bits", "int", "float", "double", (Langue == 2) ? "complex" : "complexe" };
 		string s = (TypeData0 % 100 == 10) ? "RGB" : nom[TypeData0 % 100];
 		if (TypeData0 < 300)
-			return "Image " + s + " : " + ((ci*)d)->W + " x " + ((ci*)d)->H;
-		return "Volume " + s + " : " + ((cs*)d)->W + " x " + ((cs*)d)->H + " x " + ((cs*)d)->Z;
+			return "Image " + s + " : " + ((F2UC*)d)->W + " x " + ((F2UC*)d)->H;
+		return "Volume " + s + " : " + ((F3UC*)d)->W + " x " + ((F3UC*)d)->H + " x " + ((F3UC*)d)->Z;
 	}
 }

@@ -165,7 +165,7 @@ using System.Windows.Threading;
 		/// back, so the caller sees the page actually used. Returns 0 for a missing file or a TIFF
 		/// with no frames, otherwise the page count.
 		/// </summary>
-		internal static unsafe int TiffMPToV2UC(string fn, int* number, bs* IM, bs *IMR, bs *IMG, bs *IMB)
+		internal static unsafe int TiffMPToV2UC(string fn, int* number, V2UC* IM, V2UC *IMR, V2UC *IMG, V2UC *IMB)
 		{
 			if (!File.Exists(fn))
 				return 0;
@@ -210,7 +210,7 @@ using System.Windows.Threading;
 
 		// http://stackoverflow.com/questions/6144242/loading-bitmap-from-file-locking-file/6153504#6153504
 		[return: MarshalAs(UnmanagedType.U1)]
-		internal static unsafe bool BmpToV2UC(string fnIN, bs* IM, bs *IR, bs* IG, bs* IB)
+		internal static unsafe bool BmpToV2UC(string fnIN, V2UC* IM, V2UC *IR, V2UC* IG, V2UC* IB)
 		{
 			// Tries the TIFF decoder first. When it rejects the file with FileFormatException, the
 			// same open stream goes to System.Drawing for PNG, BMP, JPEG and so on. Only the first
@@ -351,7 +351,7 @@ using System.Windows.Threading;
 		}
 
 		// 3 t-strucs
-		internal static unsafe System.Drawing.Bitmap V2UCToBmp(bs *TR)
+		internal static unsafe System.Drawing.Bitmap V2UCToBmp(V2UC *TR)
 		{
 			// The same pointer is passed for all three colour arguments.
 			return Module1.V2UCToBmp(TR, TR, TR);
@@ -359,7 +359,7 @@ using System.Windows.Threading;
 
 		// 3 t-strucs
 		[return: MarshalAs(UnmanagedType.U1)]
-		internal static unsafe bool V2UCToBmp(bs *TR, string fnOUT)
+		internal static unsafe bool V2UCToBmp(V2UC *TR, string fnOUT)
 		{
 			// The same pointer is passed for all three colour arguments before the image is
 			// written to fnOUT.

@@ -178,27 +178,27 @@ internal partial class Module1
 	/// Format codes are chosen by pointer type alone and the pointer is never read, so null is
 	/// accepted. The codes are 100-104, 200-204 and 300-304; callers compare against these numbers.
 	/// </summary>
-	internal unsafe static int GetFormat(ce* A)
+	internal unsafe static int GetFormat(F1I* A)
 	{
 		return 101;
 	}
 
-	internal unsafe static int GetFormat(cb* A)
+	internal unsafe static int GetFormat(F1UC* A)
 	{
 		return 100;
 	}
 
-	internal unsafe static int GetFormat(cc* A)
+	internal unsafe static int GetFormat(F1D* A)
 	{
 		return 103;
 	}
 
-	internal unsafe static int GetFormat(cd* A)
+	internal unsafe static int GetFormat(F1F* A)
 	{
 		return 102;
 	}
 
-	internal unsafe static int GetFormat(cf* A)
+	internal unsafe static int GetFormat(F1CX* A)
 	{
 		return 104;
 	}
@@ -220,27 +220,27 @@ internal partial class Module1
 		return (float)dValue;
 	}
 
-	internal unsafe static int GetFormat(ci* A)
+	internal unsafe static int GetFormat(F2UC* A)
 	{
 		return 200;
 	}
 
-	internal unsafe static int GetFormat(cj* A)
+	internal unsafe static int GetFormat(F2I* A)
 	{
 		return 201;
 	}
 
-	internal unsafe static int GetFormat(ck* A)
+	internal unsafe static int GetFormat(F2F* A)
 	{
 		return 202;
 	}
 
-	internal unsafe static int GetFormat(cl* A)
+	internal unsafe static int GetFormat(F2D* A)
 	{
 		return 203;
 	}
 
-	internal unsafe static int GetFormat(cm* A)
+	internal unsafe static int GetFormat(F2CX* A)
 	{
 		return 204;
 	}
@@ -257,39 +257,39 @@ internal partial class Module1
 		return true;
 	}
 
-	internal unsafe static int GetFormat(cs* A)
+	internal unsafe static int GetFormat(F3UC* A)
 	{
 		return 300;
 	}
 
-	internal unsafe static int GetFormat(ct* A)
+	internal unsafe static int GetFormat(F3I* A)
 	{
 		return 301;
 	}
 
-	internal unsafe static int GetFormat(cu* A)
+	internal unsafe static int GetFormat(F3F* A)
 	{
 		return 302;
 	}
 
-	internal unsafe static int GetFormat(cv* A)
+	internal unsafe static int GetFormat(F3D* A)
 	{
 		return 303;
 	}
 
-	internal unsafe static int GetFormat(cw* A)
+	internal unsafe static int GetFormat(F3CX* A)
 	{
 		return 304;
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal unsafe static bool MinMaxNormalisation(ci* I, ci* R, int power, int tv)
+	internal unsafe static bool MinMaxNormalisation(F2UC* I, F2UC* R, int power, int tv)
 	{
 		return Module1.MinMaxNormalisation(I, R, power, tv, tv);
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal unsafe static bool MinMaxNormalisation(ci* I, ci* R, int tv)
+	internal unsafe static bool MinMaxNormalisation(F2UC* I, F2UC* R, int tv)
 	{
 		// Uses power 6 and passes tv for both thresholds.
 		return Module1.MinMaxNormalisation(I, R, 6, tv, tv);
@@ -680,7 +680,7 @@ internal partial class Module1
 	/// Any exception from the loader becomes false.
 	/// </summary>
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal unsafe static bool LoadF2CX(string fn, cm* I)
+	internal unsafe static bool LoadF2CX(string fn, F2CX* I)
 	{
 		bool result;
 		try
@@ -695,7 +695,7 @@ internal partial class Module1
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal unsafe static bool LoadRGBF2UC(string fn, ci* IR, ci* IG, ci* IB, ci* I)
+	internal unsafe static bool LoadRGBF2UC(string fn, F2UC* IR, F2UC* IG, F2UC* IB, F2UC* I)
 	{
 		bool result;
 		try
@@ -710,7 +710,7 @@ internal partial class Module1
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal unsafe static bool SaveRGBF2UC(ci* IR, ci* IG, ci* IB, string fn)
+	internal unsafe static bool SaveRGBF2UC(F2UC* IR, F2UC* IG, F2UC* IB, string fn)
 	{
 		bool result;
 		try
@@ -793,7 +793,7 @@ internal partial class Module1
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal unsafe static bool BmpToF2UC(string fnIN, ci* IM, ci* IR, ci* IG, ci* IB)
+	internal unsafe static bool BmpToF2UC(string fnIN, F2UC* IM, F2UC* IR, F2UC* IG, F2UC* IB)
 	{
 		if (!File.Exists(fnIN))
 		{
@@ -828,7 +828,7 @@ internal partial class Module1
 	/// FileMode.Create overwrites an existing file. Any failure returns false.
 	/// </summary>
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal unsafe static bool F2UCToBmp(ci* TR, ci* TG, ci* TB, string fn)
+	internal unsafe static bool F2UCToBmp(F2UC* TR, F2UC* TG, F2UC* TB, string fn)
 	{
 		bool result;
 		FileStream fileStream = null;
@@ -853,7 +853,7 @@ internal partial class Module1
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal unsafe static bool F2UCToPng(ci* TR, ci* TG, ci* TB, string fn)
+	internal unsafe static bool F2UCToPng(F2UC* TR, F2UC* TG, F2UC* TB, string fn)
 	{
 		bool result;
 		FileStream fileStream = null;
@@ -878,7 +878,7 @@ internal partial class Module1
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal unsafe static bool F2UCToTif(ci* TR, ci* TG, ci* TB, string fn)
+	internal unsafe static bool F2UCToTif(F2UC* TR, F2UC* TG, F2UC* TB, string fn)
 	{
 		bool result;
 		FileStream fileStream = null;
@@ -903,7 +903,7 @@ internal partial class Module1
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal unsafe static bool F2UCToBmp(ci* TR, string fn)
+	internal unsafe static bool F2UCToBmp(F2UC* TR, string fn)
 	{
 		bool result;
 		FileStream fileStream = null;
@@ -928,7 +928,7 @@ internal partial class Module1
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal unsafe static bool F3UCPourAffichage(int Type, cLUT* CLUT, cs* VOL, cs* VOLR, cs* VOLG, cs* VOLB, ci* IMR, ci* IMG, ci* IMB, int WB, int HB, int Plan3D, int Axe3D, int decalX, int decalY, double scale, int fAcc)
+	internal unsafe static bool F3UCPourAffichage(int Type, cLUT* CLUT, F3UC* VOL, F3UC* VOLR, F3UC* VOLG, F3UC* VOLB, F2UC* IMR, F2UC* IMG, F2UC* IMB, int WB, int HB, int Plan3D, int Axe3D, int decalX, int decalY, double scale, int fAcc)
 	{
 		// Type 310 renders three separate colour volumes, one per plane. Other types render VOL
 		// into all three planes, then the CLUT is applied.
@@ -946,7 +946,7 @@ internal partial class Module1
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal unsafe static bool F3UCPourAffichage(int Type, cLUT* CLUT, cs* VOL, cs* VOLR, cs* VOLG, cs* VOLB, ci* IMR, ci* IMG, ci* IMB, int WB, int HB, int Plan3D, int Axe3D, int decalX, int decalY, double scalew, double scaleh, int fAcc, [MarshalAs(UnmanagedType.U1)] bool superqualityreduction)
+	internal unsafe static bool F3UCPourAffichage(int Type, cLUT* CLUT, F3UC* VOL, F3UC* VOLR, F3UC* VOLG, F3UC* VOLB, F2UC* IMR, F2UC* IMG, F2UC* IMB, int WB, int HB, int Plan3D, int Axe3D, int decalX, int decalY, double scalew, double scaleh, int fAcc, [MarshalAs(UnmanagedType.U1)] bool superqualityreduction)
 	{
 		if (Type == 310)
 		{
@@ -965,7 +965,7 @@ internal partial class Module1
 	/// Same as above but without the CLUT step and without the higher-quality reduction.
 	/// </summary>
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal unsafe static bool F3UCPourAffichage(int Type, cs* VOL, cs* VOLR, cs* VOLG, cs* VOLB, ci* IMR, ci* IMG, ci* IMB, int WB, int HB, int Plan3D, int Axe3D, int decalX, int decalY, double scalew, double scaleh, int fAcc)
+	internal unsafe static bool F3UCPourAffichage(int Type, F3UC* VOL, F3UC* VOLR, F3UC* VOLG, F3UC* VOLB, F2UC* IMR, F2UC* IMG, F2UC* IMB, int WB, int HB, int Plan3D, int Axe3D, int decalX, int decalY, double scalew, double scaleh, int fAcc)
 	{
 		if (Type == 310)
 		{
@@ -979,14 +979,14 @@ internal partial class Module1
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal unsafe static bool F2UCPourAffichage(ci* IM, ci* IMR, ci* IMG, ci* IMB, int WB, int HB, cLUT* CLUT, int decalX, int decalY, double s, int fact)
+	internal unsafe static bool F2UCPourAffichage(F2UC* IM, F2UC* IMR, F2UC* IMG, F2UC* IMB, int WB, int HB, cLUT* CLUT, int decalX, int decalY, double s, int fact)
 	{
 		// The grey plane is passed as all three input channels.
 		return Module1.F2UCPourAffichage(IM, IM, IM, IMR, IMG, IMB, WB, HB, CLUT, decalX, decalY, s, fact);
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal unsafe static bool F2UCPourAffichage(ci* IM, ci* IMR, ci* IMG, ci* IMB, int WB, int HB, cLUT* CLUT, int decalX, int decalY, double sw, double sh, int fact)
+	internal unsafe static bool F2UCPourAffichage(F2UC* IM, F2UC* IMR, F2UC* IMG, F2UC* IMB, int WB, int HB, cLUT* CLUT, int decalX, int decalY, double sw, double sh, int fact)
 	{
 		return Module1.F2UCPourAffichage(IM, IM, IM, IMR, IMG, IMB, WB, HB, CLUT, decalX, decalY, sw, sh, fact, false);
 	}

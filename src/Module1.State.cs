@@ -24,16 +24,16 @@ internal unsafe partial class Module1
 	// The data of each slot, by type; only those of the slot's TypeData are set (null otherwise):
 	// 200 IM, 210 IMR/IMG/IMB, 201 to 204 IMI/IMF/IMD/IMCX, 300 VOL, 310 VOLR/VOLG/VOLB,
 	// 301 to 304 VOLI/VOLF/VOLD/VOLCX, curves (1xx) GBP; UNIT holds the axis units.
-	internal static ci* IM0; internal static ci* IM0R; internal static ci* IM0G; internal static ci* IM0B;
-	internal static cj* IMI0; internal static ck* IMF0; internal static cl* IMD0; internal static cm* IMCX0;
-	internal static cs* VOL0; internal static cs* VOL0R; internal static cs* VOL0G; internal static cs* VOL0B;
-	internal static ct* VOLI0; internal static cu* VOLF0; internal static cv* VOLD0; internal static cw* VOLCX0;
+	internal static F2UC* IM0; internal static F2UC* IM0R; internal static F2UC* IM0G; internal static F2UC* IM0B;
+	internal static F2I* IMI0; internal static F2F* IMF0; internal static F2D* IMD0; internal static F2CX* IMCX0;
+	internal static F3UC* VOL0; internal static F3UC* VOL0R; internal static F3UC* VOL0G; internal static F3UC* VOL0B;
+	internal static F3I* VOLI0; internal static F3F* VOLF0; internal static F3D* VOLD0; internal static F3CX* VOLCX0;
 	internal static PtS* GBP0;
 	internal static sUNIT* UNIT0;
-	internal static ci* IM1; internal static ci* IM1R; internal static ci* IM1G; internal static ci* IM1B;
-	internal static cj* IMI1; internal static ck* IMF1; internal static cl* IMD1; internal static cm* IMCX1;
-	internal static cs* VOL1; internal static cs* VOL1R; internal static cs* VOL1G; internal static cs* VOL1B;
-	internal static ct* VOLI1; internal static cu* VOLF1; internal static cv* VOLD1; internal static cw* VOLCX1;
+	internal static F2UC* IM1; internal static F2UC* IM1R; internal static F2UC* IM1G; internal static F2UC* IM1B;
+	internal static F2I* IMI1; internal static F2F* IMF1; internal static F2D* IMD1; internal static F2CX* IMCX1;
+	internal static F3UC* VOL1; internal static F3UC* VOL1R; internal static F3UC* VOL1G; internal static F3UC* VOL1B;
+	internal static F3I* VOLI1; internal static F3F* VOLF1; internal static F3D* VOLD1; internal static F3CX* VOLCX1;
 	internal static PtS* GBP1;
 	internal static sUNIT* UNIT1;
 

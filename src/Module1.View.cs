@@ -267,7 +267,7 @@ partial class Module1
     }
 
     // affiche ou cache la GUI de toutes les instances TRGUI
-    static internal unsafe bool HideShowAllTRGUI(List<TRGUI> tabTRGUI, cb* tab, bool* isVisible)
+    static internal unsafe bool HideShowAllTRGUI(List<TRGUI> tabTRGUI, F1UC* tab, bool* isVisible)
     {
         if (*isVisible == false)
             return ShowAllTRGUI(tabTRGUI, tab, isVisible);
@@ -406,7 +406,7 @@ partial class Module1
     }
     
     // permet à SetProgBar() ( dans la GUI) de passer en 16 bits pour la phase d'interpolation des images minimisées pour affichage
-    static internal unsafe bool InterpolationCubicToShowINE(ci* IMR, ci* IMG, ci* IMB)
+    static internal unsafe bool InterpolationCubicToShowINE(F2UC* IMR, F2UC* IMG, F2UC* IMB)
     {
         InterpolationToShowINE(IMR, IMG, IMB);
         return InterpolationToShowINE(IMR, IMG, IMB);

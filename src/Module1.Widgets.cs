@@ -2,14 +2,14 @@ using System;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
 
-// Showing and hiding every widget of a list at once (Module1.4 HideShowAllTRGUI).
+// Showing and hiding every widget of a list at once (HideShowAllTRGUI in Module1.View.cs).
 internal unsafe partial class Module1
 {
 	/// <summary>
 	/// Shows again the widgets that were visible when HideAllTRGUI hid them, as kept in tab, and
 	/// sets *isVisible.
 	/// </summary>
-	internal static bool ShowAllTRGUI(List<TRGUI> tabTRGUI, cb* tab, bool* isVisible)
+	internal static bool ShowAllTRGUI(List<TRGUI> tabTRGUI, F1UC* tab, bool* isVisible)
 	{
 		for (int i = 0; i < tabTRGUI.Count && i < tab->N; i++)
 		{
@@ -23,7 +23,7 @@ internal unsafe partial class Module1
 	/// Keeps the visibility of each widget in tab, one byte per widget (tab grows to the list's
 	/// size), hides them all and clears *isVisible.
 	/// </summary>
-	internal static bool HideAllTRGUI(List<TRGUI> tabTRGUI, cb* tab, bool* isVisible)
+	internal static bool HideAllTRGUI(List<TRGUI> tabTRGUI, F1UC* tab, bool* isVisible)
 	{
 		if (tab->N < tabTRGUI.Count)
 		{

@@ -113,7 +113,7 @@ public unsafe class DataTests
 		Assert.True(Module1.ChargerData0(Fda("v16.fda", 301, 1, 1, 2, bw => { bw.Write(0x1234); bw.Write(0xFF00); })));
 		Assert.True(Module1.SaveData(Fichier("v16.tif"), "tif3D16"));
 		int n = 1;
-		bs IM, R, G, B;
+		V2UC IM, R, G, B;
 		Assert.Equal(-10, Module1.TiffMPToV2UC(Fichier("v16.tif"), &n, &IM, &R, &G, &B));
 		Assert.True(Module1.ChargerData1(Fichier("v16.tif")));
 		Assert.Equal(300, Module1.TypeData1);
@@ -185,7 +185,7 @@ public unsafe class DataTests
 	public void UnreadableFileReturnsFalseAndKeepsTheSlot()
 	{
 		Assert.True(Module1.ChargerData0(Image("k.png", ImageFormat.Png, false)));
-		ci* avant = Module1.IM0;
+		F2UC* avant = Module1.IM0;
 		File.WriteAllText(Fichier("texte.png"), "not an image");
 		Assert.False(Module1.ChargerData0(Fichier("texte.png")));
 		Assert.False(Module1.ChargerData0(Fda("court.fda", 200, 4, 4, 1, bw => bw.Write((byte)1))));

@@ -8,9 +8,9 @@ using static Form1Access;
 public unsafe class DisplayTests
 {
 	// a W x H grey image whose values are given by v(x, y)
-	static ci* Image(int W, int H, System.Func<int, int, int> v)
+	static F2UC* Image(int W, int H, System.Func<int, int, int> v)
 	{
-		ci* I = Module1.NouveauF2(W, H, 1);
+		F2UC* I = Module1.NouveauF2(W, H, 1);
 		for (int y = 0; y < H; y++)
 			for (int x = 0; x < W; x++)
 				I->V[y * W + x] = (byte)v(x, y);
@@ -79,7 +79,7 @@ public unsafe class DisplayTests
 	public void FloatDataIsSpreadBetweenItsMinimumAndMaximum()
 	{
 		using Form1 f = DeuxImages();
-		ck* F = (ck*)Module1.NouveauF2(2, 1, 4);
+		F2F* F = (F2F*)Module1.NouveauF2(2, 1, 4);
 		F->V[0] = -1000f;
 		F->V[1] = 3000f;
 		Module1.TypeData0 = 202;
@@ -116,10 +116,10 @@ public unsafe class DisplayTests
 	public void VolumePlaneIsTheSliceAlongEachAxis()
 	{
 		// value x + 3y + 12z in a 3 x 4 x 5 volume
-		cs* V = Module1.NouveauF3(3, 4, 5, 1);
+		F3UC* V = Module1.NouveauF3(3, 4, 5, 1);
 		for (int i = 0; i < 60; i++)
 			V->V[i] = (byte)i;
-		ci* IM = Module1.NouveauF2(5, 5, 1);
+		F2UC* IM = Module1.NouveauF2(5, 5, 1);
 		Module1.F3UCPourAffichage(V, IM, 3, 4, 2, 0, 0, 0, 1.0, 1);
 		Assert.Equal(new[] { 24 + 0, 24 + 2, 24 + 9 + 2 }, new int[] { IM->V[0], IM->V[2], IM->V[3 * 3 + 2] });
 		Module1.F3UCPourAffichage(V, IM, 3, 5, 1, 1, 0, 0, 1.0, 1);
@@ -195,13 +195,13 @@ public unsafe class DisplayTests
 	public void AutoDynStretchesAndClipsItsShare()
 	{
 		// 100 values from 100 to 199: 10 % clipped at each end on a 256-class histogram
-		ci* I = Image(10, 10, (x, y) => 100 + 10 * y + x);
+		F2UC* I = Image(10, 10, (x, y) => 100 + 10 * y + x);
 		Module1.MinMaxNormalisation(I, I, 8, 10, 10);
 		Assert.Equal(0, I->V[5]);
 		Assert.Equal(255, I->V[95]);
 		Assert.Equal(129, I->V[50]);
 		// a flat image has no range to divide by
-		ci* J = Image(4, 4, (x, y) => 7);
+		F2UC* J = Image(4, 4, (x, y) => 7);
 		Module1.MinMaxNormalisation(J, J, 8, 0, 0);
 		Assert.Equal(0, J->V[15]);
 	}

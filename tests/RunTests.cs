@@ -76,7 +76,7 @@ public unsafe class RunTests
 		Get<Process>(f, "proc").WaitForExit();
 	}
 
-	static byte[] Values(ci* IM)
+	static byte[] Values(F2UC* IM)
 	{
 		byte[] v = new byte[IM->W * IM->H];
 		for (int i = 0; i < v.Length; i++)

@@ -64,7 +64,7 @@ public class WidgetsTests
 		List<TRGUI> tab = new List<TRGUI> { a, b };
 		unsafe
 		{
-			cb mem = new cb();
+			F1UC mem = new F1UC();
 			bool visible = true;
 			Module1.HideShowAllTRGUI(tab, &mem, &visible);
 			Assert.False(visible);

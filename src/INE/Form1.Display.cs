@@ -173,9 +173,9 @@ namespace INE
 			{
 				r[i] = g[i] = b[i] = (byte)i;
 			}
-			ci R = new ci { W = 256, H = 1, V = r };
-			ci G = new ci { W = 256, H = 1, V = g };
-			ci B = new ci { W = 256, H = 1, V = b };
+			F2UC R = new F2UC { W = 256, H = 1, V = r };
+			F2UC G = new F2UC { W = 256, H = 1, V = g };
+			F2UC B = new F2UC { W = 256, H = 1, V = b };
 			cLUT lut = Module1.CLUTAffichage;
 			Module1.dbs(&lut, &R, &G, &B);
 			Color[] tab = new Color[256];
@@ -201,7 +201,7 @@ namespace INE
 			for (int slot = 0; slot < 2; slot++)
 			{
 				int type = Module1.TypeAffiche(slot);
-				cs* V = (type >= 300) ? (cs*)Module1.PlanData(slot, type, 0) : null;
+				F3UC* V = (type >= 300) ? (F3UC*)Module1.PlanData(slot, type, 0) : null;
 				if (V != null)
 				{
 					vol = true;

@@ -44,12 +44,12 @@ namespace INE
 			this.posanimexecute = 1;
 			this.posanimpreview = 1;
 			this.TRGUIDEFAULTFONTNAME = "Segoe UI Variable";
-			this.MemTRGUIVisible = (cb*)Marshal.AllocHGlobal(sizeof(cb));
-			this.MemTRGUIModuleVisible = (cb*)Marshal.AllocHGlobal(sizeof(cb));
-			this.MemTRGUIHeaderModulesVisible = (cb*)Marshal.AllocHGlobal(sizeof(cb));
-			*this.MemTRGUIVisible = default(cb);
-			*this.MemTRGUIModuleVisible = default(cb);
-			*this.MemTRGUIHeaderModulesVisible = default(cb);
+			this.MemTRGUIVisible = (F1UC*)Marshal.AllocHGlobal(sizeof(F1UC));
+			this.MemTRGUIModuleVisible = (F1UC*)Marshal.AllocHGlobal(sizeof(F1UC));
+			this.MemTRGUIHeaderModulesVisible = (F1UC*)Marshal.AllocHGlobal(sizeof(F1UC));
+			*this.MemTRGUIVisible = default(F1UC);
+			*this.MemTRGUIModuleVisible = default(F1UC);
+			*this.MemTRGUIHeaderModulesVisible = default(F1UC);
 			this.LireINI();
 			Module1.GUIModuleLimitX0 = -300;
 			Module1.GUIModulePosX0 = -150;
@@ -255,11 +255,11 @@ namespace INE
 		/// <summary>
 		/// Visibility of the widgets of each list while they are all hidden (Module1.HideAllTRGUI).
 		/// </summary>
-		private unsafe cb* MemTRGUIVisible;
+		private unsafe F1UC* MemTRGUIVisible;
 
-		private unsafe cb* MemTRGUIModuleVisible;
+		private unsafe F1UC* MemTRGUIModuleVisible;
 
-		private unsafe cb* MemTRGUIHeaderModulesVisible;
+		private unsafe F1UC* MemTRGUIHeaderModulesVisible;
 
 		/// <summary>
 		/// A double click on the image alternates fit and 1:1.
