@@ -487,8 +487,8 @@ internal unsafe partial class Module1
 		sUNIT* U = slot == 0 ? UNIT0 : UNIT1;
 		bool vol = type >= 300;
 		Font ft = new Font(FontFamily.GenericSansSerif, 11f, FontStyle.Regular, GraphicsUnit.Pixel);
-		ddn(g, l, b, r, b, 1);
-		ddn(g, l, t, l, b, 1);
+		DrawOutlinedLine(g, l, b, r, b, 1);
+		DrawOutlinedLine(g, l, t, l, b, 1);
 		Graduer(g, U, vol && Axe3D == 2 ? 2 : 0, L, scale, l, r, b, true, ft);
 		Graduer(g, U, vol && Axe3D == 1 ? 2 : 1, T, scaleh, t, b, l, false, ft);
 		if (vol)
@@ -496,7 +496,7 @@ internal unsafe partial class Module1
 			F3UC* V = (F3UC*)PlanData(slot, type, 0);
 			int axe = Axe3D == 1 ? 1 : (Axe3D == 2 ? 0 : 2);
 			int p = Math.Max(0, Math.Min(Plan3D, (axe == 1 ? V->H : (axe == 0 ? V->W : V->Z)) - 1));
-			ddm(g, Coordonnee(U, axe, p), ft, 255, (int)l + 8, (int)t + 4);
+			DrawOutlinedString(g, Coordonnee(U, axe, p), ft, 255, (int)l + 8, (int)t + 4);
 		}
 	}
 
@@ -516,19 +516,19 @@ internal unsafe partial class Module1
 			string txt = (k * pas).ToString("G6");
 			if (horizontal)
 			{
-				ddn(g, p, pos, p, pos + 6, 1);
-				ddm(g, txt, ft, 255, (int)p - 3 * txt.Length, (int)pos + 8);
+				DrawOutlinedLine(g, p, pos, p, pos + 6, 1);
+				DrawOutlinedString(g, txt, ft, 255, (int)p - 3 * txt.Length, (int)pos + 8);
 			}
 			else
 			{
-				ddn(g, pos - 6, p, pos, p, 1);
-				ddm(g, txt, ft, 255, (int)pos - 10 - 7 * txt.Length, (int)p - 7);
+				DrawOutlinedLine(g, pos - 6, p, pos, p, 1);
+				DrawOutlinedString(g, txt, ft, 255, (int)pos - 10 - 7 * txt.Length, (int)p - 7);
 			}
 		}
 		if (horizontal)
-			ddm(g, nom + " (" + unite + ")", ft, 255, (int)e - 70, (int)pos + 24);
+			DrawOutlinedString(g, nom + " (" + unite + ")", ft, 255, (int)e - 70, (int)pos + 24);
 		else
-			ddm(g, nom + " (" + unite + ")", ft, 255, (int)pos - 40, (int)a - 22);
+			DrawOutlinedString(g, nom + " (" + unite + ")", ft, 255, (int)pos - 40, (int)a - 22);
 	}
 
 	// le type et la taille de la donnée 0, pour le texte de version ("" sans donnée)

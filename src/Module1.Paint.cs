@@ -771,17 +771,17 @@ internal partial class Module1
 
                 if (t > 0)
                 {
-                    // The style depends on whether a drag is in progress: ddo is used while
-                    // dragging and ddn once the line is fixed.
+                    // The style depends on whether a drag is in progress: DrawDashedLine is used
+                    // while dragging and DrawOutlinedLine once the line is fixed.
                     if (DrawOnPB.DoSketch)
                     {
                         float aff = yc2;
-                        ddo(g, 0, aff, t, aff, 1);
+                        DrawDashedLine(g, 0, aff, t, aff, 1);
                     }
                     else
                     {
                         float aff = yc2;
-                        ddn(g, 0, aff, t, aff, 1);
+                        DrawOutlinedLine(g, 0, aff, t, aff, 1);
                     }
                 }
 
@@ -790,12 +790,12 @@ internal partial class Module1
                     if (DrawOnPB.DoSketch)
                     {
                         float aff = yc2;
-                        ddo(g, -t, aff, FW, aff, 1);
+                        DrawDashedLine(g, -t, aff, FW, aff, 1);
                     }
                     else
                     {
                         float aff = yc2;
-                        ddn(g, -t, aff, FW, aff, 1);
+                        DrawOutlinedLine(g, -t, aff, FW, aff, 1);
                     }
                 }
             }
@@ -822,12 +822,12 @@ internal partial class Module1
                 if (DrawOnPB.DoSketch)
                 {
                     float xc = yc2;
-                    ddo(g, xc, 0, xc, FH, 1);
+                    DrawDashedLine(g, xc, 0, xc, FH, 1);
                 }
                 else
                 {
                     float xc = yc2;
-                    ddn(g, xc, 0, xc, FH, 1);
+                    DrawOutlinedLine(g, xc, 0, xc, FH, 1);
                 }
             }
         }
@@ -860,19 +860,19 @@ internal partial class Module1
                 {
                     float yyc = yc2;
                     // The crosshair arms are 10 screen pixels each side, independent of zoom.
-                    ddo(g, xc2 - 10, yyc, xc2 + 10, yyc, 1);
+                    DrawDashedLine(g, xc2 - 10, yyc, xc2 + 10, yyc, 1);
                     {
                         float xxc = xc2;
-                        ddo(g, xxc, yc2 - 10, xxc, yc2 + 10, 1);
+                        DrawDashedLine(g, xxc, yc2 - 10, xxc, yc2 + 10, 1);
                     }
                 }
                 else
                 {
                     float yyc = yc2;
-                    ddn(g, xc2 - 10, yyc, xc2 + 10, yyc, 1);
+                    DrawOutlinedLine(g, xc2 - 10, yyc, xc2 + 10, yyc, 1);
                     {
                         float xxc = xc2;
-                        ddn(g, xxc, yc2 - 10, xxc, yc2 + 10, 1);
+                        DrawOutlinedLine(g, xxc, yc2 - 10, xxc, yc2 + 10, 1);
                     }
                 }
             }

@@ -190,7 +190,7 @@ internal partial class Module1
 	/// up and down, which gives a one-pixel outline. Always returns true.
 	/// </summary>
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal static bool czw(Graphics g, string str, Font Ft, int cx, int cy)
+	internal static bool DrawOutlinedString(Graphics g, string str, Font Ft, int cx, int cy)
 	{
 		SolidBrush solidBrush = new SolidBrush(Color.FromArgb(255, 30, 30, 30));
 		float num = (float)cx;
@@ -212,7 +212,7 @@ internal partial class Module1
 	/// wraps inside a W by H box placed at each offset.
 	/// </summary>
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal static bool czw(Graphics g, string str, Font Ft, int alpha, int cx, int cy, int W, int H)
+	internal static bool DrawOutlinedString(Graphics g, string str, Font Ft, int alpha, int cx, int cy, int W, int H)
 	{
 		SolidBrush solidBrush = new SolidBrush(Color.FromArgb(alpha, 30, 30, 30));
 		float num = (float)cx;
@@ -234,8 +234,11 @@ internal partial class Module1
 		return true;
 	}
 
+	/// <summary>
+	/// Same outline as the first overload, with both colours at the given alpha.
+	/// </summary>
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal static bool czw(Graphics g, string str, Font Ft, int alpha, int cx, int cy)
+	internal static bool DrawOutlinedString(Graphics g, string str, Font Ft, int alpha, int cx, int cy)
 	{
 		SolidBrush solidBrush = new SolidBrush(Color.FromArgb(alpha, 30, 30, 30));
 		float num = (float)cx;
@@ -257,7 +260,7 @@ internal partial class Module1
 	/// shows on each side of the light line.
 	/// </summary>
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal static bool czx(Graphics g, float x1, float y1, float x2, float y2, int t)
+	internal static bool DrawOutlinedLine(Graphics g, float x1, float y1, float x2, float y2, int t)
 	{
 		Pen pen = new Pen(Color.FromArgb(200, 235, 235, 235), (float)t);
 		Pen pen2 = new Pen(Color.FromArgb(150, 30, 30, 30), (float)(t + 2));
@@ -272,7 +275,7 @@ internal partial class Module1
 	/// A single light dashed line with no outline.
 	/// </summary>
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal static bool czy(Graphics g, float x1, float y1, float x2, float y2, int t)
+	internal static bool DrawDashedLine(Graphics g, float x1, float y1, float x2, float y2, int t)
 	{
 		Pen pen = new Pen(Color.FromArgb(200, 235, 235, 235), (float)t);
 		pen.DashStyle = DashStyle.Dash;

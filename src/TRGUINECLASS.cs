@@ -1014,15 +1014,15 @@ class TRGUI3DCubeWidget : TRGUI
         num3 = this.YY;
         num4 = this.XX + this.L;
         num5 = this.YY + this.L;
-        Module1.czx(g, num2, num3, num4, num3, 2);
-        Module1.czx(g, num2, num3, num2, num5, 2);
-        Module1.czx(g, num4, num3, num4, num5, 2);
-        Module1.czx(g, num2, num5, num4, num5, 2);
-        Module1.czx(g, this.XX, this.YY, this.XX + num, this.YY - num, 2);
-        Module1.czx(g, this.XX + this.L, this.YY, this.XX + this.L + num, this.YY - num, 2);
-        Module1.czx(g, num2 + num, num3 - num, num4 + num, num3 - num, 2);
-        Module1.czx(g, this.XX + this.L, this.YY + this.L, this.XX + this.L + num, this.YY + this.L - num, 2);
-        Module1.czx(g, num4 + num, num5 - num, num4 + num, num3 - num, 2);
+        Module1.DrawOutlinedLine(g, num2, num3, num4, num3, 2);
+        Module1.DrawOutlinedLine(g, num2, num3, num2, num5, 2);
+        Module1.DrawOutlinedLine(g, num4, num3, num4, num5, 2);
+        Module1.DrawOutlinedLine(g, num2, num5, num4, num5, 2);
+        Module1.DrawOutlinedLine(g, this.XX, this.YY, this.XX + num, this.YY - num, 2);
+        Module1.DrawOutlinedLine(g, this.XX + this.L, this.YY, this.XX + this.L + num, this.YY - num, 2);
+        Module1.DrawOutlinedLine(g, num2 + num, num3 - num, num4 + num, num3 - num, 2);
+        Module1.DrawOutlinedLine(g, this.XX + this.L, this.YY + this.L, this.XX + this.L + num, this.YY + this.L - num, 2);
+        Module1.DrawOutlinedLine(g, num4 + num, num5 - num, num4 + num, num3 - num, 2);
         if (this.axe == 0)
         {
             int depth;

@@ -76,36 +76,36 @@ class TRGUIRoundButton : TRGUI
 		}
 		if (SpecialDraw == "Plus" || SpecialDraw == "Moins")
 		{
-			Module1.czx(g, Cx - d, Cy, Cx + d, Cy, 2);
+			Module1.DrawOutlinedLine(g, Cx - d, Cy, Cx + d, Cy, 2);
 		}
 		if (SpecialDraw == "Plus")
 		{
-			Module1.czx(g, Cx, Cy - d, Cx, Cy + d, 2);
+			Module1.DrawOutlinedLine(g, Cx, Cy - d, Cx, Cy + d, 2);
 		}
 		if (SpecialDraw == "Haut")
 		{
-			Module1.czx(g, Cx - d, Cy + d * 0.5f, Cx, Cy - d * 0.5f, 2);
-			Module1.czx(g, Cx, Cy - d * 0.5f, Cx + d, Cy + d * 0.5f, 2);
+			Module1.DrawOutlinedLine(g, Cx - d, Cy + d * 0.5f, Cx, Cy - d * 0.5f, 2);
+			Module1.DrawOutlinedLine(g, Cx, Cy - d * 0.5f, Cx + d, Cy + d * 0.5f, 2);
 		}
 		if (SpecialDraw == "Bas")
 		{
-			Module1.czx(g, Cx - d, Cy - d * 0.5f, Cx, Cy + d * 0.5f, 2);
-			Module1.czx(g, Cx, Cy + d * 0.5f, Cx + d, Cy - d * 0.5f, 2);
+			Module1.DrawOutlinedLine(g, Cx - d, Cy - d * 0.5f, Cx, Cy + d * 0.5f, 2);
+			Module1.DrawOutlinedLine(g, Cx, Cy + d * 0.5f, Cx + d, Cy - d * 0.5f, 2);
 		}
 		if (SpecialDraw == "Gauche")
 		{
-			Module1.czx(g, Cx + d * 0.5f, Cy - d, Cx - d * 0.5f, Cy, 2);
-			Module1.czx(g, Cx - d * 0.5f, Cy, Cx + d * 0.5f, Cy + d, 2);
+			Module1.DrawOutlinedLine(g, Cx + d * 0.5f, Cy - d, Cx - d * 0.5f, Cy, 2);
+			Module1.DrawOutlinedLine(g, Cx - d * 0.5f, Cy, Cx + d * 0.5f, Cy + d, 2);
 		}
 		if (SpecialDraw == "Droite")
 		{
-			Module1.czx(g, Cx - d * 0.5f, Cy - d, Cx + d * 0.5f, Cy, 2);
-			Module1.czx(g, Cx + d * 0.5f, Cy, Cx - d * 0.5f, Cy + d, 2);
+			Module1.DrawOutlinedLine(g, Cx - d * 0.5f, Cy - d, Cx + d * 0.5f, Cy, 2);
+			Module1.DrawOutlinedLine(g, Cx + d * 0.5f, Cy, Cx - d * 0.5f, Cy + d, 2);
 		}
 		if (Str != null && Str.Trim() != "")
 		{
 			SizeF si = g.MeasureString(Str, Ft);
-			Module1.czw(g, Str, Ft, Clip(alphastr) * a / 255, (int)(Cx - si.Width * 0.5f), (int)(Cy - si.Height * 0.5f));
+			Module1.DrawOutlinedString(g, Str, Ft, Clip(alphastr) * a / 255, (int)(Cx - si.Width * 0.5f), (int)(Cy - si.Height * 0.5f));
 		}
 		return 1;
 	}

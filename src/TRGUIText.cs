@@ -3,11 +3,11 @@ using System.Drawing;
 using System.Windows.Forms;
 
 /// <summary>
-/// Outlined text (Module1.czw) at X, Y: top-left corner, or centre of the line with centertext.
-/// A negative X or Y counts from the far edge, as in the other widgets (Module1.MaJXXYY). Text
-/// wider than lengthmax wraps inside that width. The hover test uses the box of the last Draw.
-/// An editable text takes the keyboard after a click on it and gives it back on Return or a click
-/// elsewhere; SetEditNum accepts only the characters of a number.
+/// Outlined text (Module1.DrawOutlinedString) at X, Y: top-left corner, or centre of the line
+/// with centertext. A negative X or Y counts from the far edge, as in the other widgets
+/// (Module1.MaJXXYY). Text wider than lengthmax wraps inside that width. The hover test uses the
+/// box of the last Draw. An editable text takes the keyboard after a click on it and gives it back
+/// on Return or a click elsewhere; SetEditNum accepts only the characters of a number.
 /// </summary>
 class TRGUIText : TRGUI
 {
@@ -66,11 +66,11 @@ class TRGUIText : TRGUI
 		int a = Math.Max(0, Math.Min(255, alpha));
 		if (str != "")
 		{
-			if (lengthmax > 0) Module1.czw(g, str, Ft, a, XX, YY, lengthmax, H + 2);
-			else Module1.czw(g, str, Ft, a, XX, YY);
+			if (lengthmax > 0) Module1.DrawOutlinedString(g, str, Ft, a, XX, YY, lengthmax, H + 2);
+			else Module1.DrawOutlinedString(g, str, Ft, a, XX, YY);
 		}
 		// While the keyboard is on, the field is underlined.
-		if (ClavierIsOn) Module1.czx(g, XX, YY + H, XX + W, YY + H, 1);
+		if (ClavierIsOn) Module1.DrawOutlinedLine(g, XX, YY + H, XX + W, YY + H, 1);
 		Zone = new Rectangle(XX, YY, W, H);
 		return 1;
 	}

@@ -319,7 +319,7 @@ namespace INE {
 				if (!Module1.VisualizationUnderGUI && ((Module1.TypeData0 >= 200 && (Module1.modeshow == 1 || Module1.modeshow >= 3)) || (Module1.TypeData1 >= 200 && Module1.modeshow >= 2)))
 				{
 					float xpos = (float)FW;
-					Module1.ddo(graphics, xpos, 10f, xpos, FH - 65, 2);
+					Module1.DrawDashedLine(graphics, xpos, 10f, xpos, FH - 65, 2);
 				}
 			}
 			catch (Exception)
@@ -1067,18 +1067,18 @@ namespace INE {
 				text = Path.GetFileName(text);
 				text = "Data engaged or inaccessible : " + text;
 				Font font = new Font("Segoe UI Variable", 14f, FontStyle.Regular, GraphicsUnit.Pixel);
-				// Half the measured text width decides the layout. When it is at most 266, ddm
-				// gets 266 minus that half, so text 200 px wide gets 166. Wider text goes through
-				// the overload with the extra 532 and 60 arguments.
+				// Half the measured text width decides the layout. When it is at most 266,
+				// DrawOutlinedString gets 266 minus that half, so text 200 px wide gets 166. Wider
+				// text goes through the overload with the extra 532 and 60 arguments.
 				int num = TextRenderer.MeasureText(text, font).Width / 2;
 				Graphics graphics = Graphics.FromImage(image);
 				if (num <= 266)
 				{
-					Module1.ddm(graphics, text, font, 150, 266 - num, 320);
+					Module1.DrawOutlinedString(graphics, text, font, 150, 266 - num, 320);
 				}
 				else
 				{
-					Module1.ddm(graphics, text, font, 150, 0, 320, 532, 60);
+					Module1.DrawOutlinedString(graphics, text, font, 150, 0, 320, 532, 60);
 				}
 				graphics.Dispose();
 				font.Dispose();
