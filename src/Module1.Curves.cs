@@ -26,9 +26,9 @@ internal unsafe partial class Module1
 		PtS* a = PtS.Nouveau();
 		bool ok;
 		if (Path.GetExtension(fn).ToLower() == ".txt")
-			ok = dfp(a, fn);
+			ok = LoadCurveCSV(a, fn);
 		else
-			ok = dfo(a, fn);
+			ok = LoadCurve(a, fn);
 		if (!ok)
 		{
 			PtS.Liberer(a);
@@ -127,7 +127,7 @@ internal unsafe partial class Module1
 	/// LectureXYLEGENDTITRECUR. Numbers are read in both decimal styles. b adds the file to the
 	/// plot; false empties the plot first. False when the file cannot be read or holds no curve.
 	/// </summary>
-	internal static bool dfo(PtS* a, string fn, bool b)
+	internal static bool LoadCurve(PtS* a, string fn, bool b)
 	{
 		string[] l;
 		try
@@ -194,7 +194,7 @@ internal unsafe partial class Module1
 	/// tab, spaces or ',' (in that order of preference). Cells that are not numbers (a header) are
 	/// skipped; both decimal styles are read.
 	/// </summary>
-	internal static bool dfp(PtS* a, string fn)
+	internal static bool LoadCurveCSV(PtS* a, string fn)
 	{
 		string[] l;
 		try
@@ -250,9 +250,9 @@ internal unsafe partial class Module1
 	/// and pan act on it. The axes, graduated for the part in view, stay at the edges of the
 	/// visible frame, with the title above and the legends beside them.
 	/// </summary>
-	internal static bool dej(PtS* a, Bitmap pb)
+	internal static bool DrawPlot(PtS* a, Bitmap pb)
 	{
-		if (!ddv(a, pb)) return false;
+		if (!ClearPlot(a, pb)) return false;
 		Graphe G = a->G;
 		int W = pb.Width, H = pb.Height;
 		double xmin = double.MaxValue, xmax = double.MinValue, ymin = double.MaxValue, ymax = double.MinValue;
@@ -317,7 +317,7 @@ internal unsafe partial class Module1
 		{
 			std.bm x = std.bm.Nouveau(c.X);
 			std.bm y = std.bm.Nouveau(c.Y);
-			def(a, pb, c.col, c.type, &x, &y);
+			DrawPlotCurve(a, pb, c.col, c.type, &x, &y);
 			x.Liberer(); y.Liberer();
 		}
 		g.SetClip(G.cadre);
@@ -328,7 +328,7 @@ internal unsafe partial class Module1
 		}
 		foreach (Xline xl in G.Xlines)
 		{
-			deg(a, pb, xl.col, xl.type == 0 ? xl.tpen : -xl.tpen, xl.x);
+			DrawPlotXline(a, pb, xl.col, xl.type == 0 ? xl.tpen : -xl.tpen, xl.x);
 			float ly = xl.y >= 0 ? (float)(G.ay * xl.y + G.by) : t + 2;
 			g.DrawString(xl.Name, ft, new SolidBrush(xl.col), (float)(G.ax * xl.x + G.bx) + 3, ly);
 		}
@@ -355,10 +355,10 @@ internal unsafe partial class Module1
 	}
 
 	/// <summary>
-	/// Draws one curve with the mapping of the last dej, clipped to its frame: a polyline of
+	/// Draws one curve with the mapping of the last DrawPlot, clipped to its frame: a polyline of
 	/// pen width t (at least 1).
 	/// </summary>
-	internal static bool def(PtS* a, Bitmap pb, Color col, double t, std.bm* _x, std.bm* _y)
+	internal static bool DrawPlotCurve(PtS* a, Bitmap pb, Color col, double t, std.bm* _x, std.bm* _y)
 	{
 		Graphe G = a->G;
 		List<double> X = _x->V, Y = _y->V;
@@ -382,7 +382,7 @@ internal unsafe partial class Module1
 	/// <summary>
 	/// Draws a vertical mark at x over the height of the frame; a negative width draws it dashed.
 	/// </summary>
-	internal static bool deg(PtS* a, Bitmap pb, Color col, double t, double x)
+	internal static bool DrawPlotXline(PtS* a, Bitmap pb, Color col, double t, double x)
 	{
 		Graphe G = a->G;
 		float px = (float)(G.ax * x + G.bx);
@@ -401,7 +401,7 @@ internal unsafe partial class Module1
 	/// the frame when negative), type 0 solid or else dashed. A line with lockifexpert is not
 	/// dragged outside expert mode.
 	/// </summary>
-	internal static bool dfg(PtS* a, double x, double xitv, double y, int tpen, Color col, string Id, string Name, int type, bool lockifexpert)
+	internal static bool AddPlotXline(PtS* a, double x, double xitv, double y, int tpen, Color col, string Id, string Name, int type, bool lockifexpert)
 	{
 		Graphe G = a->G;
 		G.Xlines.RemoveAll(l => l.Id == Id);
@@ -419,7 +419,7 @@ internal unsafe partial class Module1
 		double x = ConvertToDouble(POBJ.Value);
 		Xline xl = GBP->G.Xlines.Find(l => l.Id == POBJ.Id);
 		if (xl != null && xl.x == x) return false;
-		return dfg(GBP, x, POBJ.NUDinc, -1.0, 2, Color.OrangeRed, POBJ.Id, POBJ.Name, 0, POBJ.ExpertOnly);
+		return AddPlotXline(GBP, x, POBJ.NUDinc, -1.0, 2, Color.OrangeRed, POBJ.Id, POBJ.Name, 0, POBJ.ExpertOnly);
 	}
 
 	// Puts the position of the parameter's line into its value, within its bounds and decimals;

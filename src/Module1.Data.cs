@@ -9,8 +9,8 @@ using System.Windows.Media.Imaging;
 // Loading and saving data in the two slots.
 // .fda: int32 format code, int32 W, int32 H (and int32 Z for codes 3xx), then the values row after
 // row, plane after plane (R, G then B for 210 and 310), little-endian. The axis units are in the
-// sibling .fdi named by ddj: twelve text lines, XName YName ZName XUnit YUnit ZUnit, then XStart
-// YStart ZStart XIncr YIncr ZIncr with a dot as decimal separator.
+// sibling .fdi named by GetFdiFileName: twelve text lines, XName YName ZName XUnit YUnit ZUnit,
+// then XStart YStart ZStart XIncr YIncr ZIncr with a dot as decimal separator.
 internal unsafe partial class Module1
 {
 	// units of data without an .fdi
@@ -174,7 +174,7 @@ internal unsafe partial class Module1
 			return false;
 		}
 		sUNIT* u = NouvelleUnite(UniteDefaut);
-		string fdi = ddj(u, fn.Replace('/', '\\'));
+		string fdi = GetFdiFileName(u, fn.Replace('/', '\\'));
 		if (File.Exists(fdi))
 		{
 			LibererUnite(u);
@@ -686,7 +686,7 @@ internal unsafe partial class Module1
 		if (u == null)
 			return;
 		CultureInfo ci = CultureInfo.InvariantCulture;
-		File.WriteAllLines(ddj(u, fn.Replace('/', '\\')), new string[] {
+		File.WriteAllLines(GetFdiFileName(u, fn.Replace('/', '\\')), new string[] {
 			new string(u->XName), new string(u->YName), new string(u->ZName),
 			new string(u->XUnit), new string(u->YUnit), new string(u->ZUnit),
 			u->XStart.ToString("R", ci), u->YStart.ToString("R", ci), u->ZStart.ToString("R", ci),

@@ -2,13 +2,13 @@ using System;
 using System.Drawing;
 using System.Runtime.InteropServices;
 
-// Colour table of the display: the table (0 grey, 1 dbu, 2 dbw, 3 dby, in the order of the
-// selector) and the grey levels Min and Max over which it is spread.
+// Colour table of the display: the table (0 grey, 1 LUTRainbow, 2 LUTFire, 3 LUTCycle, in the
+// order of the selector) and the grey levels Min and Max over which it is spread.
 internal struct cLUT { public int Type; public int Min; public int Max; }
 
 // Drawing data for the screen: the visible part of a slot is sampled at the view's scale and
 // offsets into 8-bit planes (the F2UCPourAffichage and F3UCPourAffichage cores), normalised (Auto DYN), coloured
-// (dbs) and smoothed (HQ) before it becomes a bitmap.
+// (ApplyLUT) and smoothed (HQ) before it becomes a bitmap.
 internal unsafe partial class Module1
 {
 	// la table de couleurs choisie (Form1.UpdateLUTColour)
@@ -20,7 +20,7 @@ internal unsafe partial class Module1
 
 	// applique la table entre Min et Max : la table grise étire chaque plan, une table de couleur
 	// part de la moyenne des trois plans (le gris d'une image grise)
-	internal static bool dbs(cLUT* CLUT, F2UC* IMR, F2UC* IMG, F2UC* IMB)
+	internal static bool ApplyLUT(cLUT* CLUT, F2UC* IMR, F2UC* IMG, F2UC* IMB)
 	{
 		if (CLUT->Type == 0 && CLUT->Min <= 0 && CLUT->Max >= 255)
 			return true;
@@ -30,9 +30,9 @@ internal unsafe partial class Module1
 		for (int v = 0; v < 256; v++)
 		{
 			int ind = v <= CLUT->Min ? 0 : (v >= CLUT->Max ? 255 : (v - CLUT->Min) * 255 / (CLUT->Max - CLUT->Min));
-			if (CLUT->Type == 1) dbu(CLUT, ind, tr + v, tg + v, tb + v);
-			else if (CLUT->Type == 2) dbw(CLUT, ind, tr + v, tg + v, tb + v);
-			else if (CLUT->Type == 3) dby(CLUT, ind, tr + v, tg + v, tb + v);
+			if (CLUT->Type == 1) LUTRainbow(CLUT, ind, tr + v, tg + v, tb + v);
+			else if (CLUT->Type == 2) LUTFire(CLUT, ind, tr + v, tg + v, tb + v);
+			else if (CLUT->Type == 3) LUTCycle(CLUT, ind, tr + v, tg + v, tb + v);
 			else tr[v] = tg[v] = tb[v] = (byte)ind;
 		}
 		long n = (long)IMR->W * IMR->H;
@@ -189,7 +189,7 @@ internal unsafe partial class Module1
 		else
 			EchantillonnerPlan(IB->V, 0, 1, IB->W, IB->W, IB->H, IMB, WB, HB, decalX, decalY, sw, sh, fact, superqualityreduction);
 		if (CLUT != null)
-			dbs(CLUT, IMR, IMG, IMB);
+			ApplyLUT(CLUT, IMR, IMG, IMB);
 		return true;
 	}
 
@@ -354,7 +354,7 @@ internal unsafe partial class Module1
 			MinMaxNormalisation(B, B, tv);
 		}
 		cLUT lut = CLUTAffichage;
-		dbs(&lut, R, G, B);
+		ApplyLUT(&lut, R, G, B);
 		if (ZoomFilter)
 		{
 			IMAffR = R; IMAffG = G; IMAffB = B;

@@ -333,7 +333,7 @@ internal partial class Module1
 	/// <summary>
 	/// Linear interpolation: x=0 gives a0, x=1 gives a1, and x outside [0,1] extrapolates.
 	/// </summary>
-	internal static double dbn(double a0, double a1, double x)
+	internal static double LinearInterpolation(double a0, double a1, double x)
 	{
 		return (a1 - a0) * x + a0;
 	}
@@ -484,7 +484,7 @@ internal partial class Module1
 	/// and ind 0 is half red (127,0,0).
 	/// </summary>
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal unsafe static bool dbu(cLUT* lut, int ind, byte* icr, byte* icg, byte* icb)
+	internal unsafe static bool LUTRainbow(cLUT* lut, int ind, byte* icr, byte* icg, byte* icb)
 	{
 		double position = (double)(255 - ind) / 255.0;
 		double blueLevel = 0.0;
@@ -568,7 +568,7 @@ internal partial class Module1
 	/// it rises to white (255,255,255) at ind 255.
 	/// </summary>
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal unsafe static bool dbw(cLUT* lut, int ind, byte* icr, byte* icg, byte* icb)
+	internal unsafe static bool LUTFire(cLUT* lut, int ind, byte* icr, byte* icg, byte* icb)
 	{
 		if (ind < 50)
 		{
@@ -598,7 +598,7 @@ internal partial class Module1
 	/// index above 256 leaves the outputs unwritten.
 	/// </summary>
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal unsafe static bool dby(cLUT* lut, int ind, byte* icr, byte* icg, byte* icb)
+	internal unsafe static bool LUTCycle(cLUT* lut, int ind, byte* icr, byte* icg, byte* icb)
 	{
 		if (ind <= 64)
 		{
@@ -937,11 +937,11 @@ internal partial class Module1
 			Module1.F3UCPourAffichage(VOLR, IMR, WB, HB, Plan3D, Axe3D, decalX, decalY, scale, fAcc);
 			Module1.F3UCPourAffichage(VOLG, IMG, WB, HB, Plan3D, Axe3D, decalX, decalY, scale, fAcc);
 			Module1.F3UCPourAffichage(VOLB, IMB, WB, HB, Plan3D, Axe3D, decalX, decalY, scale, fAcc);
-			Module1.dbs(CLUT, IMR, IMG, IMB);
+			Module1.ApplyLUT(CLUT, IMR, IMG, IMB);
 			return true;
 		}
 		Module1.F3UCPourAffichage(VOL, IMR, IMG, IMB, WB, HB, Plan3D, Axe3D, decalX, decalY, scale, fAcc);
-		Module1.dbs(CLUT, IMR, IMG, IMB);
+		Module1.ApplyLUT(CLUT, IMR, IMG, IMB);
 		return true;
 	}
 
@@ -953,11 +953,11 @@ internal partial class Module1
 			Module1.F3UCPourAffichage(VOLR, IMR, WB, HB, Plan3D, Axe3D, decalX, decalY, scalew, scaleh, fAcc, superqualityreduction);
 			Module1.F3UCPourAffichage(VOLG, IMG, WB, HB, Plan3D, Axe3D, decalX, decalY, scalew, scaleh, fAcc, superqualityreduction);
 			Module1.F3UCPourAffichage(VOLB, IMB, WB, HB, Plan3D, Axe3D, decalX, decalY, scalew, scaleh, fAcc, superqualityreduction);
-			Module1.dbs(CLUT, IMR, IMG, IMB);
+			Module1.ApplyLUT(CLUT, IMR, IMG, IMB);
 			return true;
 		}
 		Module1.F3UCPourAffichage(VOL, IMR, IMG, IMB, WB, HB, Plan3D, Axe3D, decalX, decalY, scalew, scaleh, fAcc, superqualityreduction);
-		Module1.dbs(CLUT, IMR, IMG, IMB);
+		Module1.ApplyLUT(CLUT, IMR, IMG, IMB);
 		return true;
 	}
 
@@ -997,7 +997,7 @@ internal partial class Module1
 	/// false and leaves unit untouched.
 	/// </summary>
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal unsafe static bool dcv(sUNIT* unit, string val)
+	internal unsafe static bool SetUnitXName(sUNIT* unit, string val)
 	{
 		if (val == "")
 		{
@@ -1012,7 +1012,7 @@ internal partial class Module1
 	/// Builds the sibling .fdi path, e.g. a\b.tif becomes a\b.fdi. fn must contain a backslash or
 	/// Substring throws.
 	/// </summary>
-	internal unsafe static string ddj(sUNIT* unit, string fn)
+	internal unsafe static string GetFdiFileName(sUNIT* unit, string fn)
 	{
 		string directory = fn.Substring(0, fn.LastIndexOf('\\'));
 		string fileNameWithoutExtension = Path.GetFileNameWithoutExtension(fn);

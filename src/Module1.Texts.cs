@@ -28,7 +28,7 @@ internal partial class Module1
     /// Clears the whole bitmap to white. Returns false without drawing when either dimension is
     /// zero. The a argument is not read here.
     /// </summary>
-    internal unsafe static bool ddv(PtS* a, Bitmap pb)
+    internal unsafe static bool ClearPlot(PtS* a, Bitmap pb)
     {
         int W, H;
 
@@ -50,20 +50,20 @@ internal partial class Module1
     {
     }
     /// <summary>
-    /// Uses black and 2.0 as the defaults for the fuller def overload.
+    /// Uses black and 2.0 as the defaults for the fuller DrawPlotCurve overload.
     /// </summary>
-    internal unsafe static bool def(PtS* a, Bitmap pb, std.bm* _x, std.bm* _y)
+    internal unsafe static bool DrawPlotCurve(PtS* a, Bitmap pb, std.bm* _x, std.bm* _y)
     {
         Color col = Color.Black;
-        return Module1.def(a, pb, col, 2.0, _x, _y);
+        return Module1.DrawPlotCurve(a, pb, col, 2.0, _x, _y);
     }
     /// <summary>
-    /// Uses black and 2.0 as the defaults for the fuller deg overload.
+    /// Uses black and 2.0 as the defaults for the fuller DrawPlotXline overload.
     /// </summary>
-    internal unsafe static bool deg(PtS* a, Bitmap pb, double x)
+    internal unsafe static bool DrawPlotXline(PtS* a, Bitmap pb, double x)
     {
         Color col = Color.Black;
-        return Module1.deg(a, pb, col, 2.0, x);
+        return Module1.DrawPlotXline(a, pb, col, 2.0, x);
     }
 
     /// <summary>
@@ -95,21 +95,21 @@ internal partial class Module1
     /// Passes −1.0 for the argument this overload omits. The overload below passes −1.0 for both
     /// xitv and the following value.
     /// </summary>
-    internal unsafe static bool dfg(PtS* a, double x, double xitv, int tpen, Color col, String Id, string Name, int type, bool lockifexpert)
+    internal unsafe static bool AddPlotXline(PtS* a, double x, double xitv, int tpen, Color col, String Id, string Name, int type, bool lockifexpert)
     {
-        return Module1.dfg(a, x, xitv, -1.0, tpen, col, Id, Name, type, lockifexpert);
+        return Module1.AddPlotXline(a, x, xitv, -1.0, tpen, col, Id, Name, type, lockifexpert);
     }
-    internal unsafe static bool dfg(PtS* a, double x, int tpen, Color col, String Id, string Name, int type, bool lockifexpert)
+    internal unsafe static bool AddPlotXline(PtS* a, double x, int tpen, Color col, String Id, string Name, int type, bool lockifexpert)
     {
-        return Module1.dfg(a, x, -1.0, -1.0, tpen, col, Id, Name, type, lockifexpert);
+        return Module1.AddPlotXline(a, x, -1.0, -1.0, tpen, col, Id, Name, type, lockifexpert);
     }
 
     /// <summary>
-    /// Only forwards to dej with the same arguments.
+    /// Only forwards to DrawPlot with the same arguments.
     /// </summary>
-    internal unsafe static void dfn(PtS* a, Bitmap pbTrace)
+    internal unsafe static void TracePlot(PtS* a, Bitmap pbTrace)
     {
-        dej(a, pbTrace);
+        DrawPlot(a, pbTrace);
     }
     #endregion
     /// <summary>
@@ -117,16 +117,17 @@ internal partial class Module1
     /// the same way. A name with no extension, or any other extension, returns false without
     /// reading the file.
     /// </summary>
-    internal unsafe static bool dfo(PtS* a, String fn)
+    internal unsafe static bool LoadCurve(PtS* a, String fn)
     {
         String ext = Path.GetExtension(fn);
         // GetExtension keeps the leading dot, so the comparisons below must include it.
         ext = ext.ToLower();
-        // ".cur" goes to the three-argument dfo overload with false, not back into this method.
+        // ".cur" goes to the three-argument LoadCurve overload with false, not back into this
+        // method.
         if (ext == ".cur")
-            return dfo(a, fn, false);
+            return LoadCurve(a, fn, false);
         else if (ext == ".csv")
-            return dfp(a, fn);
+            return LoadCurveCSV(a, fn);
 
         return false;
     }
@@ -134,14 +135,14 @@ internal partial class Module1
     /// <summary>
     /// Resets the module panel's vertical position to its initial value.
     /// </summary>
-    internal static void dio()
+    internal static void ResetGUIModulePosY()
     {
         GUIModulePosY = GUIModulePosY0;
     }
     /// <summary>
     /// Resets the plug-in header's vertical position to its initial value.
     /// </summary>
-    internal static void dip()
+    internal static void ResetGUIHeaderModulesPosY()
     {
         GUIHeaderModulesPosY = GUIHeaderModulesPosY0;
     }

@@ -467,7 +467,7 @@ internal partial class Module1
 	/// period ValMax-ValMin: for example, Val 370 in [0, 360] gives 10. If ValMax equals ValMin
 	/// while wrapping, the period is zero and the loops never end.
 	/// </summary>
-	internal static double czz(double Val, double ValMin, double ValMax, [MarshalAs(UnmanagedType.U1)] bool perio)
+	internal static double ClampOrWrap(double Val, double ValMin, double ValMax, [MarshalAs(UnmanagedType.U1)] bool perio)
 	{
 		if (!perio)
 		{

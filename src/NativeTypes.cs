@@ -31,7 +31,7 @@ internal unsafe struct F3CX { public int W; public int H; public int Z; public d
 internal unsafe struct V2UC { public int W; public int H; public byte* V; }
 
 // Axis units of a data set: names and units as ANSI strings in unmanaged memory, start and
-// increment of each axis. Module1.dcv writes the first field.
+// increment of each axis. Module1.SetUnitXName writes the first field.
 internal unsafe struct sUNIT
 {
 	public sbyte* XName; public sbyte* YName; public sbyte* ZName;

@@ -61,7 +61,7 @@ internal class Texte
 	public string str;
 }
 
-// A vertical line added by dfg, bound to a plugin parameter by its Id.
+// A vertical line added by AddPlotXline, bound to a plugin parameter by its Id.
 internal class Xline
 {
 	public double x, xitv, y;
@@ -81,7 +81,7 @@ internal class Graphe
 	public bool xcenter, ycenter;
 	// Size of the plot as an image (its slot's WIM, HIM), 0 for the bitmap's size.
 	public int W, H;
-	// Mapping of the last dej (pixel = a * value + b) and its frame in the bitmap.
+	// Mapping of the last DrawPlot (pixel = a * value + b) and its frame in the bitmap.
 	public double ax = 1, bx, ay = 1, by;
 	public RectangleF cadre;
 }

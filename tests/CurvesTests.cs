@@ -30,7 +30,7 @@ public unsafe class CurvesTests
 		Module1.scale = Module1.scaleh = 1.0;
 		Module1.decalX = Module1.decalY = 0;
 		Bitmap bmp = new Bitmap(300, 200);
-		Assert.True(Module1.dej(Module1.GBP0, bmp));
+		Assert.True(Module1.DrawPlot(Module1.GBP0, bmp));
 		return bmp;
 	}
 
@@ -85,12 +85,12 @@ public unsafe class CurvesTests
 	public void CsvAndTxtReadAsPairsOfColumnsHeaderSkipped()
 	{
 		PtS* a = PtS.Nouveau();
-		Assert.True(Module1.dfo(a, Fichier("inecurve2.csv", "temps;val;t2;v2\n0;1,5;0;7\n2;3,5;;\n")));
+		Assert.True(Module1.LoadCurve(a, Fichier("inecurve2.csv", "temps;val;t2;v2\n0;1,5;0;7\n2;3,5;;\n")));
 		Assert.Equal(new List<double> { 1.5, 3.5 }, a->G.Courbes[0].Y);
 		Assert.Equal(new List<double> { 7 }, a->G.Courbes[1].Y);
-		Assert.True(Module1.dfp(a, Fichier("inecurve.txt", "0 1.5\n1\t2.5\n")));
+		Assert.True(Module1.LoadCurveCSV(a, Fichier("inecurve.txt", "0 1.5\n1\t2.5\n")));
 		Assert.Equal(new List<double> { 0, 1 }, a->G.Courbes[0].X);
-		Assert.False(Module1.dfp(a, Fichier("inecurve3.txt", "a b\n")));
+		Assert.False(Module1.LoadCurveCSV(a, Fichier("inecurve3.txt", "a b\n")));
 		PtS.Liberer(a);
 	}
 
@@ -127,7 +127,7 @@ public unsafe class CurvesTests
 		// Zoom 2 about (100, 50): (5,5) goes to (250, 135).
 		Module1.scale = Module1.scaleh = 2.0;
 		Module1.decalX = -100; Module1.decalY = -50;
-		Module1.dej(Module1.GBP0, bmp);
+		Module1.DrawPlot(Module1.GBP0, bmp);
 		Assert.True(Rouge(bmp, 250, 135));
 		Assert.False(Rouge(bmp, 175, 92));
 	}
@@ -139,7 +139,7 @@ public unsafe class CurvesTests
 		List<PARAMMODULEOBJ> tab = new List<PARAMMODULEOBJ> { p };
 		Bitmap bmp = Trace();
 		Assert.True(Module1.UpdateXline(Module1.GBP0, tab));
-		Module1.dej(Module1.GBP0, bmp);
+		Module1.DrawPlot(Module1.GBP0, bmp);
 		// The line at 2 is at x = 70 + 21 * 2 = 112; dragged to 223 it reads 7.29, snapped to 7.5.
 		Module1.MouseX = 113; Module1.MouseY = 100;
 		Assert.True(Module1.XlineMouseDown());

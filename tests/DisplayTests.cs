@@ -102,7 +102,7 @@ public unsafe class DisplayTests
 		TRGUIMultiStr lut = Get<TRGUIMultiStr>(f, "GUIMstrLUT");
 		lut.SetPos(1);
 		byte r, g, b;
-		Module1.dbu(null, 10, &r, &g, &b);
+		Module1.LUTRainbow(null, 10, &r, &g, &b);
 		Color c = Get<Bitmap>(f, "BMPshow").GetPixel(10, 10);
 		Assert.Equal(Color.FromArgb(r, g, b), Color.FromArgb(c.R, c.G, c.B));
 		// the grey table between 5 and 15 spreads 10 to the middle

@@ -92,7 +92,7 @@ namespace INE
 
 		/// <summary>
 		/// Draws the slot into the band [x0, x0 + w) of the view. An image is placed at decalX
-		/// (from the band's edge in mode 3); a curve is drawn by dej at full resolution from the
+		/// (from the band's edge in mode 3); a curve is drawn by DrawPlot at full resolution from the
 		/// edge of its band, or of the view when Graphicmodeshow45likeimage makes it cover the view
 		/// in modes 4 and 5.
 		/// </summary>
@@ -114,7 +114,7 @@ namespace INE
 				if (a != null)
 				{
 					Bitmap pb = new Bitmap(vue ? Module1.WPB : x0 + w - origine, H, PixelFormat.Format32bppArgb);
-					Module1.dej(a, pb);
+					Module1.DrawPlot(a, pb);
 					g.DrawImage(pb, new Rectangle(x0 / fa, 0, (w + fa - 1) / fa, (H + fa - 1) / fa), new Rectangle(x0 - origine, 0, w, H), GraphicsUnit.Pixel);
 				}
 			}
@@ -137,9 +137,9 @@ namespace INE
 		}
 
 		/// <summary>
-		/// Fills the colour table selector: grey and the tables dbu, dbw and dby, in that order. The
-		/// choice is kept, except that a plugin whose header names a table (MemHeaderModulesLUT)
-		/// selects it; then the table is applied.
+		/// Fills the colour table selector: grey and the tables LUTRainbow, LUTFire and LUTCycle,
+		/// in that order. The choice is kept, except that a plugin whose header names a table
+		/// (MemHeaderModulesLUT) selects it; then the table is applied.
 		/// </summary>
 		private void ShowLUT()
 		{
@@ -177,7 +177,7 @@ namespace INE
 			F2UC G = new F2UC { W = 256, H = 1, V = g };
 			F2UC B = new F2UC { W = 256, H = 1, V = b };
 			cLUT lut = Module1.CLUTAffichage;
-			Module1.dbs(&lut, &R, &G, &B);
+			Module1.ApplyLUT(&lut, &R, &G, &B);
 			Color[] tab = new Color[256];
 			for (int i = 0; i < 256; i++)
 			{
