@@ -147,31 +147,27 @@ internal partial class Module1
 	{
 		StreamWriter streamWriter = new StreamWriter(fn, notnew);
 		CultureInfo.CreateSpecificCulture("fr-FR");
-		double value = val;
-		streamWriter.WriteLine(value.ToString());
+		streamWriter.WriteLine(val.ToString());
 		streamWriter.Close();
 	}
 
 	internal static void SauvegardeCUR(StreamWriter sw, double val)
 	{
-		double value = val;
-		sw.WriteLine(value.ToString());
+		sw.WriteLine(val.ToString());
 	}
 
 	internal static void SauvegardeForceDotCUR(string fn, double val, [MarshalAs(UnmanagedType.U1)] bool notnew)
 	{
 		StreamWriter streamWriter = new StreamWriter(fn, notnew);
 		CultureInfo cultureInfo = CultureInfo.CreateSpecificCulture("en-EN");
-		double value = val;
-		streamWriter.WriteLine(value.ToString(cultureInfo));
+		streamWriter.WriteLine(val.ToString(cultureInfo));
 		streamWriter.Close();
 	}
 
 	internal static void SauvegardeForceDotCUR(StreamWriter sw, double val)
 	{
 		CultureInfo cultureInfo = CultureInfo.CreateSpecificCulture("en-EN");
-		double value = val;
-		sw.WriteLine(value.ToString(cultureInfo));
+		sw.WriteLine(val.ToString(cultureInfo));
 	}
 
 	/// <summary>
@@ -738,7 +734,6 @@ internal partial class Module1
 			return result;
 		}
 		FileStream fileStream = null;
-		Bitmap result2;
 		try
 		{
 			fileStream = File.Open(fnIN, FileMode.Open, FileAccess.Read, FileShare.Read);
@@ -748,8 +743,7 @@ internal partial class Module1
 				if (tiffBitmapDecoder.Frames.Count < 1)
 				{
 					fileStream.Close();
-					result2 = result;
-					return result2;
+					return result;
 				}
 				BitmapSource source = tiffBitmapDecoder.Frames[0];
 				// Left open because a Bitmap built from a stream needs that stream for its whole
@@ -769,27 +763,22 @@ internal partial class Module1
 				// lifetime.
 				result = new Bitmap(new MemoryStream(File.ReadAllBytes(fnIN)));
 			}
-			result2 = result;
 		}
 		catch (ArgumentException)
 		{
-			result2 = result;
 		}
 		catch (IOException)
 		{
-			result2 = result;
 		}
 		catch (OutOfMemoryException)
 		{
 			fileStream.Close();
-			result2 = result;
 		}
 		catch (FileFormatException)
 		{
 			fileStream.Close();
-			result2 = result;
 		}
-		return result2;
+		return result;
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]

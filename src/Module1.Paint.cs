@@ -205,8 +205,6 @@ internal partial class Module1
 
             if (HelpImageOK)
             {
-                TW = (int)(775);
-                TH = (int)(400);
                 // These are the ratios of the image size to the box. The larger ratio decides the
                 // scale. For example, a 1550x400 image gives w=2 and h=1, so it is drawn at
                 // 775x200.
@@ -248,9 +246,9 @@ internal partial class Module1
                 Rectangle srcRect = new Rectangle(0, 0, im.Width, im.Height);
                 // The image is centred horizontally over the panel, which starts at x = 50 and is
                 // 775 wide. Its top is fixed at y = 385.
-                Rectangle destRect2 = new
+                Rectangle destRect = new
             Rectangle((775 - TW) / 2 + 50, 385, TW, TH);
-                g.DrawImage(im, destRect2, srcRect, GraphicsUnit.Pixel);
+                g.DrawImage(im, destRect, srcRect, GraphicsUnit.Pixel);
 
                 // The interpolation is set back to nearest neighbour so that later pixel drawing
                 // on the same Graphics stays unsmoothed.
@@ -287,7 +285,7 @@ internal partial class Module1
         }
 
         // Only the alpha changes, to 150, so the button colour is translucent.
-        C = Color.FromArgb(150, (int)C.R, (int)C.G, (int)C.B);
+        C = Color.FromArgb(150, C.R, C.G, C.B);
 
         int TM = DrawOnPB.tMark;
         GUIRbtFDrawOnPBSketch.Init(TM.ToString(), "Pen", "Draw on image.", C);
@@ -497,7 +495,7 @@ internal partial class Module1
                     taille = 1;
                 }
 
-                pen = new Pen(DrawOnPB.ColorInUse(), (float)taille);
+                pen = new Pen(DrawOnPB.ColorInUse(), taille);
                 pen.DashStyle = System.Drawing.Drawing2D.DashStyle.Solid;
                 pen.StartCap = System.Drawing.Drawing2D.LineCap.Round;
                 pen.EndCap = System.Drawing.Drawing2D.LineCap.Round;
@@ -554,7 +552,7 @@ internal partial class Module1
                     {
                         if (TypeData1 != 103)
                         {
-                            if (tPointScreen[0].X < ((int)WPB / 2))
+                            if (tPointScreen[0].X < (WPB / 2))
                             {
                                 for (int i = 0; i <= tPointScreen.Length - 1; i++)
                                 {
@@ -596,13 +594,12 @@ internal partial class Module1
                 pen.DashCap = System.Drawing.Drawing2D.DashCap.Round;
                 pen.LineJoin = System.Drawing.Drawing2D.LineJoin.Round;
 
-                Pen pen2 = null;
-                pen2 = new Pen(Color.DarkGray, 3);
-                pen2.DashStyle = System.Drawing.Drawing2D.DashStyle.Solid;
-                pen2.StartCap = System.Drawing.Drawing2D.LineCap.Round;
-                pen2.EndCap = System.Drawing.Drawing2D.LineCap.Round;
-                pen2.DashCap = System.Drawing.Drawing2D.DashCap.Round;
-                pen2.LineJoin = System.Drawing.Drawing2D.LineJoin.Round;
+                Pen darkPen = new Pen(Color.DarkGray, 3);
+                darkPen.DashStyle = System.Drawing.Drawing2D.DashStyle.Solid;
+                darkPen.StartCap = System.Drawing.Drawing2D.LineCap.Round;
+                darkPen.EndCap = System.Drawing.Drawing2D.LineCap.Round;
+                darkPen.DashCap = System.Drawing.Drawing2D.DashCap.Round;
+                darkPen.LineJoin = System.Drawing.Drawing2D.LineJoin.Round;
 
                 int xc = DrawOnPB.XImageToScreen(DrawOnPB.P0.X);
                 int yc = DrawOnPB.YImageToScreen(DrawOnPB.P0.Y);
@@ -612,19 +609,19 @@ internal partial class Module1
                 Point PXY = new Point(xc, yc);
                 Point PXY2 = new Point(xc2, yc2);
 
-                g.DrawLine(pen2, PXY, PXY2);
+                g.DrawLine(darkPen, PXY, PXY2);
                 int yc22 = yc - 10;
                 int xc22 = xc - 10;
-                g.DrawEllipse(pen2, xc22, yc22, 20, 20);
+                g.DrawEllipse(darkPen, xc22, yc22, 20, 20);
                 int yc222 = yc2 - 10;
                 int xc222 = xc2 - 10;
-                g.DrawEllipse(pen2, xc222, yc222, 20, 20);
+                g.DrawEllipse(darkPen, xc222, yc222, 20, 20);
 
                 g.DrawLine(pen, PXY, PXY2);
                 g.DrawEllipse(pen, xc22, yc22, 20, 20);
                 g.DrawEllipse(pen, xc222, yc222, 20, 20);
                 pen.Dispose();
-                pen2.Dispose();
+                darkPen.Dispose();
 
             }
         }
@@ -644,13 +641,12 @@ internal partial class Module1
                 pen.DashCap = System.Drawing.Drawing2D.DashCap.Round;
                 pen.LineJoin = System.Drawing.Drawing2D.LineJoin.Round;
 
-                Pen pen2 = null;
-                pen2 = new Pen(Color.DarkGray, 3);
-                pen2.DashStyle = System.Drawing.Drawing2D.DashStyle.Solid;
-                pen2.StartCap = System.Drawing.Drawing2D.LineCap.Round;
-                pen2.EndCap = System.Drawing.Drawing2D.LineCap.Round;
-                pen2.DashCap = System.Drawing.Drawing2D.DashCap.Round;
-                pen2.LineJoin = System.Drawing.Drawing2D.LineJoin.Round;
+                Pen darkPen = new Pen(Color.DarkGray, 3);
+                darkPen.DashStyle = System.Drawing.Drawing2D.DashStyle.Solid;
+                darkPen.StartCap = System.Drawing.Drawing2D.LineCap.Round;
+                darkPen.EndCap = System.Drawing.Drawing2D.LineCap.Round;
+                darkPen.DashCap = System.Drawing.Drawing2D.DashCap.Round;
+                darkPen.LineJoin = System.Drawing.Drawing2D.LineJoin.Round;
 
                 int xc = DrawOnPB.XImageToScreen(DrawOnPB.P0.X);
                 int yc = DrawOnPB.YImageToScreen(DrawOnPB.P0.Y);
@@ -668,10 +664,10 @@ internal partial class Module1
                 int diam = rad * 2;
                 int yc22 = yc - rad;
                 int xc22 = xc - rad;
-                g.DrawEllipse(pen2, xc22, yc22, diam, diam);
+                g.DrawEllipse(darkPen, xc22, yc22, diam, diam);
                 g.DrawEllipse(pen, xc22, yc22, diam, diam);
                 pen.Dispose();
-                pen2.Dispose();
+                darkPen.Dispose();
             }
         }
         catch (Exception ex)
@@ -690,13 +686,12 @@ internal partial class Module1
                 pen.DashCap = System.Drawing.Drawing2D.DashCap.Round;
                 pen.LineJoin = System.Drawing.Drawing2D.LineJoin.Round;
 
-                Pen pen2 = null;
-                pen2 = new Pen(Color.DarkGray, 3);
-                pen2.DashStyle = System.Drawing.Drawing2D.DashStyle.Solid;
-                pen2.StartCap = System.Drawing.Drawing2D.LineCap.Round;
-                pen2.EndCap = System.Drawing.Drawing2D.LineCap.Round;
-                pen2.DashCap = System.Drawing.Drawing2D.DashCap.Round;
-                pen2.LineJoin = System.Drawing.Drawing2D.LineJoin.Round;
+                Pen darkPen = new Pen(Color.DarkGray, 3);
+                darkPen.DashStyle = System.Drawing.Drawing2D.DashStyle.Solid;
+                darkPen.StartCap = System.Drawing.Drawing2D.LineCap.Round;
+                darkPen.EndCap = System.Drawing.Drawing2D.LineCap.Round;
+                darkPen.DashCap = System.Drawing.Drawing2D.DashCap.Round;
+                darkPen.LineJoin = System.Drawing.Drawing2D.LineJoin.Round;
 
                 int xc = DrawOnPB.XImageToScreen(DrawOnPB.P0.X);
                 int yc = DrawOnPB.YImageToScreen(DrawOnPB.P0.Y);
@@ -720,10 +715,10 @@ internal partial class Module1
                 int W = Math.Abs(xc2 - xc);
                 int HH = Math.Abs(yc2 - yc);
 
-                g.DrawRectangle(pen2, Xr, Yr, W, HH);
+                g.DrawRectangle(darkPen, Xr, Yr, W, HH);
                 g.DrawRectangle(pen, Xr, Yr, W, HH);
                 pen.Dispose();
-                pen2.Dispose();
+                darkPen.Dispose();
 
             }
         }
@@ -775,13 +770,13 @@ internal partial class Module1
                     // while dragging and DrawOutlinedLine once the line is fixed.
                     if (DrawOnPB.DoSketch)
                     {
-                        float aff = yc2;
-                        DrawDashedLine(g, 0, aff, t, aff, 1);
+                        float yyc = yc2;
+                        DrawDashedLine(g, 0, yyc, t, yyc, 1);
                     }
                     else
                     {
-                        float aff = yc2;
-                        DrawOutlinedLine(g, 0, aff, t, aff, 1);
+                        float yyc = yc2;
+                        DrawOutlinedLine(g, 0, yyc, t, yyc, 1);
                     }
                 }
 
@@ -789,13 +784,13 @@ internal partial class Module1
                 {
                     if (DrawOnPB.DoSketch)
                     {
-                        float aff = yc2;
-                        DrawDashedLine(g, -t, aff, FW, aff, 1);
+                        float yyc = yc2;
+                        DrawDashedLine(g, -t, yyc, FW, yyc, 1);
                     }
                     else
                     {
-                        float aff = yc2;
-                        DrawOutlinedLine(g, -t, aff, FW, aff, 1);
+                        float yyc = yc2;
+                        DrawOutlinedLine(g, -t, yyc, FW, yyc, 1);
                     }
                 }
             }
@@ -895,13 +890,12 @@ internal partial class Module1
                 pen.DashCap = System.Drawing.Drawing2D.DashCap.Round;
                 pen.LineJoin = System.Drawing.Drawing2D.LineJoin.Round;
 
-                Pen pen2 = null;
-                pen2 = new Pen(Color.DarkGray, 3);
-                pen2.DashStyle = System.Drawing.Drawing2D.DashStyle.Solid;
-                pen2.StartCap = System.Drawing.Drawing2D.LineCap.Round;
-                pen2.EndCap = System.Drawing.Drawing2D.LineCap.Round;
-                pen2.DashCap = System.Drawing.Drawing2D.DashCap.Round;
-                pen2.LineJoin = System.Drawing.Drawing2D.LineJoin.Round;
+                Pen darkPen = new Pen(Color.DarkGray, 3);
+                darkPen.DashStyle = System.Drawing.Drawing2D.DashStyle.Solid;
+                darkPen.StartCap = System.Drawing.Drawing2D.LineCap.Round;
+                darkPen.EndCap = System.Drawing.Drawing2D.LineCap.Round;
+                darkPen.DashCap = System.Drawing.Drawing2D.DashCap.Round;
+                darkPen.LineJoin = System.Drawing.Drawing2D.LineJoin.Round;
 
                 int xc = DrawOnPB.XImageToScreen(DrawOnPB.P0.X);
                 int yc = DrawOnPB.YImageToScreen(DrawOnPB.P0.Y);
@@ -911,19 +905,19 @@ internal partial class Module1
                 Point PXY = new Point(xc, yc);
                 Point PXY2 = new Point(xc2, yc2);
 
-                g.DrawLine(pen2, PXY, PXY2);
+                g.DrawLine(darkPen, PXY, PXY2);
                 int yc22 = yc - 10;
                 int xc22 = xc - 10;
-                g.DrawEllipse(pen2, xc22, yc22, 20, 20);
+                g.DrawEllipse(darkPen, xc22, yc22, 20, 20);
                 int yc222 = yc2 - 10;
                 int xc222 = xc2 - 10;
-                g.DrawEllipse(pen2, xc222, yc222, 20, 20);
+                g.DrawEllipse(darkPen, xc222, yc222, 20, 20);
 
                 g.DrawLine(pen, PXY, PXY2);
                 g.DrawEllipse(pen, xc22, yc22, 20, 20);
                 g.DrawEllipse(pen, xc222, yc222, 20, 20);
                 pen.Dispose();
-                pen2.Dispose();
+                darkPen.Dispose();
 
             }
         }

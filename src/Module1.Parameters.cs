@@ -974,7 +974,7 @@ internal unsafe partial class Module1
             tgui[i].SetX(posX);
             tgui[i].SetY(posY);
 
-            if (tgui[i].visible && tgui[i].GUIType != "Hide") posY = posY + (int)38;
+            if (tgui[i].visible && tgui[i].GUIType != "Hide") posY = posY + 38;
 
         }
         return true;
@@ -1008,7 +1008,7 @@ internal unsafe partial class Module1
             tgui[i].SetX(posX);
             tgui[i].SetY(posY);
 
-            if (tgui[i].visible) posY = posY + (int)48;
+            if (tgui[i].visible) posY = posY + 48;
 
         }
 

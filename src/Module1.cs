@@ -192,18 +192,17 @@ internal partial class Module1
 	[return: MarshalAs(UnmanagedType.U1)]
 	internal static bool DrawOutlinedString(Graphics g, string str, Font Ft, int cx, int cy)
 	{
-		SolidBrush solidBrush = new SolidBrush(Color.FromArgb(255, 30, 30, 30));
-		float num = (float)cx;
-		float num2 = (float)cy;
-		g.DrawString(str, Ft, solidBrush, num - 1f, num2);
-		g.DrawString(str, Ft, solidBrush, num + 1f, num2);
-		num = (float)cx;
-		g.DrawString(str, Ft, solidBrush, num, num2 - 1f);
-		g.DrawString(str, Ft, solidBrush, num, num2 + 1f);
-		SolidBrush brush = new SolidBrush(Color.FromArgb(255, 235, 235, 235));
-		g.DrawString(str, Ft, brush, num, num2);
-		solidBrush.Dispose();
-		brush.Dispose();
+		SolidBrush darkBrush = new SolidBrush(Color.FromArgb(255, 30, 30, 30));
+		float x = cx;
+		float y = cy;
+		g.DrawString(str, Ft, darkBrush, x - 1f, y);
+		g.DrawString(str, Ft, darkBrush, x + 1f, y);
+		g.DrawString(str, Ft, darkBrush, x, y - 1f);
+		g.DrawString(str, Ft, darkBrush, x, y + 1f);
+		SolidBrush lightBrush = new SolidBrush(Color.FromArgb(255, 235, 235, 235));
+		g.DrawString(str, Ft, lightBrush, x, y);
+		darkBrush.Dispose();
+		lightBrush.Dispose();
 		return true;
 	}
 
@@ -214,23 +213,17 @@ internal partial class Module1
 	[return: MarshalAs(UnmanagedType.U1)]
 	internal static bool DrawOutlinedString(Graphics g, string str, Font Ft, int alpha, int cx, int cy, int W, int H)
 	{
-		SolidBrush solidBrush = new SolidBrush(Color.FromArgb(alpha, 30, 30, 30));
-		float num = (float)cx;
-		float num2 = (float)cy;
-		RectangleF layoutRectangle = new RectangleF(num - 1f, num2, (float)W, (float)H);
-		g.DrawString(str, Ft, solidBrush, layoutRectangle);
-		RectangleF layoutRectangle2 = new RectangleF(num + 1f, num2, (float)W, (float)H);
-		g.DrawString(str, Ft, solidBrush, layoutRectangle2);
-		num = (float)cx;
-		RectangleF layoutRectangle3 = new RectangleF(num, num2 - 1f, (float)W, (float)H);
-		g.DrawString(str, Ft, solidBrush, layoutRectangle3);
-		RectangleF layoutRectangle4 = new RectangleF(num, num2 + 1f, (float)W, (float)H);
-		g.DrawString(str, Ft, solidBrush, layoutRectangle4);
-		SolidBrush brush = new SolidBrush(Color.FromArgb(alpha, 235, 235, 235));
-		RectangleF layoutRectangle5 = new RectangleF(num, num2, (float)W, (float)H);
-		g.DrawString(str, Ft, brush, layoutRectangle5);
-		solidBrush.Dispose();
-		brush.Dispose();
+		SolidBrush darkBrush = new SolidBrush(Color.FromArgb(alpha, 30, 30, 30));
+		float x = cx;
+		float y = cy;
+		g.DrawString(str, Ft, darkBrush, new RectangleF(x - 1f, y, W, H));
+		g.DrawString(str, Ft, darkBrush, new RectangleF(x + 1f, y, W, H));
+		g.DrawString(str, Ft, darkBrush, new RectangleF(x, y - 1f, W, H));
+		g.DrawString(str, Ft, darkBrush, new RectangleF(x, y + 1f, W, H));
+		SolidBrush lightBrush = new SolidBrush(Color.FromArgb(alpha, 235, 235, 235));
+		g.DrawString(str, Ft, lightBrush, new RectangleF(x, y, W, H));
+		darkBrush.Dispose();
+		lightBrush.Dispose();
 		return true;
 	}
 
@@ -240,18 +233,17 @@ internal partial class Module1
 	[return: MarshalAs(UnmanagedType.U1)]
 	internal static bool DrawOutlinedString(Graphics g, string str, Font Ft, int alpha, int cx, int cy)
 	{
-		SolidBrush solidBrush = new SolidBrush(Color.FromArgb(alpha, 30, 30, 30));
-		float num = (float)cx;
-		float num2 = (float)cy;
-		g.DrawString(str, Ft, solidBrush, num - 1f, num2);
-		g.DrawString(str, Ft, solidBrush, num + 1f, num2);
-		num = (float)cx;
-		g.DrawString(str, Ft, solidBrush, num, num2 - 1f);
-		g.DrawString(str, Ft, solidBrush, num, num2 + 1f);
-		SolidBrush brush = new SolidBrush(Color.FromArgb(alpha, 235, 235, 235));
-		g.DrawString(str, Ft, brush, num, num2);
-		solidBrush.Dispose();
-		brush.Dispose();
+		SolidBrush darkBrush = new SolidBrush(Color.FromArgb(alpha, 30, 30, 30));
+		float x = cx;
+		float y = cy;
+		g.DrawString(str, Ft, darkBrush, x - 1f, y);
+		g.DrawString(str, Ft, darkBrush, x + 1f, y);
+		g.DrawString(str, Ft, darkBrush, x, y - 1f);
+		g.DrawString(str, Ft, darkBrush, x, y + 1f);
+		SolidBrush lightBrush = new SolidBrush(Color.FromArgb(alpha, 235, 235, 235));
+		g.DrawString(str, Ft, lightBrush, x, y);
+		darkBrush.Dispose();
+		lightBrush.Dispose();
 		return true;
 	}
 
@@ -262,12 +254,12 @@ internal partial class Module1
 	[return: MarshalAs(UnmanagedType.U1)]
 	internal static bool DrawOutlinedLine(Graphics g, float x1, float y1, float x2, float y2, int t)
 	{
-		Pen pen = new Pen(Color.FromArgb(200, 235, 235, 235), (float)t);
-		Pen pen2 = new Pen(Color.FromArgb(150, 30, 30, 30), (float)(t + 2));
-		g.DrawLine(pen2, x1, y1, x2, y2);
-		g.DrawLine(pen, x1, y1, x2, y2);
-		pen.Dispose();
-		pen2.Dispose();
+		Pen lightPen = new Pen(Color.FromArgb(200, 235, 235, 235), t);
+		Pen darkPen = new Pen(Color.FromArgb(150, 30, 30, 30), t + 2);
+		g.DrawLine(darkPen, x1, y1, x2, y2);
+		g.DrawLine(lightPen, x1, y1, x2, y2);
+		lightPen.Dispose();
+		darkPen.Dispose();
 		return true;
 	}
 
@@ -277,7 +269,7 @@ internal partial class Module1
 	[return: MarshalAs(UnmanagedType.U1)]
 	internal static bool DrawDashedLine(Graphics g, float x1, float y1, float x2, float y2, int t)
 	{
-		Pen pen = new Pen(Color.FromArgb(200, 235, 235, 235), (float)t);
+		Pen pen = new Pen(Color.FromArgb(200, 235, 235, 235), t);
 		pen.DashStyle = DashStyle.Dash;
 		g.DrawLine(pen, x1, y1, x2, y2);
 		pen.Dispose();
@@ -325,39 +317,39 @@ internal partial class Module1
 			IntPtr scan = bitmapData.Scan0;
 			// The buffer size is taken from bmpr's stride and is reused for bmp1 and bmp2. This is
 			// valid only because all three share the same format and size, which is checked above.
-			int num = bitmapData.Stride * bitmapData.Height;
-			byte[] array = new byte[num];
-			Marshal.Copy(scan, array, 0, num);
+			int n = bitmapData.Stride * bitmapData.Height;
+			byte[] bufr = new byte[n];
+			Marshal.Copy(scan, bufr, 0, n);
 			bitmapData2 = bmp1.LockBits(rect, ImageLockMode.ReadOnly, PixelFormat.Format32bppArgb);
-			IntPtr scan2 = bitmapData2.Scan0;
-			byte[] array2 = new byte[num];
-			Marshal.Copy(scan2, array2, 0, num);
+			IntPtr scan1 = bitmapData2.Scan0;
+			byte[] buf1 = new byte[n];
+			Marshal.Copy(scan1, buf1, 0, n);
 			bitmapData3 = bmp2.LockBits(rect, ImageLockMode.ReadOnly, PixelFormat.Format32bppArgb);
-			IntPtr scan3 = bitmapData3.Scan0;
-			byte[] array3 = new byte[num];
-			Marshal.Copy(scan3, array3, 0, num);
-			int num2 = 0;
+			IntPtr scan2 = bitmapData3.Scan0;
+			byte[] buf2 = new byte[n];
+			Marshal.Copy(scan2, buf2, 0, n);
+			int i = 0;
 			// Each step covers one 4-byte pixel: three bytes are blended and the fourth is
 			// skipped, so the result keeps whatever alpha bmpr already had. The loop assumes the
 			// buffer length is a multiple of 4, which holds because a 32bpp stride is always a
 			// multiple of 4.
-			while (num2 < array.Length)
+			while (i < bufr.Length)
 			{
-				int num3 = 0xFF - Opacity;
+				int w1 = 0xFF - Opacity;
 				// Weighted mix with weights that sum to 255: Opacity 0 copies bmp1 and 255 copies
 				// bmp2. For example, bmp1 = 200, bmp2 = 100 and Opacity = 51 give (200*204 +
 				// 100*51)/255 = 180. The largest sum, 255*255, fits easily in an int.
-				array[num2] = (byte)((array2[num2] * num3 + array3[num2] * Opacity) / (int)byte.MaxValue);
-				num2++;
-				array[num2] = (byte)((array2[num2] * num3 + array3[num2] * Opacity) / (int)byte.MaxValue);
-				num2++;
-				array[num2] = (byte)((array2[num2] * num3 + array3[num2] * Opacity) / (int)byte.MaxValue);
-				num2++;
-				num2++;
+				bufr[i] = (byte)((buf1[i] * w1 + buf2[i] * Opacity) / byte.MaxValue);
+				i++;
+				bufr[i] = (byte)((buf1[i] * w1 + buf2[i] * Opacity) / byte.MaxValue);
+				i++;
+				bufr[i] = (byte)((buf1[i] * w1 + buf2[i] * Opacity) / byte.MaxValue);
+				i++;
+				i++;
 			}
 			// The unlocks come after the copy back, because Scan0 is valid only while the bits are
 			// locked. An exception before this point unlocks what was locked, in the catch.
-			Marshal.Copy(array, 0, scan, num);
+			Marshal.Copy(bufr, 0, scan, n);
 			bmp1.UnlockBits(bitmapData2);
 			bmp2.UnlockBits(bitmapData3);
 			bmpr.UnlockBits(bitmapData);
@@ -407,27 +399,27 @@ internal partial class Module1
 			Rectangle rect = new Rectangle(0, 0, width, height);
 			BitmapData bitmapData = bmpr.LockBits(rect, ImageLockMode.WriteOnly, PixelFormat.Format32bppArgb);
 			IntPtr scan = bitmapData.Scan0;
-			int num = bitmapData.Stride * bitmapData.Height;
-			byte[] array = new byte[num];
-			Marshal.Copy(scan, array, 0, num);
+			int n = bitmapData.Stride * bitmapData.Height;
+			byte[] buf = new byte[n];
+			Marshal.Copy(scan, buf, 0, n);
 			// The index starts at 3, the alpha byte of the first pixel. Each pixel's colour bytes
-			// sit at num2-3..num2-1.
-			int num2 = 3;
-			while (num2 < array.Length)
+			// sit at i-3..i-1.
+			int i = 3;
+			while (i < buf.Length)
 			{
 				// The threshold of 1 rather than 0 also clears near-black pixels, so values 0 and
 				// 1 both count as black.
-				if (array[num2 - 3] <= 1 && array[num2 - 2] <= 1 && array[num2 - 1] <= 1)
+				if (buf[i - 3] <= 1 && buf[i - 2] <= 1 && buf[i - 1] <= 1)
 				{
-					array[num2] = 0;
+					buf[i] = 0;
 				}
 				else
 				{
-					array[num2] = (byte)Opacity;
+					buf[i] = (byte)Opacity;
 				}
-				num2 += 4;
+				i += 4;
 			}
-			Marshal.Copy(array, 0, scan, num);
+			Marshal.Copy(buf, 0, scan, n);
 			bmpr.UnlockBits(bitmapData);
 			return 1;
 		}
@@ -482,12 +474,12 @@ internal partial class Module1
 		}
 		else
 		{
-			double num = ValMax - ValMin;
+			double period = ValMax - ValMin;
 			if (Val < ValMin)
 			{
 				do
 				{
-					Val = num + Val;
+					Val = period + Val;
 				}
 				while (Val < ValMin);
 			}
@@ -495,7 +487,7 @@ internal partial class Module1
 			{
 				do
 				{
-					Val -= num;
+					Val -= period;
 				}
 				while (Val > ValMax);
 			}
@@ -620,7 +612,6 @@ internal partial class Module1
 	/// </summary>
 	internal static XmlNodeList GetTag(XmlDocument doc, string TagName)
 	{
-		XmlNodeList xmlNodeList = null;
 		try
 		{
 			return doc.GetElementsByTagName(TagName);
@@ -628,7 +619,7 @@ internal partial class Module1
 		catch (XmlException)
 		{
 		}
-		return xmlNodeList;
+		return null;
 	}
 
 	/// <summary>
@@ -660,8 +651,7 @@ internal partial class Module1
 		int result = 0;
 		if (!int.TryParse(str, out result))
 		{
-			CultureInfo cultureInfo = CultureInfo.CreateSpecificCulture("fr-FR");
-			if (!int.TryParse(str, NumberStyles.Any, cultureInfo, out result))
+			if (!int.TryParse(str, NumberStyles.Any, CultureInfo.CreateSpecificCulture("fr-FR"), out result))
 			{
 				int.TryParse(str, NumberStyles.Any, CultureInfo.CreateSpecificCulture("en-EN"), out result);
 			}
