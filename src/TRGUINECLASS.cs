@@ -39,38 +39,29 @@ class TRGUIRoundButtonFonction : TRGUI
 
     private void MaJXXYY(Graphics g)
     {
-        int xX_Renamed;
         // XX and YY are the on-screen anchor worked out again for each Graphics. A negative
         // coordinate counts back from the right or bottom edge of the visible clip, unless
         // centring on that axis is turned on.
-        XX = xX_Renamed = this.X;
+        XX = this.X;
         YY = this.Y;
-        double num;
-        if (xX_Renamed < 0 && !this.centerscreenX)
+        if (XX < 0 && !this.centerscreenX)
         {
-            float width;
-            width = g.VisibleClipBounds.Size.Width;
             // With X = -50 on an 800-pixel-wide clip, XX becomes 750.
-            XX = (int)((float)XX + width);
+            XX = (int)((float)XX + g.VisibleClipBounds.Size.Width);
         }
         if (YY < 0 && !this.centerscreenY)
         {
-            double num2;
-            num2 = (double)g.VisibleClipBounds.Size.Height;
-            YY = (int)((float)YY + num2);
+            YY = (int)((float)YY + (double)g.VisibleClipBounds.Size.Height);
         }
         // Centring is checked after the edge wrap and simply adds half the clip size. A negative X
         // with centring on is left as an offset to the left of the centre.
         if (this.centerscreenX)
         {
-            double num3;
-            num3 = (double)g.VisibleClipBounds.Size.Width * 0.5;
-            XX = (int)(XX + num3);
+            XX = (int)(XX + (double)g.VisibleClipBounds.Size.Width * 0.5);
         }
         if (this.centerscreenY)
         {
-            num = (double)g.VisibleClipBounds.Size.Height * 0.5;
-            YY = (int)(YY + num);
+            YY = (int)(YY + (double)g.VisibleClipBounds.Size.Height * 0.5);
         }
     }
 
@@ -95,9 +86,7 @@ class TRGUIRoundButtonFonction : TRGUI
         this.BtF.SetSpecialDraw("Fonction");
         this.BtF.SetStr(" ", 40);
         this.BtF.SetFt(new Font("TRGUIDEFAULTFONTNAME", 16f, FontStyle.Regular, GraphicsUnit.Pixel));
-        Color colorButton;
-        colorButton = Color.FromArgb(150, 100, 100, 100);
-        this.ColorButton = colorButton;
+        this.ColorButton = Color.FromArgb(150, 100, 100, 100);
         this.DoACTIONROUNDBUTTONCLICK = true;
     }
 
@@ -158,7 +147,7 @@ class TRGUIRoundButtonFonction : TRGUI
         this.SetDesc(Desc);
         string boutonfonction;
         string str;
-        str = (boutonfonction = this.FunctionName);
+        boutonfonction = this.FunctionName;
         str = "";
         // A name shorter than two characters goes wholly on the button and leaves the caption
         // empty. A null Name throws here.
@@ -250,12 +239,11 @@ class TRGUIRoundButtonFonction : TRGUI
         {
             return false;
         }
-        bool flag;
-        flag = false;
-        flag = this.BtF.GetIsMouseOn() || flag;
-        flag = this.LabStr.GetIsMouseOn() || flag;
+        bool res;
+        res = this.BtF.GetIsMouseOn();
+        res = this.LabStr.GetIsMouseOn() || res;
         // Hovering any of the three parts counts as hovering the whole widget.
-        return this.LabStr2.GetIsMouseOn() || flag;
+        return this.LabStr2.GetIsMouseOn() || res;
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
@@ -275,7 +263,7 @@ class TRGUIRoundButtonFonction : TRGUI
         {
             return false;
         }
-        return (this.BtF.GetIsMouseIsPress() ? 1 : 0) != 0;
+        return this.BtF.GetIsMouseIsPress();
     }
 
     public void SetFt(Font _ft)
@@ -491,8 +479,8 @@ class TRGUIDirFileSelect : TRGUI
     {
         string directoryName;
         string text;
-        string text2;
-        text2 = (text = (directoryName = ""));
+        string name;
+        name = (text = (directoryName = ""));
         if (this.FileDialogType == "OpenDir" && Directory.Exists(this.NameFileDir))
         {
             // Directory paths chosen by the dialogs always end in a backslash, so GetDirectoryName
@@ -504,7 +492,7 @@ class TRGUIDirFileSelect : TRGUI
         {
             directoryName = Path.GetDirectoryName(this.NameFileDir);
             text = Path.GetExtension(this.NameFileDir);
-            text2 = Path.GetFileNameWithoutExtension(this.NameFileDir);
+            name = Path.GetFileNameWithoutExtension(this.NameFileDir);
         }
         if (this.FileDialogType == "SaveFile")
         {
@@ -515,7 +503,7 @@ class TRGUIDirFileSelect : TRGUI
             {
                 directoryName = Path.GetDirectoryName(this.NameFileDir);
                 text = Path.GetExtension(this.NameFileDir);
-                text2 = Path.GetFileNameWithoutExtension(this.NameFileDir);
+                name = Path.GetFileNameWithoutExtension(this.NameFileDir);
             }
             catch (Exception)
             {
@@ -527,16 +515,16 @@ class TRGUIDirFileSelect : TRGUI
         {
             if (this.FileDialogType == "OpenDir" && directoryName != "")
             {
-                string[] array;
+                string[] parts;
                 // The last backslash segment of the folder becomes the shown name, so "C:\\a\\b"
                 // displays "b".
-                array = directoryName.Split(new char[] { '\\' });
-                if (array.Length - 1 >= 0)
+                parts = directoryName.Split(new char[] { '\\' });
+                if (parts.Length - 1 >= 0)
                 {
-                    text2 = array[array.Length - 1];
+                    name = parts[parts.Length - 1];
                 }
             }
-            if (text2 != "")
+            if (name != "")
             {
                 // The extension is mapped to a readable format name only for these exact
                 // lower-case or upper-case spellings. Mixed case such as ".Png" is shown raw.
@@ -590,8 +578,8 @@ class TRGUIDirFileSelect : TRGUI
                     text = "Save file";
                 }
             }
-            this.Lab.SetStr(text2);
-            this.LabStr2.SetStr(text2);
+            this.Lab.SetStr(name);
+            this.LabStr2.SetStr(name);
             this.LabP.SetStr(directoryName);
             this.LabM.SetStr(text);
             // The description is captured only on the first successful update, so repeated updates
@@ -718,8 +706,6 @@ class TRGUIDirFileSelect : TRGUI
             {
                 if (this.olddirdialog)
                 {
-                    string nameFileDir;
-                    nameFileDir = this.NameFileDir;
                     FolderBrowserDialog folderBrowserDialog;
                     folderBrowserDialog = new FolderBrowserDialog();
                     folderBrowserDialog.Description = "Directory selection";
@@ -727,7 +713,7 @@ class TRGUIDirFileSelect : TRGUI
                     // GetDirectoryName. With a trailing backslash that is the folder itself.
                     if (Directory.Exists(this.NameFileDir))
                     {
-                        folderBrowserDialog.SelectedPath = Path.GetDirectoryName(nameFileDir);
+                        folderBrowserDialog.SelectedPath = Path.GetDirectoryName(this.NameFileDir);
                     }
                     DialogResult dialogResult;
                     dialogResult = folderBrowserDialog.ShowDialog();
@@ -744,29 +730,29 @@ class TRGUIDirFileSelect : TRGUI
                 }
                 else
                 {
-                    OpenFileDialog openFileDialog2;
-                    openFileDialog2 = new OpenFileDialog();
+                    OpenFileDialog openFileDialog;
+                    openFileDialog = new OpenFileDialog();
                     // The open-file dialog is used to pick a folder. Name and existence checks are
                     // turned off, so the placeholder file name "Directory Selection" can be
                     // confirmed, and the folder it sits in is kept.
-                    openFileDialog2.ValidateNames = false;
-                    openFileDialog2.CheckFileExists = false;
-                    openFileDialog2.CheckPathExists = true;
-                    openFileDialog2.Title = "Directory selection";
-                    openFileDialog2.FileName = "Directory Selection";
-                    openFileDialog2.Filter = "Directory|*.";
+                    openFileDialog.ValidateNames = false;
+                    openFileDialog.CheckFileExists = false;
+                    openFileDialog.CheckPathExists = true;
+                    openFileDialog.Title = "Directory selection";
+                    openFileDialog.FileName = "Directory Selection";
+                    openFileDialog.Filter = "Directory|*.";
                     if (Directory.Exists(this.NameFileDir))
                     {
-                        openFileDialog2.InitialDirectory = Path.GetDirectoryName(this.NameFileDir);
+                        openFileDialog.InitialDirectory = Path.GetDirectoryName(this.NameFileDir);
                     }
-                    if (openFileDialog2.ShowDialog() == DialogResult.OK)
+                    if (openFileDialog.ShowDialog() == DialogResult.OK)
                     {
                         // Only the folder part of the confirmed placeholder is stored, with a
                         // trailing backslash.
-                        this.NameFileDir = Path.GetDirectoryName(openFileDialog2.FileName) + "\\";
+                        this.NameFileDir = Path.GetDirectoryName(openFileDialog.FileName) + "\\";
                         this.Update();
                     }
-                    openFileDialog2.Dispose();
+                    openFileDialog.Dispose();
                 }
             }
             if (this.FileDialogType == "SaveFile")
@@ -785,11 +771,11 @@ class TRGUIDirFileSelect : TRGUI
                 saveFileDialog.FileOk += new CancelEventHandler(this.ofd_FileOk);
                 this.ofdvalid = false;
                 saveFileDialog.ShowDialog();
-                string fileName2;
-                fileName2 = saveFileDialog.FileName;
+                string fileName;
+                fileName = saveFileDialog.FileName;
                 if (this.ofdvalid)
                 {
-                    this.NameFileDir = fileName2;
+                    this.NameFileDir = fileName;
                     this.Update();
                 }
                 saveFileDialog.Dispose();
@@ -805,10 +791,9 @@ class TRGUIDirFileSelect : TRGUI
         {
             return false;
         }
-        bool flag;
-        flag = false;
-        flag = this.BtC.GetIsMouseOn() || flag;
-        return this.Lab.GetIsMouseOn() || flag;
+        bool res;
+        res = this.BtC.GetIsMouseOn();
+        return this.Lab.GetIsMouseOn() || res;
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
@@ -818,7 +803,7 @@ class TRGUIDirFileSelect : TRGUI
         {
             return false;
         }
-        return (this.BtC.GetIsMouseIsPress() ? 1 : 0) != 0;
+        return this.BtC.GetIsMouseIsPress();
     }
 
     public void SetFt(Font _ft, Font _ftMP)
@@ -918,34 +903,25 @@ class TRGUI3DCubeWidget : TRGUI
 
     private void MaJXXYY(Graphics g)
     {
-        int xX_Renamed;
-        XX = xX_Renamed = this.X;
+        XX = this.X;
         YY = this.Y;
-        double num;
-        if (xX_Renamed < 0 && !this.centerscreenX)
+        if (XX < 0 && !this.centerscreenX)
         {
-            float width;
-            width = g.VisibleClipBounds.Size.Width;
-            XX = (int)((float)XX + width);
+            XX = (int)((float)XX + g.VisibleClipBounds.Size.Width);
         }
         if (YY < 0 && !this.centerscreenY)
         {
-            double num2;
-            num2 = (double)g.VisibleClipBounds.Size.Height;
-            YY = (int)((float)YY + num2);
+            YY = (int)((float)YY + (double)g.VisibleClipBounds.Size.Height);
         }
         if (this.centerscreenX)
         {
-            double num3;
-            num3 = (double)g.VisibleClipBounds.Size.Width * 0.5;
             // Centring subtracts (L2+L)/2 so the cube's full drawn extent, front face plus depth
             // offset, is centred. With L 40 and L2 15, that is 27 pixels.
-            XX = (int)(num3 - (double)((this.L2 + this.L) / 2) + (double)XX);
+            XX = (int)((double)g.VisibleClipBounds.Size.Width * 0.5 - (this.L2 + this.L) / 2 + XX);
         }
         if (this.centerscreenY)
         {
-            num = (double)g.VisibleClipBounds.Size.Height * 0.5;
-            YY = (int)(num - (double)((this.L2 + this.L) / 2) + (double)YY);
+            YY = (int)((double)g.VisibleClipBounds.Size.Height * 0.5 - (this.L2 + this.L) / 2 + YY);
         }
     }
 
@@ -985,44 +961,42 @@ class TRGUI3DCubeWidget : TRGUI
             return -1;
         }
         this.MaJXXYY(g);
-        int num;
-        // num is the depth offset of the back face. The back face is drawn num pixels right of and
-        // num pixels above the front face.
-        num = this.L2;
+        int offset;
+        // offset is the depth offset of the back face. The back face is drawn offset pixels right
+        // of and offset pixels above the front face.
+        offset = this.L2;
         Pen pen;
         pen = new Pen(Color.FromArgb(200, 235, 235, 235), 2f);
         pen.DashStyle = DashStyle.Dash;
         // The three dashed edges are the hidden edges of the cube, meeting at its back lower-left
         // corner.
-        g.DrawLine(pen, (float)(this.XX + num), (float)(this.YY - num), (float)(this.XX + num), (float)(this.YY - num + this.L));
+        g.DrawLine(pen, (float)(this.XX + offset), (float)(this.YY - offset), (float)(this.XX + offset), (float)(this.YY - offset + this.L));
         pen.Dispose();
-        Pen pen2;
-        pen2 = new Pen(Color.FromArgb(200, 235, 235, 235), 2f);
-        pen2.DashStyle = DashStyle.Dash;
-        g.DrawLine(pen2, (float)this.XX, (float)(this.YY + this.L), (float)(this.XX + num), (float)(this.YY + this.L - num));
-        pen2.Dispose();
-        Pen pen3;
-        pen3 = new Pen(Color.FromArgb(200, 235, 235, 235), 2f);
-        pen3.DashStyle = DashStyle.Dash;
-        g.DrawLine(pen3, (float)(this.XX + num), (float)(this.YY + this.L - num), (float)(this.XX + this.L + num), (float)(this.YY + this.L - num));
-        pen3.Dispose();
-        float num2;
-        float num3;
-        float num4;
-        float num5;
-        num2 = this.XX;
-        num3 = this.YY;
-        num4 = this.XX + this.L;
-        num5 = this.YY + this.L;
-        Module1.DrawOutlinedLine(g, num2, num3, num4, num3, 2);
-        Module1.DrawOutlinedLine(g, num2, num3, num2, num5, 2);
-        Module1.DrawOutlinedLine(g, num4, num3, num4, num5, 2);
-        Module1.DrawOutlinedLine(g, num2, num5, num4, num5, 2);
-        Module1.DrawOutlinedLine(g, this.XX, this.YY, this.XX + num, this.YY - num, 2);
-        Module1.DrawOutlinedLine(g, this.XX + this.L, this.YY, this.XX + this.L + num, this.YY - num, 2);
-        Module1.DrawOutlinedLine(g, num2 + num, num3 - num, num4 + num, num3 - num, 2);
-        Module1.DrawOutlinedLine(g, this.XX + this.L, this.YY + this.L, this.XX + this.L + num, this.YY + this.L - num, 2);
-        Module1.DrawOutlinedLine(g, num4 + num, num5 - num, num4 + num, num3 - num, 2);
+        pen = new Pen(Color.FromArgb(200, 235, 235, 235), 2f);
+        pen.DashStyle = DashStyle.Dash;
+        g.DrawLine(pen, (float)this.XX, (float)(this.YY + this.L), (float)(this.XX + offset), (float)(this.YY + this.L - offset));
+        pen.Dispose();
+        pen = new Pen(Color.FromArgb(200, 235, 235, 235), 2f);
+        pen.DashStyle = DashStyle.Dash;
+        g.DrawLine(pen, (float)(this.XX + offset), (float)(this.YY + this.L - offset), (float)(this.XX + this.L + offset), (float)(this.YY + this.L - offset));
+        pen.Dispose();
+        float x1;
+        float y1;
+        float x2;
+        float y2;
+        x1 = this.XX;
+        y1 = this.YY;
+        x2 = this.XX + this.L;
+        y2 = this.YY + this.L;
+        Module1.DrawOutlinedLine(g, x1, y1, x2, y1, 2);
+        Module1.DrawOutlinedLine(g, x1, y1, x1, y2, 2);
+        Module1.DrawOutlinedLine(g, x2, y1, x2, y2, 2);
+        Module1.DrawOutlinedLine(g, x1, y2, x2, y2, 2);
+        Module1.DrawOutlinedLine(g, this.XX, this.YY, this.XX + offset, this.YY - offset, 2);
+        Module1.DrawOutlinedLine(g, this.XX + this.L, this.YY, this.XX + this.L + offset, this.YY - offset, 2);
+        Module1.DrawOutlinedLine(g, x1 + offset, y1 - offset, x2 + offset, y1 - offset, 2);
+        Module1.DrawOutlinedLine(g, this.XX + this.L, this.YY + this.L, this.XX + this.L + offset, this.YY + this.L - offset, 2);
+        Module1.DrawOutlinedLine(g, x2 + offset, y2 - offset, x2 + offset, y1 - offset, 2);
         if (this.axe == 0)
         {
             int depth;
@@ -1030,57 +1004,51 @@ class TRGUI3DCubeWidget : TRGUI
             // plane sits 20 pixels below the top. Z being 0 throws a division error.
             depth = this.z * this.L / this.Z;
             depth = ((depth <= this.L) ? depth : this.L);
-            Point[] array;
-            array = new Point[4];
-            array[0] = new Point(this.XX, this.YY + depth);
-            array[1] = new Point(this.XX + this.L, this.YY + depth);
-            array[2] = new Point(this.XX + this.L + num, this.YY + (depth - num));
-            array[3] = new Point(this.XX + num, this.YY + (depth - num));
-            Color color;
-            color = Color.FromArgb(150, 235, 235, 235);
-            SolidBrush brush = new SolidBrush(color);
-            g.FillPolygon(brush, array);
+            Point[] plane;
+            plane = new Point[4];
+            plane[0] = new Point(this.XX, this.YY + depth);
+            plane[1] = new Point(this.XX + this.L, this.YY + depth);
+            plane[2] = new Point(this.XX + this.L + offset, this.YY + (depth - offset));
+            plane[3] = new Point(this.XX + offset, this.YY + (depth - offset));
+            SolidBrush brush = new SolidBrush(Color.FromArgb(150, 235, 235, 235));
+            g.FillPolygon(brush, plane);
             brush.Dispose();
         }
         if (this.axe == 1)
         {
-            int depth2;
+            int depth;
             // Along this axis the slice moves through the depth offset rather than the side. It is
             // then inverted, so z = 0 places the plane on the back face and z = H places it on the
             // front.
-            depth2 = this.z * num / this.H;
-            depth2 = ((depth2 <= num) ? depth2 : num);
-            depth2 = num - depth2;
-            Point[] array2;
-            array2 = new Point[4];
-            array2[0] = new Point(this.XX + depth2, this.YY - depth2);
-            array2[1] = new Point(this.XX + this.L + depth2, this.YY - depth2);
-            array2[2] = new Point(this.XX + this.L + depth2, this.YY + (this.L - depth2));
-            array2[3] = new Point(this.XX + depth2, this.YY - depth2 + this.L);
-            Color color2;
-            color2 = Color.FromArgb(150, 235, 235, 235);
-            SolidBrush brush2 = new SolidBrush(color2);
-            g.FillPolygon(brush2, array2);
-            brush2.Dispose();
+            depth = this.z * offset / this.H;
+            depth = ((depth <= offset) ? depth : offset);
+            depth = offset - depth;
+            Point[] plane;
+            plane = new Point[4];
+            plane[0] = new Point(this.XX + depth, this.YY - depth);
+            plane[1] = new Point(this.XX + this.L + depth, this.YY - depth);
+            plane[2] = new Point(this.XX + this.L + depth, this.YY + (this.L - depth));
+            plane[3] = new Point(this.XX + depth, this.YY - depth + this.L);
+            SolidBrush brush = new SolidBrush(Color.FromArgb(150, 235, 235, 235));
+            g.FillPolygon(brush, plane);
+            brush.Dispose();
         }
         if (this.axe == 2)
         {
-            int depth3;
+            int depth;
             // Scaled across the width, so the vertical plane slides from the left face toward the
             // right face, capped at L.
-            depth3 = this.z * this.L / this.W;
-            depth3 = ((depth3 <= this.L) ? depth3 : this.L);
-            Point[] array3;
-            array3 = new Point[4];
-            array3[0] = new Point(this.XX + depth3, this.YY);
-            array3[1] = new Point(this.XX + num + depth3, this.YY - num);
-            array3[2] = new Point(this.XX + num + depth3, this.YY - num + this.L);
-            array3[3] = new Point(this.XX + depth3, this.L + this.YY);
-            Color color3;
-            color3 = Color.FromArgb(150, 235, 235, 235);
-            SolidBrush brush3 = new SolidBrush(color3);
-            g.FillPolygon(brush3, array3);
-            brush3.Dispose();
+            depth = this.z * this.L / this.W;
+            depth = ((depth <= this.L) ? depth : this.L);
+            Point[] plane;
+            plane = new Point[4];
+            plane[0] = new Point(this.XX + depth, this.YY);
+            plane[1] = new Point(this.XX + offset + depth, this.YY - offset);
+            plane[2] = new Point(this.XX + offset + depth, this.YY - offset + this.L);
+            plane[3] = new Point(this.XX + depth, this.L + this.YY);
+            SolidBrush brush = new SolidBrush(Color.FromArgb(150, 235, 235, 235));
+            g.FillPolygon(brush, plane);
+            brush.Dispose();
         }
         return 1;
     }
