@@ -110,25 +110,25 @@ class TRGUIMultiStr: TRGUI
 
 		if(X<0 && !centerscreenX)
 		{
-			double wwww  = g.VisibleClipBounds.Size.Width;
-			XX=(int)(XX+wwww);
+			double w  = g.VisibleClipBounds.Size.Width;
+			XX=(int)(XX+w);
 		}
 
 		if(Y<0 && !centerscreenY)
 		{
-			double wwww  = g.VisibleClipBounds.Size.Height;
-			YY=(int)(YY+wwww);
+			double h  = g.VisibleClipBounds.Size.Height;
+			YY=(int)(YY+h);
 		}
 
 		if(centerscreenX)
 		{
-		 	double wwww  = g.VisibleClipBounds.Size.Width*0.5;
-			XX=(int)(XX+wwww);
+		 	double w  = g.VisibleClipBounds.Size.Width*0.5;
+			XX=(int)(XX+w);
 		}
 		if(centerscreenY)
 		{
-		 	double wwww  = g.VisibleClipBounds.Size.Height*0.5;
-			YY=(int)(YY+wwww);
+		 	double h  = g.VisibleClipBounds.Size.Height*0.5;
+			YY=(int)(YY+h);
 		}
  	
 	}
@@ -150,9 +150,7 @@ class TRGUIMultiStr: TRGUI
 
 				// Each list entry is right-aligned so its text ends 35 pixels left of the
 				// control's left edge. The text width is measured with Lab's font.
-				int aaaa = XXX - W;
-
-				tabText[i].X = aaaa;
+				tabText[i].X = XXX - W;
 			}
 
 

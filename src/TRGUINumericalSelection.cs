@@ -248,9 +248,9 @@ class TRGUINumericalSelection : TRGUI
     {
         // Default step is one hundredth of the range, at least 1: range 0..50 gives 1, range
         // 0..1000 gives 10.
-        double Incr = Math.Abs(_ValueMin - _ValueMax) / 100;
-        if (Incr < 1) Incr = 1;
-        Init(_Value, _ValueMin, _ValueMax, 0, Incr);
+        double incr = Math.Abs(_ValueMin - _ValueMax) / 100;
+        if (incr < 1) incr = 1;
+        Init(_Value, _ValueMin, _ValueMax, 0, incr);
     }
     public void Init(double _Value, double _ValueMin, double _ValueMax, int nbDec)
     {
