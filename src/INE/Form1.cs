@@ -24,12 +24,12 @@ namespace INE {
 	{
 		//Form remplace la méthode Dispose pour nettoyer la liste des composants.
 		[System.Runtime.ExceptionServices.HandleProcessCorruptedStateExceptions]
-		protected override void Dispose([MarshalAs(UnmanagedType.U1)] bool A_0)
+		protected override void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
 		{
-			// A_0 is true for an explicit Dispose call, which also tears down the plugin process,
-			// settings and components. It is false on the finalizer path, where only the base
-			// class is told to release its own resources.
-			if (A_0)
+			// disposing is true for an explicit Dispose call, which also tears down the plugin
+			// process, settings and components. It is false on the finalizer path, where only the
+			// base class is told to release its own resources.
+			if (disposing)
 			{
 				// The try/finally makes base.Dispose(true) run even when my_dispose throws, for
 				// example while saving settings, so the form's handle is still released.
@@ -164,25 +164,25 @@ namespace INE {
 		/// </summary>
 		public int GetW()
 		{
-			int num = 0;
+			int offset = 0;
 			int gUIModuleLimitX;
 			if (Module1.VisualizationUnderGUI)
 			{
-				gUIModuleLimitX = num;
+				gUIModuleLimitX = offset;
 			}
 			else
 			{
 				gUIModuleLimitX = Module1.GUIModuleLimitX0;
 			}
-			num = gUIModuleLimitX;
+			offset = gUIModuleLimitX;
 			// The panel offset is dropped when the slot being shown is empty (type 0): slot 0 in
 			// mode 1, slot 1 in mode 2, or both slots in the combined modes above 2. It is also
 			// dropped when the general widgets are hidden.
 			if ((Module1.TypeData0 == 0 && Module1.modeshow == 1) || (Module1.TypeData1 == 0 && Module1.modeshow == 2) || (Module1.TypeData0 == 0 && Module1.TypeData1 == 0 && Module1.modeshow > 2) || !Module1.TRGUIisVisible)
 			{
-				num = 0;
+				offset = 0;
 			}
-			return this.PBshow.Width + num;
+			return this.PBshow.Width + offset;
 		}
 
 		public int GetH()
@@ -318,7 +318,7 @@ namespace INE {
 				// counts in mode 1 or 3 and above; slot 1 counts in mode 2 and above.
 				if (!Module1.VisualizationUnderGUI && ((Module1.TypeData0 >= 200 && (Module1.modeshow == 1 || Module1.modeshow >= 3)) || (Module1.TypeData1 >= 200 && Module1.modeshow >= 2)))
 				{
-					float xpos = (float)FW;
+					float xpos = FW;
 					Module1.DrawDashedLine(graphics, xpos, 10f, xpos, FH - 65, 2);
 				}
 			}
@@ -836,54 +836,54 @@ namespace INE {
 		}
 
 		/// <summary>
-		/// Decides which 3D controls to show. aff (flag2) is true when a shown slot holds a volume,
-		/// type 300 or more. affaxe (flag) is true unless such a volume is a series. Example: mode
+		/// Decides which 3D controls to show. aff is true when a shown slot holds a volume,
+		/// type 300 or more. affaxe is true unless such a volume is a series. Example: mode
 		/// 1, TypeData0 310, serie3D0 true gives aff true and affaxe false. In combined modes 3 to
 		/// 6 either slot counts.
 		/// </summary>
 		[return: MarshalAs(UnmanagedType.U1)]
 		private bool Navigation3D()
 		{
-			bool flag = true;
-			bool flag2 = false;
+			bool affaxe = true;
+			bool aff = false;
 			if (Module1.TypeData0 >= 300 && Module1.modeshow == 1)
 			{
-				flag2 = true;
+				aff = true;
 				if (Module1.serie3D0)
 				{
-					flag = false;
+					affaxe = false;
 				}
 			}
 			if (Module1.TypeData1 >= 300 && Module1.modeshow == 2)
 			{
-				flag2 = true;
+				aff = true;
 				if (Module1.serie3D1)
 				{
-					flag = false;
+					affaxe = false;
 				}
 			}
 			if (Module1.modeshow == 3 || Module1.modeshow == 4 || Module1.modeshow == 5 || Module1.modeshow == 6)
 			{
 				if (Module1.TypeData0 >= 300 || Module1.TypeData1 >= 300)
 				{
-					flag2 = true;
+					aff = true;
 					if (Module1.serie3D0 || Module1.serie3D1)
 					{
-						flag = false;
+						affaxe = false;
 					}
 				}
 			}
 			// Without any volume the axis selector is hidden too. For a series the axis is forced
 			// back to position 0 before its selector is hidden, so slicing uses the first axis.
-			if (!flag2)
+			if (!aff)
 			{
-				flag = false;
+				affaxe = false;
 			}
-			else if (!flag)
+			else if (!affaxe)
 			{
 				this.GUIMstrAxe3D.SetPos(0);
 			}
-			return this.Navigation3D(flag2, flag);
+			return this.Navigation3D(aff, affaxe);
 		}
 
 		/// <summary>
@@ -894,35 +894,35 @@ namespace INE {
 		[return: MarshalAs(UnmanagedType.U1)]
 		private bool Navigation3D([MarshalAs(UnmanagedType.U1)] bool aff, [MarshalAs(UnmanagedType.U1)] bool affaxe)
 		{
-			int num = 0;
+			int zvol = 0;
 			if (Module1.TypeData0 >= 300)
 			{
-				num = Module1.ZVOL0;
+				zvol = Module1.ZVOL0;
 			}
 			if (Module1.TypeData1 >= 300)
 			{
-				num = Module1.ZVOL1;
+				zvol = Module1.ZVOL1;
 			}
 			if (Module1.TypeData0 >= 300 && Module1.TypeData1 >= 300)
 			{
-				num = Module1.ZVOL0;
+				zvol = Module1.ZVOL0;
 				int l2;
 				if (Module1.ZVOL0 <= Module1.ZVOL1)
 				{
-					l2 = num;
+					l2 = zvol;
 				}
 				else
 				{
 					l2 = Module1.ZVOL1;
 				}
-				num = l2;
+				zvol = l2;
 			}
 			// Init runs only when the visibility is about to change, while it still differs. The
 			// chosen plane is therefore kept while the control stays shown and reset only on a
 			// show or hide transition. The cube widget follows the same rule.
 			if (this.GUINudPlan3D.GetVisible() != aff)
 			{
-				this.GUINudPlan3D.Init((double)Module1.Plan3D, 0.0, (double)(num - 1), 0, 1.0);
+				this.GUINudPlan3D.Init(Module1.Plan3D, 0.0, zvol - 1, 0, 1.0);
 			}
 			if (this.GUINudPlan3D.GetVisible() != aff)
 			{
@@ -934,7 +934,7 @@ namespace INE {
 			}
 			if (this.GUI3Dwidget.GetVisible() != aff)
 			{
-				this.GUI3Dwidget.Init(Module1.Axe3D, Module1.Plan3D, Module1.WIM0, Module1.HIM0, num);
+				this.GUI3Dwidget.Init(Module1.Axe3D, Module1.Plan3D, Module1.WIM0, Module1.HIM0, zvol);
 			}
 			if (this.GUI3Dwidget.GetVisible() != aff)
 			{
@@ -1070,11 +1070,11 @@ namespace INE {
 				// Half the measured text width decides the layout. When it is at most 266,
 				// DrawOutlinedString gets 266 minus that half, so text 200 px wide gets 166. Wider
 				// text goes through the overload with the extra 532 and 60 arguments.
-				int num = TextRenderer.MeasureText(text, font).Width / 2;
+				int halfW = TextRenderer.MeasureText(text, font).Width / 2;
 				Graphics graphics = Graphics.FromImage(image);
-				if (num <= 266)
+				if (halfW <= 266)
 				{
-					Module1.DrawOutlinedString(graphics, text, font, 150, 266 - num, 320);
+					Module1.DrawOutlinedString(graphics, text, font, 150, 266 - halfW, 320);
 				}
 				else
 				{
@@ -1148,40 +1148,40 @@ namespace INE {
 		}
 
 		/// <summary>
-		/// Sets the x positions of the 3D and mix controls. The base num0 is half the side panel
+		/// Sets the x positions of the 3D and mix controls. The base x0 is half the side panel
 		/// width when the panel sits beside the view, otherwise 0. In side-by-side mode 3 with one
 		/// volume, the 3D controls move a quarter of GetW toward that half. Example: panel 300,
-		/// GetW 1000, volume in slot 1 gives num 400 and plane selector x 520.
+		/// GetW 1000, volume in slot 1 gives x3D 400 and plane selector x 520.
 		/// </summary>
 		[return: MarshalAs(UnmanagedType.U1)]
 		private bool PositionGUIVisualizationUnderGUI()
 		{
-			int num0 = 0;
+			int x0 = 0;
 			if (!Module1.VisualizationUnderGUI)
 			{
-				num0 = Module1.GUIModuleLimitX0 / 2;
+				x0 = Module1.GUIModuleLimitX0 / 2;
 			}
-			int num = num0;
+			int x3D = x0;
 			if (Module1.modeshow == 3)
 			{
 				if (Module1.TypeData0 >= 300)
 				{
 					if (Module1.TypeData1 < 300)
 					{
-						num = num0 - this.GetW() / 4;
+						x3D = x0 - this.GetW() / 4;
 					}
 				}
 				else if (Module1.TypeData1 >= 300)
 				{
-					num += this.GetW() / 4;
+					x3D += this.GetW() / 4;
 				}
 			}
-			int num2 = num + 120;
-			this.GUINudPlan3D.SetX(num2);
-			this.GUINudMix.SetX(num0 + 37);
-			this.GUIMstrAxe3D.SetX(num2);
-			this.GUIMstrAffMode.SetX(num0 + 17);
-			this.GUI3Dwidget.SetX(num);
+			int xsel = x3D + 120;
+			this.GUINudPlan3D.SetX(xsel);
+			this.GUINudMix.SetX(x0 + 37);
+			this.GUIMstrAxe3D.SetX(xsel);
+			this.GUIMstrAffMode.SetX(x0 + 17);
+			this.GUI3Dwidget.SetX(x3D);
 			return true;
 		}
 
@@ -1232,31 +1232,31 @@ namespace INE {
 		private bool UpdatePOSHeaderModules()
 		{
 			string id = "";
-			int num = 0;
+			int i = 0;
 			if (0 < this.tabTRGUIHeaderModules.Count)
 			{
 				do
 				{
-					if (this.tabTRGUIHeaderModules[num].GetIsMouseOn())
+					if (this.tabTRGUIHeaderModules[i].GetIsMouseOn())
 					{
-						id = this.tabTRGUIHeaderModules[num].GetId();
+						id = this.tabTRGUIHeaderModules[i].GetId();
 					}
-					num++;
+					i++;
 				}
-				while (num < this.tabTRGUIHeaderModules.Count);
+				while (i < this.tabTRGUIHeaderModules.Count);
 			}
-			int num2 = 0;
+			int pos = 0;
 			if (0 < this.tabHeaderModules.Count)
 			{
 				do
 				{
-					if (this.tabHeaderModules[num2].Id == id)
+					if (this.tabHeaderModules[pos].Id == id)
 					{
-						this.UpdatePOSHeaderModules(num2);
+						this.UpdatePOSHeaderModules(pos);
 					}
-					num2++;
+					pos++;
 				}
-				while (num2 < this.tabHeaderModules.Count);
+				while (pos < this.tabHeaderModules.Count);
 			}
 			return true;
 		}
@@ -1354,7 +1354,7 @@ namespace INE {
 		{
 			try
 			{
-				bool flag = false;
+				bool found = false;
 				for (int i = 0; i < this.tabParamModule.Count; i++)
 				{
 					if (this.tabParamModule[i].NUDmouseupdown)
@@ -1365,7 +1365,7 @@ namespace INE {
 							{
 								this.GUINumSelMouseUpDown = (TRGUINumericalSelection)this.tabTRGUIModule[j];
 								this.GUINumSelMouseUpDownIsActivated = true;
-								flag = true;
+								found = true;
 							}
 						}
 					}
@@ -1377,12 +1377,12 @@ namespace INE {
 							{
 								this.GUINumSelMouseRightLeft = (TRGUINumericalSelection)this.tabTRGUIModule[j];
 								this.GUINumSelMouseRightLeftIsActivated = true;
-								flag = true;
+								found = true;
 							}
 						}
 					}
 				}
-				return flag;
+				return found;
 			}
 			catch (Exception)
 			{
@@ -1512,10 +1512,9 @@ namespace INE {
 		{
 			double valueMin = this.GUINumSelMouseUpDown.GetValueMin();
 			double valueMax = this.GUINumSelMouseUpDown.GetValueMax();
-			double num = (valueMax - valueMin) * 0.5;
-			double num2 = (double)(Module1.MouseY - Module1.MouseYold) * num;
-			double num3 = num2 / (double)this.PBshow.Height;
-			double value = this.GUINumSelMouseUpDownoldValue + num3;
+			double half = (valueMax - valueMin) * 0.5;
+			double delta = (Module1.MouseY - Module1.MouseYold) * half / this.PBshow.Height;
+			double value = this.GUINumSelMouseUpDownoldValue + delta;
 			if (!this.DoGUINumSelMouseRightLeft)
 			{
 				this.GUINumSelMouseUpDown.SetValue(value);
@@ -1534,10 +1533,9 @@ namespace INE {
 		{
 			double valueMin = this.GUINumSelMouseRightLeft.GetValueMin();
 			double valueMax = this.GUINumSelMouseRightLeft.GetValueMax();
-			double num = (valueMax - valueMin) * 0.5;
-			double num2 = (double)(Module1.MouseX - Module1.MouseXold) * num;
-			double num3 = num2 / (double)this.PBshow.Width;
-			double value = this.GUINumSelMouseRightLeftoldValue - num3;
+			double half = (valueMax - valueMin) * 0.5;
+			double delta = (Module1.MouseX - Module1.MouseXold) * half / this.PBshow.Width;
+			double value = this.GUINumSelMouseRightLeftoldValue - delta;
 			this.GUINumSelMouseRightLeft.SetValue(value);
 		}
 
@@ -1652,7 +1650,6 @@ namespace INE {
 			Module1.MemFileNameFullData0 = (sbyte*)(void*)intPtr;
 			intPtr = Marshal.StringToHGlobalAnsi(this.DirData0 + "\\" + this.FileNameData0);
 			Module1.MemFileNameData0 = (sbyte*)(void*)intPtr;
-			dirData = this.DirData0;
 			intPtr = Marshal.StringToHGlobalAnsi(dirData);
 			Module1.MemDirData0 = (sbyte*)(void*)intPtr;
 			// The next open dialog starts in the folder of the file just opened.
@@ -1684,19 +1681,18 @@ namespace INE {
 			this.ofd.ShowDialog();
 			if (this.ofdvalid)
 			{
-				string fileName = this.ofd.FileName;
+				string fn = this.ofd.FileName;
 				this.ForceModeShow1();
-				this.OuvrirData0(fileName);
-				this.DirData0 = Path.GetDirectoryName(fileName);
-				this.FileNameData0 = Path.GetFileNameWithoutExtension(fileName);
+				this.OuvrirData0(fn);
+				this.DirData0 = Path.GetDirectoryName(fn);
+				this.FileNameData0 = Path.GetFileNameWithoutExtension(fn);
 				string dirData = this.DirData0;
-				string fileName2 = Path.GetFileName(fileName);
-				this.FileNameFullData0 = fileName2;
-				IntPtr intPtr = Marshal.StringToHGlobalAnsi(dirData + "\\" + fileName2);
+				string fileName = Path.GetFileName(fn);
+				this.FileNameFullData0 = fileName;
+				IntPtr intPtr = Marshal.StringToHGlobalAnsi(dirData + "\\" + fileName);
 				Module1.MemFileNameFullData0 = (sbyte*)(void*)intPtr;
 				intPtr = Marshal.StringToHGlobalAnsi(this.DirData0 + "\\" + this.FileNameData0);
 				Module1.MemFileNameData0 = (sbyte*)(void*)intPtr;
-				dirData = this.DirData0;
 				intPtr = Marshal.StringToHGlobalAnsi(dirData);
 				Module1.MemDirData0 = (sbyte*)(void*)intPtr;
 				this.ofd.InitialDirectory = this.DirData0;
@@ -1745,8 +1741,8 @@ namespace INE {
 			Module1.BatchMode = false;
 			Module1.HideExpertMode = true;
 			Module1.InitHeaderModules(Parameters.GetPlugInsDir(), ref this.tabHeaderModules);
-			bool flag = Module1.NoNeedDataLoadHeaderModules(this.tabHeaderModules);
-			if (!flag && option != 0)
+			bool noNeed = Module1.NoNeedDataLoadHeaderModules(this.tabHeaderModules);
+			if (!noNeed && option != 0)
 			{
 				this.TRGUIButOuvrirAction(0);
 				if (this.ofdvalid)
@@ -1909,12 +1905,12 @@ namespace INE {
 			Module1.MaJPosGUIModule(ref this.tabTRGUIModule);
 			this.GUIButLimitParamModuleBas.SetVisible(false);
 			this.GUIButLimitParamModuleHaut.SetVisible(false);
-			int num = Module1.UpdateVisiblePosModuleTRGUI(this.tabTRGUIModule);
-			if (num == 2 || num == 3)
+			int arrows = Module1.UpdateVisiblePosModuleTRGUI(this.tabTRGUIModule);
+			if (arrows == 2 || arrows == 3)
 			{
 				this.GUIButLimitParamModuleBas.SetVisible(true);
 			}
-			if (num == 1 || num == 3)
+			if (arrows == 1 || arrows == 3)
 			{
 				this.GUIButLimitParamModuleHaut.SetVisible(true);
 			}
@@ -1935,12 +1931,12 @@ namespace INE {
 			Module1.MaJPosGUIHeaderModules(ref this.tabTRGUIHeaderModules);
 			this.GUIButLimitHeaderModulesBas.SetVisible(false);
 			this.GUIButLimitHeaderModulesHaut.SetVisible(false);
-			int num = Module1.UpdateVisiblePosHeaderModulesTRGUI(this.tabTRGUIHeaderModules, this.tabHeaderModules);
-			if (num == 2 || num == 3)
+			int arrows = Module1.UpdateVisiblePosHeaderModulesTRGUI(this.tabTRGUIHeaderModules, this.tabHeaderModules);
+			if (arrows == 2 || arrows == 3)
 			{
 				this.GUIButLimitHeaderModulesBas.SetVisible(true);
 			}
-			if (num == 1 || num == 3)
+			if (arrows == 1 || arrows == 3)
 			{
 				this.GUIButLimitHeaderModulesHaut.SetVisible(true);
 			}
@@ -1991,17 +1987,17 @@ namespace INE {
 		[return: MarshalAs(UnmanagedType.U1)]
 		private bool Show2D3DAxis()
 		{
-			bool flag = false;
+			bool aff = false;
 			if (Module1.TypeData0 >= 200 && (Module1.modeshow == 1 || Module1.modeshow >= 3))
 			{
-				flag = true;
+				aff = true;
 			}
-			if (Module1.TypeData1 >= 200 && (Module1.modeshow >= 2 || flag))
+			if (Module1.TypeData1 >= 200 && (Module1.modeshow >= 2 || aff))
 			{
-				flag = true;
+				aff = true;
 			}
-			this.GUIBool2D3DAxis.SetVisible(flag);
-			if (!flag)
+			this.GUIBool2D3DAxis.SetVisible(aff);
+			if (!aff)
 			{
 				Module1.DoShow2D3DAxis = false;
 			}
@@ -2011,7 +2007,7 @@ namespace INE {
 			}
 			this.GUIBoolLockAR.SetVisible(Module1.DoShow2D3DAxis);
 			this.GUIBoolUnitinPixel.SetVisible(Module1.DoShow2D3DAxis);
-			return flag;
+			return aff;
 		}
 
 		/// <summary>
@@ -2045,7 +2041,7 @@ namespace INE {
 			this.GUIMstrDrawOnPBSketch.Init(str);
 			if (Module1.OnPictureDrawTMark >= 1 && Module1.OnPictureDrawTMark <= 99)
 			{
-				this.GUINudDrawOnPBSketchSize.SetValue((double)Module1.OnPictureDrawTMark);
+				this.GUINudDrawOnPBSketchSize.SetValue(Module1.OnPictureDrawTMark);
 			}
 		}
 
@@ -2072,9 +2068,9 @@ namespace INE {
 			}
 			else if (Module1.OnPictureDrawMode == 2)
 			{
-				DrawOnPictureBox drawOnPictureBox2 = this.DrawOnPB;
-				drawOnPictureBox2.InitDrawLine();
-				drawOnPictureBox2.EnableDraw = true;
+				DrawOnPictureBox drawOnPictureBox = this.DrawOnPB;
+				drawOnPictureBox.InitDrawLine();
+				drawOnPictureBox.EnableDraw = true;
 				GC.KeepAlive(this);
 			}
 			else if (Module1.OnPictureDrawMode == 3)
@@ -2104,15 +2100,15 @@ namespace INE {
 			}
 			else if (Module1.OnPictureDrawMode == 8)
 			{
-				TRGUIBool sketchHide2 = this.GUIBooDrawOnPBSketchHide;
-				TRGUIMultiStr sketchMark2 = this.GUIMstrDrawOnPBSketch;
-				TRGUINumericalSelection sketchSize2 = this.GUINudDrawOnPBSketchSize;
-				TRGUIRoundButtonFonction sketchButton2 = this.GUIRbtFDrawOnPBSketch;
-				DrawOnPictureBox drawOnPictureBox3 = this.DrawOnPB;
-				drawOnPictureBox3.InitDrawPolygone();
-				Module1.InitGUIRbtFDrawOnPBSketch(drawOnPictureBox3, sketchButton2, sketchSize2, sketchMark2, sketchHide2);
-				sketchButton2.SetVisible(true);
-				drawOnPictureBox3.EnableDraw = true;
+				TRGUIBool sketchHide = this.GUIBooDrawOnPBSketchHide;
+				TRGUIMultiStr sketchMark = this.GUIMstrDrawOnPBSketch;
+				TRGUINumericalSelection sketchSize = this.GUINudDrawOnPBSketchSize;
+				TRGUIRoundButtonFonction sketchButton = this.GUIRbtFDrawOnPBSketch;
+				DrawOnPictureBox drawOnPictureBox = this.DrawOnPB;
+				drawOnPictureBox.InitDrawPolygone();
+				Module1.InitGUIRbtFDrawOnPBSketch(drawOnPictureBox, sketchButton, sketchSize, sketchMark, sketchHide);
+				sketchButton.SetVisible(true);
+				drawOnPictureBox.EnableDraw = true;
 				GC.KeepAlive(this);
 			}
 			else
@@ -2266,9 +2262,9 @@ namespace INE {
 				Array value = (Array)e.Data.GetData(DataFormats.FileDrop);
 				if (value.Length > 0)
 				{
-					for (int num3 = 0; num3 < value.Length; num3++)
+					for (int n = 0; n < value.Length; n++)
 					{
-						string text = value.GetValue(num3).ToString();
+						string text = value.GetValue(n).ToString();
 						if (Path.GetExtension(text) != "" && Path.GetExtension(text) != ".zip")
 						{
 							// If the start screen is still up, the main view is prepared first
@@ -2277,19 +2273,17 @@ namespace INE {
 							{
 								this.TRGUIButStartAction(0);
 							}
-							string text3 = value.GetValue(num3).ToString();
 							this.ForceModeShow1();
-							this.OuvrirData0(text3);
-							this.DirData0 = Path.GetDirectoryName(text3);
-							this.FileNameData0 = Path.GetFileNameWithoutExtension(text3);
+							this.OuvrirData0(text);
+							this.DirData0 = Path.GetDirectoryName(text);
+							this.FileNameData0 = Path.GetFileNameWithoutExtension(text);
 							string dirData = this.DirData0;
-							string fileName = Path.GetFileName(text3);
+							string fileName = Path.GetFileName(text);
 							this.FileNameFullData0 = fileName;
 							IntPtr intPtr = Marshal.StringToHGlobalAnsi(dirData + "\\" + fileName);
 							Module1.MemFileNameFullData0 = (sbyte*)(void*)intPtr;
 							intPtr = Marshal.StringToHGlobalAnsi(this.DirData0 + "\\" + this.FileNameData0);
 							Module1.MemFileNameData0 = (sbyte*)(void*)intPtr;
-							dirData = this.DirData0;
 							intPtr = Marshal.StringToHGlobalAnsi(dirData);
 							Module1.MemDirData0 = (sbyte*)(void*)intPtr;
 							this.ofd.InitialDirectory = this.DirData0;
@@ -2306,17 +2300,16 @@ namespace INE {
 						}
 						else if (Path.GetExtension(text) == ".zip")
 						{
-							string text2 = Parameters.GetPlugInsDir();
+							string plugInsDir = Parameters.GetPlugInsDir();
 							// The ZIP is opened as a Shell namespace folder and its items copied
 							// into the plugins folder. Option 16 answers yes to the Shell's
 							// confirmation prompts.
 							ShellClass shellClass = new ShellClass();
 							Folder folder = shellClass.NameSpace(text);
-							Folder folder2 = shellClass.NameSpace(text2);
+							Folder plugInsFolder = shellClass.NameSpace(plugInsDir);
 							FolderItems folderItems = folder.Items();
-							folder2.CopyHere(folderItems, 16);
-							string text4 = Path.GetFileNameWithoutExtension(text);
-							this.TextMessage("\"" + text4 + "\" successfully installed !");
+							plugInsFolder.CopyHere(folderItems, 16);
+							this.TextMessage("\"" + Path.GetFileNameWithoutExtension(text) + "\" successfully installed !");
 						}
 						else
 						{
@@ -2324,40 +2317,40 @@ namespace INE {
 							// characters plus ".exe" exists in the folder. Example:
 							// "FilterINI.xml" needs "Filter.exe". Names shorter than 7 characters
 							// are cut to an empty string.
-							bool flag = false;
-							string[] array = Directory.GetFileSystemEntries(text);
-							for (int i = 0; i < array.Length; i++)
+							bool found = false;
+							string[] entries = Directory.GetFileSystemEntries(text);
+							for (int i = 0; i < entries.Length; i++)
 							{
-								string text2 = Path.GetFileName(array[i]);
-								int num6 = text2.Length - 7;
-								if (num6 < 0)
+								string name = Path.GetFileName(entries[i]);
+								int len = name.Length - 7;
+								if (len < 0)
 								{
-									num6 = 0;
+									len = 0;
 								}
-								text2 = text2.Substring(0, num6);
-								string text5 = text + "\\" + text2 + ".exe";
-								if (Path.GetFileName(array[i]).Contains("INI.xml") && File.Exists(text5))
+								name = name.Substring(0, len);
+								string exe = text + "\\" + name + ".exe";
+								if (Path.GetFileName(entries[i]).Contains("INI.xml") && File.Exists(exe))
 								{
-									flag = true;
+									found = true;
 								}
 							}
-							string text7 = Path.GetFileName(text);
-							string text8 = Parameters.GetPlugInsDir() + text7 + "\\";
+							string dirName = Path.GetFileName(text);
+							string dest = Parameters.GetPlugInsDir() + dirName + "\\";
 							// The trailing backslash is trimmed before the closing quote, because
 							// a backslash just before a quote would escape it on the command line.
 							// xcopy switches: /e copies subfolders including empty ones, /h hidden
 							// files, /c continues after errors, /Y overwrites without asking, /I
 							// treats the target as a folder.
-							string text9 = "\"" + text + "\" \"" + text8.TrimEnd('\\') + "\" /e /h /c /Y /I";
+							string args = "\"" + text + "\" \"" + dest.TrimEnd('\\') + "\" /e /h /c /Y /I";
 							Process process = new Process();
 							process.StartInfo.FileName = "xcopy";
 							process.StartInfo.CreateNoWindow = true;
 							process.StartInfo.UseShellExecute = false;
-							process.StartInfo.Arguments = text9;
+							process.StartInfo.Arguments = args;
 							// The copy runs as a separate process that is not waited for, so the
 							// success message appears before the copy has finished.
 							process.Start();
-							this.TextMessage("\"" + text7 + "\" successfully installed !");
+							this.TextMessage("\"" + dirName + "\" successfully installed !");
 						}
 					}
 					if (Module1.IsStart)
@@ -2438,19 +2431,18 @@ namespace INE {
 			if (this.ShowMessage)
 			{
 				this.GUITextMessage.visible = true;
-				Size size2 = TextRenderer.MeasureText(this.GUITextMessage.GetStr(), this.GUITextMessage.GetFt());
-				int width = size2.Width;
-				int num = (this.GetW() - width) / 2;
+				int width = TextRenderer.MeasureText(this.GUITextMessage.GetStr(), this.GUITextMessage.GetFt()).Width;
+				int x = (this.GetW() - width) / 2;
 				int l;
-				if (num >= 0)
+				if (x >= 0)
 				{
-					l = num;
+					l = x;
 				}
 				else
 				{
 					l = 0;
 				}
-				num = l;
+				x = l;
 				this.GUITextMessage.SetAlpha(255);
 				if (Module1.fAcc >= 11)
 				{
@@ -2464,7 +2456,7 @@ namespace INE {
 				{
 					this.GUITextMessage.SetAlpha(Module1.fAcc * 255 / 4);
 				}
-				this.GUITextMessage.SetX(num);
+				this.GUITextMessage.SetX(x);
 				if (Module1.fAcc == 1)
 				{
 					this.GUITextMessage.visible = false;
@@ -2487,20 +2479,19 @@ namespace INE {
 			{
 				return false;
 			}
-			Size size2 = TextRenderer.MeasureText(this.GUITextMessage.GetStr(), this.GUITextMessage.GetFt());
-			int width = size2.Width;
-			int num = (this.GetW() - width) / 2;
+			int width = TextRenderer.MeasureText(this.GUITextMessage.GetStr(), this.GUITextMessage.GetFt()).Width;
+			int x = (this.GetW() - width) / 2;
 			int l;
-			if (num >= 0)
+			if (x >= 0)
 			{
-				l = num;
+				l = x;
 			}
 			else
 			{
 				l = 0;
 			}
-			num = l;
-			this.GUITextMessage.SetX(num);
+			x = l;
+			this.GUITextMessage.SetX(x);
 			this.GUITextMessage.visible = true;
 			this.GUITextMessage.SetAlpha(255 - Math.Abs(this.TimeTextMessage - 50) * 4);
 			int timeTextMessage = this.TimeTextMessage - 1;
@@ -2520,21 +2511,21 @@ namespace INE {
 		[return: MarshalAs(UnmanagedType.U1)]
 		private bool MaJCursorInfo()
 		{
-			int num;
+			int mouseOn;
 			if (!this.TRGUI_IsMouseIsOn() && !this.TRGUIModule_IsMouseIsOn() && !this.TRGUIHeaderModules_IsMouseIsOn())
 			{
-				num = 0;
+				mouseOn = 0;
 			}
 			else
 			{
-				num = 1;
+				mouseOn = 1;
 			}
 			this.GUITextCursorInfo.SetVisible(false);
 			if (Module1.OnPictureDrawMode == 1)
 			{
 				return false;
 			}
-			if (num == 0 && !this.HideCursorInfo)
+			if (mouseOn == 0 && !this.HideCursorInfo)
 			{
 				this.GUITextCursorInfo.SetVisible(true);
 				string text = Module1.CursorInfo(this.GetW(), this.GetH());
