@@ -2692,8 +2692,7 @@ namespace INE {
 			Module1.MemFileNameFullData0 = (sbyte*)(void*)intPtr;
 			intPtr = Marshal.StringToHGlobalAnsi(this.DirData0 + "\\" + this.FileNameData0);
 			Module1.MemFileNameData0 = (sbyte*)(void*)intPtr;
-			string dirData = this.DirData0;
-			intPtr = Marshal.StringToHGlobalAnsi(dirData);
+			intPtr = Marshal.StringToHGlobalAnsi(this.DirData0);
 			Module1.MemDirData0 = (sbyte*)(void*)intPtr;
 			this.InitHistorique();
 			Module1.InitTempDir(Parameters.GetTempDir());
@@ -2900,15 +2899,14 @@ namespace INE {
 					string[] fileNames = this.ofd.FileNames;
 					foreach (string text in fileNames)
 					{
-						string text2 = text;
-						string text3 = Parameters.GetPlugInsDir();
+						string plugInsDir = Parameters.GetPlugInsDir();
 						ShellClass shellClass = new ShellClass();
-						Folder folder = shellClass.NameSpace(text2);
-						Folder folder2 = shellClass.NameSpace(text3);
+						Folder folder = shellClass.NameSpace(text);
+						Folder plugInsFolder = shellClass.NameSpace(plugInsDir);
 						FolderItems folderItems = folder.Items();
-						folder2.CopyHere(folderItems, 16);
-						string text4 = Path.GetFileNameWithoutExtension(text2);
-						this.TextMessage("\"" + text4 + "\" successfully installed !");
+						plugInsFolder.CopyHere(folderItems, 16);
+						string name = Path.GetFileNameWithoutExtension(text);
+						this.TextMessage("\"" + name + "\" successfully installed !");
 					}
 				}
 				this.TRGUIShowFonctionAction(0);
@@ -2931,7 +2929,7 @@ namespace INE {
 			Module1.procPreview = this.GUIBoolPreview.GetValue();
 			Module1.PreviewLoadOnce = true;
 			this.posanimpreview = 1;
-			int option2 = 7;
+			int optShow = 7;
 			if (!Module1.procPreview)
 			{
 				Module1.TypeData1 = -1;
@@ -2947,11 +2945,11 @@ namespace INE {
 				this.Show2D3DAxis();
 				if (Module1.MemHeaderModulesFitonBack)
 				{
-					option2 = 3;
+					optShow = 3;
 				}
 				if (Module1.MemHeaderModulesOneonBack)
 				{
-					option2 = 4;
+					optShow = 4;
 				}
 			}
 			else
@@ -2972,7 +2970,7 @@ namespace INE {
 			}
 			if (Module1.procPreview)
 			{
-				this.Show(option2);
+				this.Show(optShow);
 			}
 			else if (Module1.TypeData0 == 0)
 			{
@@ -2980,7 +2978,7 @@ namespace INE {
 			}
 			else
 			{
-				this.Show(option2);
+				this.Show(optShow);
 			}
 			GC.KeepAlive(this);
 		}
@@ -3061,7 +3059,7 @@ namespace INE {
 		[return: MarshalAs(UnmanagedType.U1)]
 		public bool StopModule(int option)
 		{
-			for (int num = 0; num < 10; num++)
+			for (int i = 0; i < 10; i++)
 			{
 				try
 				{
@@ -3146,9 +3144,9 @@ namespace INE {
 					{
 						this.GUIButExecute.SetStr("ait...W", 62);
 					}
-					int num = this.posanimexecute + 1;
-					this.posanimexecute = num;
-					if (num >= 8)
+					int pos = this.posanimexecute + 1;
+					this.posanimexecute = pos;
+					if (pos >= 8)
 					{
 						this.posanimexecute = 1;
 					}
@@ -3157,16 +3155,16 @@ namespace INE {
 				{
 					if (str != this.GUIButExecute.GetStr())
 					{
-						int num2;
+						int acc;
 						if (Module1.fAcc > 1)
 						{
-							num2 = Module1.fAcc;
+							acc = Module1.fAcc;
 						}
 						else
 						{
-							num2 = 1;
+							acc = 1;
 						}
-						Module1.fAcc = num2;
+						Module1.fAcc = acc;
 					}
 				}
 				GC.KeepAlive(this);
@@ -3228,25 +3226,25 @@ namespace INE {
 					{
 						this.GUIBoolPreview.SetStr("ait...W");
 					}
-					int num = this.posanimpreview + 1;
-					this.posanimpreview = num;
-					if (num >= 8)
+					int pos = this.posanimpreview + 1;
+					this.posanimpreview = pos;
+					if (pos >= 8)
 					{
 						this.posanimpreview = 1;
 					}
 				}
 				if (str != this.GUIBoolPreview.GetStr())
 				{
-					int num2;
+					int acc;
 					if (Module1.fAcc > 1)
 					{
-						num2 = Module1.fAcc;
+						acc = Module1.fAcc;
 					}
 					else
 					{
-						num2 = 1;
+						acc = 1;
 					}
-					Module1.fAcc = num2;
+					Module1.fAcc = acc;
 				}
 				GC.KeepAlive(this);
 				return true;
@@ -3274,9 +3272,9 @@ namespace INE {
 				}
 				return false;
 			}
-			int num = this.ButExportAlpha - 10;
-			this.ButExportAlpha = num;
-			if (num <= 50)
+			int alpha = this.ButExportAlpha - 10;
+			this.ButExportAlpha = alpha;
+			if (alpha <= 50)
 			{
 				this.ButExportAlpha = 255;
 			}
@@ -3295,14 +3293,14 @@ namespace INE {
 			{
 				return false;
 			}
-			int num = this.ButExportAlpha - 10;
-			this.ButExportAlpha = num;
-			if (num <= 50)
+			int alpha = this.ButExportAlpha - 10;
+			this.ButExportAlpha = alpha;
+			if (alpha <= 50)
 			{
 				this.ButExportAlpha = 255;
-				int num2 = this.countMessageInstallModule + 1;
-				this.countMessageInstallModule = num2;
-				if (num2 == 10)
+				int count = this.countMessageInstallModule + 1;
+				this.countMessageInstallModule = count;
+				if (count == 10)
 				{
 					this.TextMessage("click Start! button or drag and drop file");
 					this.countMessageInstallModule = 0;
@@ -3323,9 +3321,9 @@ namespace INE {
 			{
 				return false;
 			}
-			int num = this.ButExportAlpha - 20;
-			this.ButExportAlpha = num;
-			if (num <= 50)
+			int alpha = this.ButExportAlpha - 20;
+			this.ButExportAlpha = alpha;
+			if (alpha <= 50)
 			{
 				this.ButExportAlpha = 255;
 			}
@@ -3362,9 +3360,9 @@ namespace INE {
 			{
 				return false;
 			}
-			int num = this.TextOutModuleAlpha - 20;
-			this.TextOutModuleAlpha = num;
-			if (num <= 50)
+			int alpha = this.TextOutModuleAlpha - 20;
+			this.TextOutModuleAlpha = alpha;
+			if (alpha <= 50)
 			{
 				this.TextOutModuleAlpha = 255;
 			}
@@ -3623,8 +3621,7 @@ namespace INE {
 					this.GUIButUndo.SetVisible(true);
 					this.GUIButUndo.SetDesc(this.HistoriqueDesc[this.posHistorique - 1]);
 				}
-				int num = this.Historique.Count - 1;
-				if (this.posHistorique < num)
+				if (this.posHistorique < this.Historique.Count - 1)
 				{
 					this.GUIButRedo.SetVisible(true);
 					this.GUIButRedo.SetDesc(this.HistoriqueDesc[this.posHistorique + 1]);
@@ -3820,7 +3817,7 @@ namespace INE {
 			this.DeleteINOUTPREVFiles();
 			this.UpdateParamInternal();
 			this.UpdateParamSpecialBatch();
-			bool flag = false;
+			bool noFile = false;
 			// Module1.nd is a shared unsigned counter, reused by every loop of this block.
 			Module1.nd = 0U;
 			if (Module1.nd < (uint)this.tabParamModule.Count)
@@ -3829,7 +3826,7 @@ namespace INE {
 				{
 					if (this.tabParamModule[(int)Module1.nd].Id == "batchmode" && this.tabParamModule[(int)Module1.nd].Value == "No file")
 					{
-						flag = true;
+						noFile = true;
 					}
 					Module1.nd += 1U;
 				}
@@ -3838,9 +3835,9 @@ namespace INE {
 				// "nofile" folder next to the INI file. The plugin's input folder is then pointed
 				// there, so the chain runs once per placeholder. Example: nbite 3 creates
 				// File00000000.txt, File00000001.txt and File00000002.txt.
-				if (flag)
+				if (noFile)
 				{
-					int num = 0;
+					int nbite = 0;
 					Module1.nd = 0U;
 					if (Module1.nd < (uint)this.tabParamModule.Count)
 					{
@@ -3848,20 +3845,20 @@ namespace INE {
 						{
 							if (this.tabParamModule[(int)Module1.nd].Id == "nbite")
 							{
-								num = Module1.GetIntFromStr(this.tabParamModule[(int)Module1.nd].Value);
+								nbite = Module1.GetIntFromStr(this.tabParamModule[(int)Module1.nd].Value);
 							}
 							Module1.nd += 1U;
 						}
 						while (Module1.nd < (uint)this.tabParamModule.Count);
 					}
-					string text = Path.GetDirectoryName(this.MemHeaderModulesINI) + "\\nofile\\";
-					string text2 = "File0000";
-					string text3 = "File0000.txt";
-					if (Directory.Exists(text))
+					string fileDir = Path.GetDirectoryName(this.MemHeaderModulesINI) + "\\nofile\\";
+					string fileName = "File0000";
+					string fileNameFull = "File0000.txt";
+					if (Directory.Exists(fileDir))
 					{
 						try
 						{
-							string[] fileSystemEntries = Directory.GetFileSystemEntries(text);
+							string[] fileSystemEntries = Directory.GetFileSystemEntries(fileDir);
 							for (int i = 0; i < fileSystemEntries.Length; i++)
 							{
 								File.Delete(fileSystemEntries[i]);
@@ -3871,48 +3868,47 @@ namespace INE {
 						{
 						}
 					}
-					if (!Directory.Exists(text))
+					if (!Directory.Exists(fileDir))
 					{
-						Directory.CreateDirectory(text);
+						Directory.CreateDirectory(fileDir);
 					}
 					Module1.nd = 0U;
-					if (Module1.nd < (uint)num)
+					if (Module1.nd < (uint)nbite)
 					{
 						do
 						{
-							uint num4 = Module1.nd;
-							StreamWriter streamWriter = new StreamWriter(text + text2 + num4.ToString("0000") + ".txt");
+							StreamWriter streamWriter = new StreamWriter(fileDir + fileName + Module1.nd.ToString("0000") + ".txt");
 							if (streamWriter != null)
 							{
 								streamWriter.Close();
 							}
 							Module1.nd += 1U;
 						}
-						while (Module1.nd < (uint)num);
+						while (Module1.nd < (uint)nbite);
 					}
-					this.tabHeaderModules[Module1.POSHeaderModules].FileDir = text;
-					this.tabHeaderModules[Module1.POSHeaderModules].FileName = text2;
-					this.tabHeaderModules[Module1.POSHeaderModules].FileNameFull = text3;
+					this.tabHeaderModules[Module1.POSHeaderModules].FileDir = fileDir;
+					this.tabHeaderModules[Module1.POSHeaderModules].FileName = fileName;
+					this.tabHeaderModules[Module1.POSHeaderModules].FileNameFull = fileNameFull;
 				}
 			}
 			// Every entry of the input folder is listed, including subfolders; entries that cannot
 			// be used are skipped later, one per step.
-			string[] fileSystemEntries2 = Directory.GetFileSystemEntries(this.tabHeaderModules[Module1.POSHeaderModules].FileDir);
-			this.BaMdir = fileSystemEntries2;
-			this.BaMLdir = fileSystemEntries2.Length;
+			string[] bamdir = Directory.GetFileSystemEntries(this.tabHeaderModules[Module1.POSHeaderModules].FileDir);
+			this.BaMdir = bamdir;
+			this.BaMLdir = bamdir.Length;
 			this.BaMSaveDir = "";
-			int num5 = 0;
+			int iSaveDir = 0;
 			if (0 < this.tabParamModule.Count)
 			{
 				do
 				{
-					if (this.tabParamModule[num5].Id == "savedir")
+					if (this.tabParamModule[iSaveDir].Id == "savedir")
 					{
-						this.BaMSaveDir = this.tabParamModule[num5].Value;
+						this.BaMSaveDir = this.tabParamModule[iSaveDir].Value;
 					}
-					num5++;
+					iSaveDir++;
 				}
-				while (num5 < this.tabParamModule.Count);
+				while (iSaveDir < this.tabParamModule.Count);
 			}
 			// A missing or non-existent savedir falls back to the input folder. Preview and export
 			// results always go to its "_Preview" and "_Export" subfolders.
@@ -3934,175 +3930,174 @@ namespace INE {
 			// subfolder per input file, and 2 ("Operations") gives one subfolder per plugin in the
 			// chain.
 			this.BaMBatchModeGroupBy = 0;
-			int num6 = 0;
+			int iGroupBy = 0;
 			if (0 < this.tabParamModule.Count)
 			{
 				do
 				{
-					if (this.tabParamModule[num6].Id == "groupby")
+					if (this.tabParamModule[iGroupBy].Id == "groupby")
 					{
-						if (this.tabParamModule[num6].Value == "Files")
+						if (this.tabParamModule[iGroupBy].Value == "Files")
 						{
 							this.BaMBatchModeGroupBy = 1;
 						}
-						if (this.tabParamModule[num6].Value == "Operations")
+						if (this.tabParamModule[iGroupBy].Value == "Operations")
 						{
 							this.BaMBatchModeGroupBy = 2;
 						}
 					}
-					num6++;
+					iGroupBy++;
 				}
-				while (num6 < this.tabParamModule.Count);
+				while (iGroupBy < this.tabParamModule.Count);
 			}
 			this.BaMfilemode = false;
-			int num7 = 0;
+			int iBatchMode = 0;
 			if (0 < this.tabParamModule.Count)
 			{
 				do
 				{
-					if (this.tabParamModule[num7].Id == "batchmode" && this.tabParamModule[num7].Value == "Single file")
+					if (this.tabParamModule[iBatchMode].Id == "batchmode" && this.tabParamModule[iBatchMode].Value == "Single file")
 					{
 						this.BaMfilemode = true;
 					}
-					num7++;
+					iBatchMode++;
 				}
-				while (num7 < this.tabParamModule.Count);
+				while (iBatchMode < this.tabParamModule.Count);
 			}
 			this.BaMfile0 = this.tabHeaderModules[Module1.POSHeaderModules].FileDir + "\\" + this.tabHeaderModules[Module1.POSHeaderModules].FileNameFull;
 			this.BaMBatchModeTifSave = false;
-			int num8 = 0;
+			int iSaveTif = 0;
 			if (0 < this.tabParamModule.Count)
 			{
 				do
 				{
-					if (this.tabParamModule[num8].Id == "savetif" && this.tabParamModule[num8].Value == "true")
+					if (this.tabParamModule[iSaveTif].Id == "savetif" && this.tabParamModule[iSaveTif].Value == "true")
 					{
 						this.BaMBatchModeTifSave = true;
 					}
-					num8++;
+					iSaveTif++;
 				}
-				while (num8 < this.tabParamModule.Count);
+				while (iSaveTif < this.tabParamModule.Count);
 			}
 			this.BaMnbmodule = 0;
-			int num9 = 0;
+			int iNbProc = 0;
 			if (0 < this.tabParamModule.Count)
 			{
 				do
 				{
-					if (this.tabParamModule[num9].Id == "nbproc")
+					if (this.tabParamModule[iNbProc].Id == "nbproc")
 					{
-						this.BaMnbmodule = Module1.GetIntFromStr(this.tabParamModule[num9].Value);
+						this.BaMnbmodule = Module1.GetIntFromStr(this.tabParamModule[iNbProc].Value);
 					}
-					num9++;
+					iNbProc++;
 				}
-				while (num9 < this.tabParamModule.Count);
+				while (iNbProc < this.tabParamModule.Count);
 			}
 			// Chain names come from parameters proc1 to procN; a name that has no parameter stays
 			// null.
 			int bamnbmodule = this.BaMnbmodule;
 			this.BaMmodulename = new string[bamnbmodule];
-			int num10 = 0;
+			int iProc = 0;
 			if (0 < bamnbmodule)
 			{
 				do
 				{
-					int num11 = 0;
+					int iParam = 0;
 					if (0 < this.tabParamModule.Count)
 					{
 						do
 						{
-							int num12 = num10 + 1;
-							if (this.tabParamModule[num11].Id == "proc" + num12.ToString())
+							if (this.tabParamModule[iParam].Id == "proc" + (iProc + 1).ToString())
 							{
-								this.BaMmodulename[num10] = this.tabParamModule[num11].Value;
+								this.BaMmodulename[iProc] = this.tabParamModule[iParam].Value;
 							}
-							num11++;
+							iParam++;
 						}
-						while (num11 < this.tabParamModule.Count);
+						while (iParam < this.tabParamModule.Count);
 					}
-					num10++;
+					iProc++;
 				}
-				while (num10 < this.BaMnbmodule);
+				while (iProc < this.BaMnbmodule);
 			}
 			if (this.BaMBatchModeGroupBy == 2)
 			{
-				int num14 = 0;
+				int iModule = 0;
 				if (0 < this.BaMnbmodule)
 				{
 					do
 					{
-						string text5 = this.BaMSaveDir + "\\" + this.BaMmodulename[num14] + "\\";
-						if (!Directory.Exists(text5))
+						string saveDir = this.BaMSaveDir + "\\" + this.BaMmodulename[iModule] + "\\";
+						if (!Directory.Exists(saveDir))
 						{
-							Directory.CreateDirectory(text5);
+							Directory.CreateDirectory(saveDir);
 						}
-						string text7 = this.BaMSaveDirPrev + "\\" + this.BaMmodulename[num14] + "\\";
-						if (!Directory.Exists(text7))
+						string prevDir = this.BaMSaveDirPrev + "\\" + this.BaMmodulename[iModule] + "\\";
+						if (!Directory.Exists(prevDir))
 						{
-							Directory.CreateDirectory(text7);
+							Directory.CreateDirectory(prevDir);
 						}
-						string text9 = this.BaMSaveDirExport + "\\" + this.BaMmodulename[num14] + "\\";
-						if (!Directory.Exists(text9))
+						string exportDir = this.BaMSaveDirExport + "\\" + this.BaMmodulename[iModule] + "\\";
+						if (!Directory.Exists(exportDir))
 						{
-							Directory.CreateDirectory(text9);
+							Directory.CreateDirectory(exportDir);
 						}
-						num14++;
+						iModule++;
 					}
-					while (num14 < this.BaMnbmodule);
+					while (iModule < this.BaMnbmodule);
 				}
 			}
 			// The first plugin of the chain is found by name, defaulting to index 0. Its input
 			// extension lets raw files it accepts count as inputs even when they cannot be loaded
 			// as data.
 			int firstModule = 0;
-			int num15 = 0;
+			int iHeader = 0;
 			if (0 < this.tabHeaderModules.Count)
 			{
 				do
 				{
-					if (this.tabHeaderModules[num15].Name == this.BaMmodulename[0])
+					if (this.tabHeaderModules[iHeader].Name == this.BaMmodulename[0])
 					{
-						firstModule = num15;
+						firstModule = iHeader;
 					}
-					num15++;
+					iHeader++;
 				}
-				while (num15 < this.tabHeaderModules.Count);
+				while (iHeader < this.tabHeaderModules.Count);
 			}
 			this.BaMFileTypeFirstModule = this.tabHeaderModules[firstModule].TypeIN;
 			// Counts the files that will be processed. This total is shown as "File k on N", and
 			// per-file folders are created when grouping by file.
 			this.BaMnbrealfile = 0;
-			int num16 = 0;
+			int iFile = 0;
 			if (0 < this.BaMLdir)
 			{
 				do
 				{
-					if (Module1.ChargerDataConnu(this.BaMdir[num16]) || this.BaMFileTypeFirstModule == Path.GetExtension(this.BaMdir[num16]))
+					if (Module1.ChargerDataConnu(this.BaMdir[iFile]) || this.BaMFileTypeFirstModule == Path.GetExtension(this.BaMdir[iFile]))
 					{
 						this.BaMnbrealfile++;
 						if (this.BaMBatchModeGroupBy == 1)
 						{
-							string fileNameWithoutExtension = Path.GetFileNameWithoutExtension(this.BaMdir[num16]);
-							string text11 = this.BaMSaveDir + "\\" + fileNameWithoutExtension + "\\";
-							if (!Directory.Exists(text11))
+							string fileNameWithoutExtension = Path.GetFileNameWithoutExtension(this.BaMdir[iFile]);
+							string saveDir = this.BaMSaveDir + "\\" + fileNameWithoutExtension + "\\";
+							if (!Directory.Exists(saveDir))
 							{
-								Directory.CreateDirectory(text11);
+								Directory.CreateDirectory(saveDir);
 							}
-							string text13 = this.BaMSaveDirPrev + "\\" + fileNameWithoutExtension + "\\";
-							if (!Directory.Exists(text13))
+							string prevDir = this.BaMSaveDirPrev + "\\" + fileNameWithoutExtension + "\\";
+							if (!Directory.Exists(prevDir))
 							{
-								Directory.CreateDirectory(text13);
+								Directory.CreateDirectory(prevDir);
 							}
-							string text15 = this.BaMSaveDirExport + "\\" + fileNameWithoutExtension + "\\";
-							if (!Directory.Exists(text15))
+							string exportDir = this.BaMSaveDirExport + "\\" + fileNameWithoutExtension + "\\";
+							if (!Directory.Exists(exportDir))
 							{
-								Directory.CreateDirectory(text15);
+								Directory.CreateDirectory(exportDir);
 							}
 						}
 					}
-					num16++;
+					iFile++;
 				}
-				while (num16 < this.BaMLdir);
+				while (iFile < this.BaMLdir);
 			}
 			this.BaMnbfileencours = 0;
 			this.BaMfileencours = 0;
@@ -4182,9 +4177,7 @@ namespace INE {
 					{
 						this.BaMnbfileencours++;
 					}
-					int nbrealfile = this.BaMnbrealfile;
-					int nbfileencours = this.BaMnbfileencours;
-					this.GUITextBatchModeFileNumber.SetStr("File " + nbfileencours.ToString() + " on " + nbrealfile.ToString());
+					this.GUITextBatchModeFileNumber.SetStr("File " + this.BaMnbfileencours.ToString() + " on " + this.BaMnbrealfile.ToString());
 					if (this.BaMfile != this.BaMpreviousfile)
 					{
 						this.GUITextBatchModeFileName.SetStr(this.BaMnomfile);
@@ -4206,11 +4199,11 @@ namespace INE {
 					intPtr = Marshal.StringToHGlobalAnsi(this.DirData0);
 					Module1.MemDirData0 = (sbyte*)(void*)intPtr;
 					this.PrepareIN();
-					string text = Path.GetFileNameWithoutExtension(this.tabHeaderModules[Module1.POSHeaderModules].Exe);
+					string exeName = Path.GetFileNameWithoutExtension(this.tabHeaderModules[Module1.POSHeaderModules].Exe);
 					// The PAR path is the plugin folder plus its executable name without extension
 					// plus "PAR.xml". Example: folder "C:\p\Blur\" and "Blur.exe" give
 					// "C:\p\Blur\BlurPAR.xml".
-					Module1.UpdateBatchModeToPARXML(this.tabHeaderModules[Module1.POSHeaderModules].Path + text + "PAR.xml");
+					Module1.UpdateBatchModeToPARXML(this.tabHeaderModules[Module1.POSHeaderModules].Path + exeName + "PAR.xml");
 					this.BaMBatchModeLoadNew = false;
 					// Old OUT and PREV files are removed before starting, so the save step only
 					// sees what this run produces.
@@ -4281,151 +4274,136 @@ namespace INE {
 			{
 				File.Delete(this.tabHeaderModules[Module1.POSHeaderModules].IN);
 			}
-			string outFile2 = this.tabHeaderModules[Module1.POSHeaderModules].OUT;
-			string extension = Path.GetExtension(outFile2);
+			string outFile = this.tabHeaderModules[Module1.POSHeaderModules].OUT;
+			string extension = Path.GetExtension(outFile);
 			extension = extension.ToLower();
-			string text2;
+			string saveExt;
 			if (this.BaMBatchModeTifSave && extension == ".fda")
 			{
-				text2 = ".tif";
+				saveExt = ".tif";
 			}
 			else
 			{
-				text2 = extension;
+				saveExt = extension;
 			}
 			int bammoduleencours = this.BaMmoduleencours;
-			int value = bammoduleencours;
 			// Target name pattern: file name, underscore, five-digit chain index, plugin name,
 			// extension. Example: file "cell", plugin index 1 "Blur", ".fda" with savetif gives
 			// "cell_00001Blur.tif". Grouping by file puts it under "cell\", grouping by operation
 			// under "Blur\".
-			string text3 = this.BaMSaveDir + "\\" + this.BaMnomfile + "_" + value.ToString("00000") + this.BaMmodulename[bammoduleencours] + text2;
+			string saveFile = this.BaMSaveDir + "\\" + this.BaMnomfile + "_" + bammoduleencours.ToString("00000") + this.BaMmodulename[bammoduleencours] + saveExt;
 			if (this.BaMBatchModeGroupBy == 1)
 			{
-				bammoduleencours = this.BaMmoduleencours;
-				int value2 = bammoduleencours;
-				text3 = this.BaMSaveDir + "\\" + this.BaMnomfile + "\\" + this.BaMnomfile + "_" + value2.ToString("00000") + this.BaMmodulename[bammoduleencours] + text2;
+				saveFile = this.BaMSaveDir + "\\" + this.BaMnomfile + "\\" + this.BaMnomfile + "_" + bammoduleencours.ToString("00000") + this.BaMmodulename[bammoduleencours] + saveExt;
 			}
 			if (this.BaMBatchModeGroupBy == 2)
 			{
-				bammoduleencours = this.BaMmoduleencours;
-				int value3 = bammoduleencours;
-				text3 = this.BaMSaveDir + "\\" + this.BaMmodulename[this.BaMmoduleencours] + "\\" + this.BaMnomfile + "_" + value3.ToString("00000") + this.BaMmodulename[bammoduleencours] + text2;
+				saveFile = this.BaMSaveDir + "\\" + this.BaMmodulename[this.BaMmoduleencours] + "\\" + this.BaMnomfile + "_" + bammoduleencours.ToString("00000") + this.BaMmodulename[bammoduleencours] + saveExt;
 			}
-			if (File.Exists(outFile2))
+			if (File.Exists(outFile))
 			{
-				if (File.Exists(text3))
+				if (File.Exists(saveFile))
 				{
-					File.Delete(text3);
+					File.Delete(saveFile);
 				}
 				// The TIF conversion loads the result as data 0 and saves it under the new
 				// extension, so the displayed data is replaced by the result.
 				if (this.BaMBatchModeTifSave && extension == ".fda")
 				{
-					Module1.ChargerData0(outFile2);
-					Module1.SaveData(text3);
+					Module1.ChargerData0(outFile);
+					Module1.SaveData(saveFile);
 				}
 				else
 				{
 					// OUT is copied rather than moved because its original path is kept as the
 					// input for the next plugin in the chain.
-					File.Copy(outFile2, text3);
+					File.Copy(outFile, saveFile);
 				}
 				if (this.BaMfilemode)
 				{
-					Module1.CreateNewItemHistorique(ref this.Historique, ref this.HistoriqueDesc, this.posHistorique, this.tabHeaderModules[Module1.POSHeaderModules], outFile2);
-					int num2 = this.Historique.Count - 1;
-					this.posHistorique = num2;
-					outFile2 = this.Historique[num2];
+					Module1.CreateNewItemHistorique(ref this.Historique, ref this.HistoriqueDesc, this.posHistorique, this.tabHeaderModules[Module1.POSHeaderModules], outFile);
+					int last = this.Historique.Count - 1;
+					this.posHistorique = last;
+					outFile = this.Historique[last];
 				}
-				this.BaMpreviousfile = outFile2;
+				this.BaMpreviousfile = outFile;
 			}
 			string prevFile = this.tabHeaderModules[Module1.POSHeaderModules].PREV;
-			string extension2 = Path.GetExtension(prevFile);
-			extension2 = extension2.ToLower();
-			string text4;
-			if (this.BaMBatchModeTifSave && extension2 == ".fda")
+			string extensionPrev = Path.GetExtension(prevFile);
+			extensionPrev = extensionPrev.ToLower();
+			string saveExtPrev;
+			if (this.BaMBatchModeTifSave && extensionPrev == ".fda")
 			{
-				text4 = ".tif";
+				saveExtPrev = ".tif";
 			}
 			else
 			{
-				text4 = extension2;
+				saveExtPrev = extensionPrev;
 			}
 			bammoduleencours = this.BaMmoduleencours;
-			int value4 = bammoduleencours;
-			string text5 = this.BaMSaveDirPrev + "\\" + this.BaMnomfile + "_" + value4.ToString("00000") + this.BaMmodulename[bammoduleencours] + text4;
+			string savePrev = this.BaMSaveDirPrev + "\\" + this.BaMnomfile + "_" + bammoduleencours.ToString("00000") + this.BaMmodulename[bammoduleencours] + saveExtPrev;
 			if (this.BaMBatchModeGroupBy == 1)
 			{
-				bammoduleencours = this.BaMmoduleencours;
-				int value5 = bammoduleencours;
-				text5 = this.BaMSaveDirPrev + "\\" + this.BaMnomfile + "\\" + this.BaMnomfile + "_" + value5.ToString("00000") + this.BaMmodulename[bammoduleencours] + text4;
+				savePrev = this.BaMSaveDirPrev + "\\" + this.BaMnomfile + "\\" + this.BaMnomfile + "_" + bammoduleencours.ToString("00000") + this.BaMmodulename[bammoduleencours] + saveExtPrev;
 			}
 			if (this.BaMBatchModeGroupBy == 2)
 			{
-				bammoduleencours = this.BaMmoduleencours;
-				int value6 = bammoduleencours;
-				text5 = this.BaMSaveDirPrev + "\\" + this.BaMmodulename[this.BaMmoduleencours] + "\\" + this.BaMnomfile + "_" + value6.ToString("00000") + this.BaMmodulename[bammoduleencours] + text4;
+				savePrev = this.BaMSaveDirPrev + "\\" + this.BaMmodulename[this.BaMmoduleencours] + "\\" + this.BaMnomfile + "_" + bammoduleencours.ToString("00000") + this.BaMmodulename[bammoduleencours] + saveExtPrev;
 			}
 			if (File.Exists(prevFile))
 			{
-				if (File.Exists(text5))
+				if (File.Exists(savePrev))
 				{
-					File.Delete(text5);
+					File.Delete(savePrev);
 				}
-				if (this.BaMBatchModeTifSave && extension2 == ".fda")
+				if (this.BaMBatchModeTifSave && extensionPrev == ".fda")
 				{
 					Module1.ChargerData0(prevFile);
-					Module1.SaveData(text5);
+					Module1.SaveData(savePrev);
 				}
 				else
 				{
 					// PREV and export files are moved, since nothing later needs them in the temp
 					// folder.
-					File.Move(prevFile, text5);
+					File.Move(prevFile, savePrev);
 				}
 			}
 			string fileExport = this.tabHeaderModules[Module1.POSHeaderModules].FileExport;
-			string extension3 = Path.GetExtension(fileExport);
-			extension3 = extension3.ToLower();
-			string text6;
-			if (this.BaMBatchModeTifSave && extension3 == ".fda")
+			string extensionExport = Path.GetExtension(fileExport);
+			extensionExport = extensionExport.ToLower();
+			string saveExtExport;
+			if (this.BaMBatchModeTifSave && extensionExport == ".fda")
 			{
-				text6 = ".tif";
+				saveExtExport = ".tif";
 			}
 			else
 			{
-				text6 = extension3;
+				saveExtExport = extensionExport;
 			}
 			bammoduleencours = this.BaMmoduleencours;
-			int value7 = bammoduleencours;
-			string text7 = this.BaMSaveDirExport + "\\" + this.BaMnomfile + "_" + value7.ToString("00000") + this.BaMmodulename[bammoduleencours] + text6;
+			string saveExport = this.BaMSaveDirExport + "\\" + this.BaMnomfile + "_" + bammoduleencours.ToString("00000") + this.BaMmodulename[bammoduleencours] + saveExtExport;
 			if (this.BaMBatchModeGroupBy == 1)
 			{
-				bammoduleencours = this.BaMmoduleencours;
-				int value8 = bammoduleencours;
-				text7 = this.BaMSaveDirExport + "\\" + this.BaMnomfile + "\\" + this.BaMnomfile + "_" + value8.ToString("00000") + this.BaMmodulename[bammoduleencours] + text6;
+				saveExport = this.BaMSaveDirExport + "\\" + this.BaMnomfile + "\\" + this.BaMnomfile + "_" + bammoduleencours.ToString("00000") + this.BaMmodulename[bammoduleencours] + saveExtExport;
 			}
 			if (this.BaMBatchModeGroupBy == 2)
 			{
-				bammoduleencours = this.BaMmoduleencours;
-				int value9 = bammoduleencours;
-				text7 = this.BaMSaveDirExport + "\\" + this.BaMmodulename[this.BaMmoduleencours] + "\\" + this.BaMnomfile + "_" + value9.ToString("00000") + this.BaMmodulename[bammoduleencours] + text6;
+				saveExport = this.BaMSaveDirExport + "\\" + this.BaMmodulename[this.BaMmoduleencours] + "\\" + this.BaMnomfile + "_" + bammoduleencours.ToString("00000") + this.BaMmodulename[bammoduleencours] + saveExtExport;
 			}
 			if (File.Exists(fileExport))
 			{
-				if (File.Exists(text7))
+				if (File.Exists(saveExport))
 				{
-					File.Delete(text7);
+					File.Delete(saveExport);
 				}
-				if (this.BaMBatchModeTifSave && extension3 == ".fda")
+				if (this.BaMBatchModeTifSave && extensionExport == ".fda")
 				{
 					Module1.ChargerData0(fileExport);
-					Module1.SaveData(text7);
+					Module1.SaveData(saveExport);
 				}
 				else
 				{
-					File.Move(fileExport, text7);
+					File.Move(fileExport, saveExport);
 				}
 			}
 			// Advance to the next plugin; the next load step either chains on this output or,
@@ -4444,39 +4422,39 @@ namespace INE {
 		[return: MarshalAs(UnmanagedType.U1)]
 		public bool FlashGUI(string id)
 		{
-			for (int num = 0; num < this.tabTRGUI.Count; num++)
+			for (int i = 0; i < this.tabTRGUI.Count; i++)
 			{
-				if (this.tabTRGUI[num].GetId() == id)
+				if (this.tabTRGUI[i].GetId() == id)
 				{
-					if (!this.tabTRGUI[num].GetVisible())
+					if (!this.tabTRGUI[i].GetVisible())
 					{
 						return false;
 					}
-					int num2 = this.FlashGUIAlpha - 20;
-					this.FlashGUIAlpha = num2;
-					if (num2 <= 50)
+					int alpha = this.FlashGUIAlpha - 20;
+					this.FlashGUIAlpha = alpha;
+					if (alpha <= 50)
 					{
 						this.FlashGUIAlpha = 255;
 					}
-					this.tabTRGUI[num].SetAlpha(this.FlashGUIAlpha);
+					this.tabTRGUI[i].SetAlpha(this.FlashGUIAlpha);
 					return true;
 				}
 			}
-			for (int num = 0; num < this.tabTRGUIModule.Count; num++)
+			for (int i = 0; i < this.tabTRGUIModule.Count; i++)
 			{
-				if (this.tabTRGUIModule[num].GetId() == id)
+				if (this.tabTRGUIModule[i].GetId() == id)
 				{
-					if (!this.tabTRGUIModule[num].GetVisible())
+					if (!this.tabTRGUIModule[i].GetVisible())
 					{
 						return false;
 					}
-					int num3 = this.FlashGUIAlpha - 20;
-					this.FlashGUIAlpha = num3;
-					if (num3 <= 50)
+					int alpha = this.FlashGUIAlpha - 20;
+					this.FlashGUIAlpha = alpha;
+					if (alpha <= 50)
 					{
 						this.FlashGUIAlpha = 255;
 					}
-					this.tabTRGUIModule[num].SetAlpha(this.FlashGUIAlpha);
+					this.tabTRGUIModule[i].SetAlpha(this.FlashGUIAlpha);
 					return true;
 				}
 			}
@@ -4490,22 +4468,22 @@ namespace INE {
 		[return: MarshalAs(UnmanagedType.U1)]
 		public bool StopFlashGUI(string id)
 		{
-			for (int num = 0; num < this.tabTRGUI.Count; num++)
+			for (int i = 0; i < this.tabTRGUI.Count; i++)
 			{
-				if (this.tabTRGUI[num].GetId() == id)
+				if (this.tabTRGUI[i].GetId() == id)
 				{
 					this.FlashGUIAlpha = 255;
-					this.tabTRGUI[num].SetAlpha(255);
+					this.tabTRGUI[i].SetAlpha(255);
 					this.FlashGUIId = "";
 					return true;
 				}
 			}
-			for (int num = 0; num < this.tabTRGUIModule.Count; num++)
+			for (int i = 0; i < this.tabTRGUIModule.Count; i++)
 			{
-				if (this.tabTRGUIModule[num].GetId() == id)
+				if (this.tabTRGUIModule[i].GetId() == id)
 				{
 					this.FlashGUIAlpha = 255;
-					this.tabTRGUIModule[num].SetAlpha(255);
+					this.tabTRGUIModule[i].SetAlpha(255);
 					this.FlashGUIId = "";
 					return true;
 				}
@@ -4618,20 +4596,18 @@ namespace INE {
 				return false;
 			}
 			this.GUIMstrHelpStep.SetVisible(Module1.ShowHelp);
-			string[] array = new string[count];
-			int num = 0;
+			string[] tabStr = new string[count];
+			int i = 0;
 			if (0 < count)
 			{
 				do
 				{
-					int num2 = count;
-					int num3 = num + 1;
-					array[num] = num3.ToString() + " on " + num2.ToString();
-					num++;
+					tabStr[i] = (i + 1).ToString() + " on " + count.ToString();
+					i++;
 				}
-				while (num < count);
+				while (i < count);
 			}
-			this.GUIMstrHelpStep.Init(array);
+			this.GUIMstrHelpStep.Init(tabStr);
 			this.GUIMstrHelpStep.SetPos(0);
 			return true;
 		}
@@ -4718,32 +4694,32 @@ namespace INE {
 				this.GUIRbtFHelpLoadDefault.SetVisible(Module1.ShowHelp);
 			}
 			this.MemHelpLoadDefault = text;
-			string text2;
+			string imageFile;
 			if (Module1.POSHeaderModules >= 0)
 			{
-				text2 = this.tabHeaderModules[Module1.POSHeaderModules].Path + "_Help\\" + this.tabHelp[Module1.HelpStep].Image;
+				imageFile = this.tabHeaderModules[Module1.POSHeaderModules].Path + "_Help\\" + this.tabHelp[Module1.HelpStep].Image;
 			}
 			else
 			{
-				text2 = Parameters.GetDir() + "\\_Help\\";
+				imageFile = Parameters.GetDir() + "\\_Help\\";
 				if (Module1.TypeData0 < 100)
 				{
-					text2 += "000\\" + this.tabHelp[Module1.HelpStep].Image;
+					imageFile += "000\\" + this.tabHelp[Module1.HelpStep].Image;
 				}
 				if (Module1.TypeData0 >= 100 && Module1.TypeData0 < 200)
 				{
-					text2 += "100\\" + this.tabHelp[Module1.HelpStep].Image;
+					imageFile += "100\\" + this.tabHelp[Module1.HelpStep].Image;
 				}
 				if (Module1.TypeData0 >= 200 && Module1.TypeData0 < 300)
 				{
-					text2 += "200\\" + this.tabHelp[Module1.HelpStep].Image;
+					imageFile += "200\\" + this.tabHelp[Module1.HelpStep].Image;
 				}
 				if (Module1.TypeData0 >= 300)
 				{
-					text2 += "300\\" + this.tabHelp[Module1.HelpStep].Image;
+					imageFile += "300\\" + this.tabHelp[Module1.HelpStep].Image;
 				}
 			}
-			if (File.Exists(text2))
+			if (File.Exists(imageFile))
 			{
 				try
 				{
@@ -4755,7 +4731,7 @@ namespace INE {
 						ImageAnimator.StopAnimate(this.HelpImage, this.OnFrameChanged);
 						this.HelpImage.Dispose();
 					}
-					this.HelpImage = new Bitmap(new FileStream(text2, FileMode.Open, FileAccess.Read));
+					this.HelpImage = new Bitmap(new FileStream(imageFile, FileMode.Open, FileAccess.Read));
 					ImageAnimator.Animate(this.HelpImage, this.OnFrameChanged);
 					Module1.HelpImageOK = true;
 				}
