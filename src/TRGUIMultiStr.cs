@@ -221,14 +221,14 @@ class TRGUIMultiStr: TRGUI
         LabM.SetEdit(false);
 		LabM.SetEditNum(false);
 		LabM.SetStr("");
-		LabM.SetFt(new System.Drawing.Font("TRGUIDEFAULTFONTNAME" ,12.0f, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Pixel));
+		LabM.SetFt(new System.Drawing.Font("Segoe UI Variable" ,12.0f, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Pixel));
 		LabM.SetAlpha(150);
 
 		LabP.Setlengthmax(100);
         LabP.SetEdit(false);
 		LabP.SetEditNum(false);
 		LabP.SetStr("");
-		LabP.SetFt(new System.Drawing.Font("TRGUIDEFAULTFONTNAME" ,12.0f, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Pixel));
+		LabP.SetFt(new System.Drawing.Font("Segoe UI Variable" ,12.0f, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Pixel));
 		LabP.SetAlpha(150);
 
 		this.DoACTIONVALCHANGED        = true;
@@ -432,11 +432,11 @@ class TRGUIMultiStr: TRGUI
             LabP.X = LabStr.X;
             Lab.X = LabStr.X;
 
-            LabStr.SetFt(new System.Drawing.Font("TRGUIDEFAULTFONTNAME" ,12.0f, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Pixel));
+            LabStr.SetFt(new System.Drawing.Font("Segoe UI Variable" ,12.0f, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Pixel));
             LabStr.SetAlpha(150);
 
             LabStr2.Y -= 5;
-            LabStr2.SetFt(new System.Drawing.Font("TRGUIDEFAULTFONTNAME", 12.0f, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Pixel));
+            LabStr2.SetFt(new System.Drawing.Font("Segoe UI Variable", 12.0f, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Pixel));
             
         }
 

@@ -82,10 +82,10 @@ class TRGUIRoundButtonFonction : TRGUI
         this.LabStr2.SetEdit(val: false);
         this.LabStr2.SetEditNum(val: false);
         this.LabStr2.SetStr("");
-        this.LabStr2.SetFt(new Font("TRGUIDEFAULTFONTNAME", 12f, FontStyle.Regular, GraphicsUnit.Pixel));
+        this.LabStr2.SetFt(new Font("Segoe UI Variable", 12f, FontStyle.Regular, GraphicsUnit.Pixel));
         this.BtF.SetSpecialDraw("Fonction");
         this.BtF.SetStr(" ", 40);
-        this.BtF.SetFt(new Font("TRGUIDEFAULTFONTNAME", 16f, FontStyle.Regular, GraphicsUnit.Pixel));
+        this.BtF.SetFt(new Font("Segoe UI Variable", 16f, FontStyle.Regular, GraphicsUnit.Pixel));
         this.ColorButton = Color.FromArgb(150, 100, 100, 100);
         this.DoACTIONROUNDBUTTONCLICK = true;
     }
@@ -357,13 +357,13 @@ class TRGUIDirFileSelect : TRGUI
         this.LabM.SetEdit(val: false);
         this.LabM.SetEditNum(val: false);
         this.LabM.SetStr("");
-        this.LabM.SetFt(new Font("TRGUIDEFAULTFONTNAME", 12f, FontStyle.Regular, GraphicsUnit.Pixel));
+        this.LabM.SetFt(new Font("Segoe UI Variable", 12f, FontStyle.Regular, GraphicsUnit.Pixel));
         this.LabM.SetAlpha(150);
         this.LabP.Setlengthmax(100);
         this.LabP.SetEdit(val: false);
         this.LabP.SetEditNum(val: false);
         this.LabP.SetStr("");
-        this.LabP.SetFt(new Font("TRGUIDEFAULTFONTNAME", 12f, FontStyle.Regular, GraphicsUnit.Pixel));
+        this.LabP.SetFt(new Font("Segoe UI Variable", 12f, FontStyle.Regular, GraphicsUnit.Pixel));
         this.LabP.SetAlpha(150);
         this.LabStr.Setlengthmax(100);
         this.LabStr.SetEdit(val: false);
