@@ -23,10 +23,10 @@ internal unsafe partial class Module1
 	{
 		Historique.RemoveRange(posHistorique + 1, Historique.Count - posHistorique - 1);
 		HistoriqueDesc.RemoveRange(posHistorique + 1, HistoriqueDesc.Count - posHistorique - 1);
-		int num = Historique.Count;
-		string text = Parameters.GetTempDir() + "HIST" + num.ToString("00000") + Path.GetExtension(fn);
+		int step = Historique.Count;
+		string text = Parameters.GetTempDir() + "HIST" + step.ToString("00000") + Path.GetExtension(fn);
 		File.Copy(fn, text, true);
 		Historique.Add(text);
-		HistoriqueDesc.Add(head.Name + " (step " + num.ToString() + ").");
+		HistoriqueDesc.Add(head.Name + " (step " + step.ToString() + ").");
 	}
 }
