@@ -2055,22 +2055,12 @@ namespace INE {
 		{
 			if (Module1.OnPictureDrawMode == 1)
 			{
-				TRGUIBool sketchHide = this.GUIBooDrawOnPBSketchHide;
-				TRGUIMultiStr sketchMark = this.GUIMstrDrawOnPBSketch;
-				TRGUINumericalSelection sketchSize = this.GUINudDrawOnPBSketchSize;
-				TRGUIRoundButtonFonction sketchButton = this.GUIRbtFDrawOnPBSketch;
-				DrawOnPictureBox drawOnPictureBox = this.DrawOnPB;
-				drawOnPictureBox.InitDrawSketch();
-				Module1.InitGUIRbtFDrawOnPBSketch(drawOnPictureBox, sketchButton, sketchSize, sketchMark, sketchHide);
-				sketchButton.SetVisible(true);
-				drawOnPictureBox.EnableDraw = true;
+				Module1.DrawOnPBInitandStartDrawSketch(this.DrawOnPB, this.GUIRbtFDrawOnPBSketch, this.GUINudDrawOnPBSketchSize, this.GUIMstrDrawOnPBSketch, this.GUIBooDrawOnPBSketchHide);
 				GC.KeepAlive(this);
 			}
 			else if (Module1.OnPictureDrawMode == 2)
 			{
-				DrawOnPictureBox drawOnPictureBox = this.DrawOnPB;
-				drawOnPictureBox.InitDrawLine();
-				drawOnPictureBox.EnableDraw = true;
+				Module1.DrawOnPBInitandStartDrawLine(this.DrawOnPB);
 				GC.KeepAlive(this);
 			}
 			else if (Module1.OnPictureDrawMode == 3)
@@ -2100,15 +2090,7 @@ namespace INE {
 			}
 			else if (Module1.OnPictureDrawMode == 8)
 			{
-				TRGUIBool sketchHide = this.GUIBooDrawOnPBSketchHide;
-				TRGUIMultiStr sketchMark = this.GUIMstrDrawOnPBSketch;
-				TRGUINumericalSelection sketchSize = this.GUINudDrawOnPBSketchSize;
-				TRGUIRoundButtonFonction sketchButton = this.GUIRbtFDrawOnPBSketch;
-				DrawOnPictureBox drawOnPictureBox = this.DrawOnPB;
-				drawOnPictureBox.InitDrawPolygone();
-				Module1.InitGUIRbtFDrawOnPBSketch(drawOnPictureBox, sketchButton, sketchSize, sketchMark, sketchHide);
-				sketchButton.SetVisible(true);
-				drawOnPictureBox.EnableDraw = true;
+				Module1.DrawOnPBInitandStartDrawPolygone(this.DrawOnPB, this.GUIRbtFDrawOnPBSketch, this.GUINudDrawOnPBSketchSize, this.GUIMstrDrawOnPBSketch, this.GUIBooDrawOnPBSketchHide);
 				GC.KeepAlive(this);
 			}
 			else
