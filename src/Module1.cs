@@ -186,24 +186,12 @@ internal partial class Module1
 	internal static extern unsafe void** __current_exception();
 
 	/// <summary>
-	/// Draws str at (cx, cy) in light grey over four dark copies offset by one pixel left, right,
-	/// up and down, which gives a one-pixel outline. Always returns true.
+	/// The outlined text of the alpha overload below, opaque (alpha 255). Always returns true.
 	/// </summary>
 	[return: MarshalAs(UnmanagedType.U1)]
 	internal static bool DrawOutlinedString(Graphics g, string str, Font Ft, int cx, int cy)
 	{
-		SolidBrush darkBrush = new SolidBrush(Color.FromArgb(255, 30, 30, 30));
-		float x = cx;
-		float y = cy;
-		g.DrawString(str, Ft, darkBrush, x - 1f, y);
-		g.DrawString(str, Ft, darkBrush, x + 1f, y);
-		g.DrawString(str, Ft, darkBrush, x, y - 1f);
-		g.DrawString(str, Ft, darkBrush, x, y + 1f);
-		SolidBrush lightBrush = new SolidBrush(Color.FromArgb(255, 235, 235, 235));
-		g.DrawString(str, Ft, lightBrush, x, y);
-		darkBrush.Dispose();
-		lightBrush.Dispose();
-		return true;
+		return DrawOutlinedString(g, str, Ft, 255, cx, cy);
 	}
 
 	/// <summary>
@@ -228,7 +216,8 @@ internal partial class Module1
 	}
 
 	/// <summary>
-	/// Same outline as the first overload, with both colours at the given alpha.
+	/// Draws str at (cx, cy) in light grey over four dark copies offset by one pixel left, right,
+	/// up and down, which gives a one-pixel outline; both colours use the given alpha.
 	/// </summary>
 	[return: MarshalAs(UnmanagedType.U1)]
 	internal static bool DrawOutlinedString(Graphics g, string str, Font Ft, int alpha, int cx, int cy)
