@@ -7,8 +7,8 @@ using System.Runtime.InteropServices;
 internal struct cLUT { public int Type; public int Min; public int Max; }
 
 // Drawing data for the screen: the visible part of a slot is sampled at the view's scale and
-// offsets into 8-bit planes (the F2UCPourAffichage and F3UCPourAffichage cores), normalised (Auto DYN), coloured
-// (ApplyLUT) and smoothed (HQ) before it becomes a bitmap.
+// offsets into 8-bit planes (the F2UCPourAffichage and F3UCPourAffichage cores), normalised
+// (Auto DYN), coloured (ApplyLUT) and smoothed (HQ) before it becomes a bitmap.
 internal unsafe partial class Module1
 {
 	// la table de couleurs choisie (Form1.UpdateLUTColour)
